@@ -1,0 +1,298 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using System.Security.Cryptography;
+using System.Net;
+using System.IO;
+using System.IO.Compression;
+using System.Data;
+
+namespace Task1.App_Codes
+{
+    public class Cryption
+    {
+        //byte[] array
+        public byte[] DsCompress(DataSet DsCom)
+        {
+            MemoryStream ms = new MemoryStream();
+            byte[] result;
+            using (GZipStream gZipStream = new GZipStream(ms, CompressionMode.Compress))
+            {
+                DsCom.WriteXml(gZipStream, XmlWriteMode.WriteSchema);
+            }
+            result = ms.ToArray();
+            ms.Close();
+            return result;
+        }
+        //byte[] array
+        public byte[] DtCompress(DataTable DtCom)
+        {
+            MemoryStream ms = new MemoryStream();
+            byte[] result;
+            using (GZipStream gZipStream = new GZipStream(ms, CompressionMode.Compress))
+            {
+                DtCom.WriteXml(gZipStream, XmlWriteMode.WriteSchema);
+            }
+            result = ms.ToArray();
+            ms.Close();
+            return result;
+        }
+        //convert-datableset
+        public DataSet Decompress(byte[] data)
+        {
+            MemoryStream stream = new MemoryStream(data);
+            GZipStream gZipStream = new GZipStream(stream, CompressionMode.Decompress);
+            DataSet df = new DataSet();
+            df.ReadXml(gZipStream, XmlReadMode.ReadSchema);
+            gZipStream.Close();
+            stream.Close();
+
+            return df;
+        }
+
+        public DataTable DtDecompress(byte[] data)
+        {
+            DataTable df = new DataTable();
+            try
+            {
+                MemoryStream stream = new MemoryStream(data);
+                GZipStream gZipStream = new GZipStream(stream, CompressionMode.Decompress);
+                df.ReadXml(gZipStream);
+                gZipStream.Close();
+                stream.Close();
+            }
+            catch { }
+            return df;
+        }
+        
+        public byte[] BY_Compress(byte[] data) 
+        {
+            MemoryStream output = new MemoryStream();
+            using (DeflateStream dstream = new DeflateStream(output, CompressionLevel.Optimal))
+            {
+                dstream.Write(data, 0, data.Length);
+            }
+            return output.ToArray();
+        }
+
+        public byte[] BY_Decompress(byte[] data) 
+        {
+            MemoryStream input = new MemoryStream(data);
+            MemoryStream output = new MemoryStream();
+            using (DeflateStream dstream = new DeflateStream(input, CompressionMode.Decompress))
+            {
+                dstream.CopyTo(output);
+            }
+            return output.ToArray();
+        }
+
+        private static readonly byte[] initVectorBytes = Encoding.ASCII.GetBytes("IV_PLACEHOLDER16");
+
+        private const int keysize = 256;
+
+        //encrypt
+        public string Encrypt(string plainText, string passPhrase)
+        {
+            byte[] plainTextBytes = Encoding.UTF8.GetBytes(plainText);
+            using (PasswordDeriveBytes password = new PasswordDeriveBytes(passPhrase, null))
+            {
+                byte[] keyBytes = password.GetBytes(keysize / 8);
+                using (RijndaelManaged symmetricKey = new RijndaelManaged())
+                {
+                    symmetricKey.Mode = CipherMode.CBC;
+                    using (ICryptoTransform encryptor = symmetricKey.CreateEncryptor(keyBytes, initVectorBytes))
+                    {
+                        using (MemoryStream memoryStream = new MemoryStream())
+                        {
+                            using (CryptoStream cryptoStream = new CryptoStream(memoryStream, encryptor, CryptoStreamMode.Write))
+                            {
+                                cryptoStream.Write(plainTextBytes, 0, plainTextBytes.Length);
+                                cryptoStream.FlushFinalBlock();
+                                return Convert.ToBase64String(memoryStream.ToArray());
+                            }
+                        }
+                    }
+                }
+            }
+        }
+
+        //decrypt
+        public string Decrypt(string cipherText, string passPhrase)
+        {
+            try
+            {
+                byte[] cipherTextBytes = Convert.FromBase64String(cipherText);
+                using (PasswordDeriveBytes password = new PasswordDeriveBytes(passPhrase, null))
+                {
+                    byte[] keyBytes = password.GetBytes(keysize / 8);
+                    using (RijndaelManaged symmetricKey = new RijndaelManaged())
+                    {
+                        symmetricKey.Mode = CipherMode.CBC;
+                        using (ICryptoTransform decryptor = symmetricKey.CreateDecryptor(keyBytes, initVectorBytes))
+                        {
+                            using (MemoryStream memoryStream = new MemoryStream(cipherTextBytes))
+                            {
+                                using (CryptoStream cryptoStream = new CryptoStream(memoryStream, decryptor, CryptoStreamMode.Read))
+                                {
+                                    byte[] plainTextBytes = new byte[cipherTextBytes.Length];
+                                    int decryptedByteCount = cryptoStream.Read(plainTextBytes, 0, plainTextBytes.Length);
+                                    return Encoding.UTF8.GetString(plainTextBytes, 0, decryptedByteCount);
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                return "";
+            }
+        }
+
+        //CSV CONVERT
+        public void ToCSV(DataTable dt, string Path)
+        {
+            if (!Directory.Exists(System.IO.Path.GetDirectoryName(Path)))
+            {
+                Directory.CreateDirectory(System.IO.Path.GetDirectoryName(Path));
+            }
+
+            if (File.Exists(Path))
+            {
+                File.Delete(Path);
+                
+            }
+            var sb = new StringBuilder();
+            var headers = dt.Columns.Cast<DataColumn>();
+            sb.AppendLine(string.Join(",", headers.Select(column => column.ColumnName)));
+            foreach (DataRow row in dt.Rows)
+            {
+                var fields = row.ItemArray.Select(
+                    field =>
+                       field.ToString());
+                sb.AppendLine(string.Join(",", fields));
+            }
+            
+            File.WriteAllText(Path, sb.ToString());
+
+        }
+
+        
+        //Error Trace
+        public static void writeLogFile(string x)
+        {
+            string filePath = @"C://test//LoginLogFile.txt";
+            if (!File.Exists(filePath))
+            {
+                // Create a file to write to.
+                File.Create(filePath).Dispose();
+                
+            }
+            StreamWriter sw = new StreamWriter(filePath, true);
+            sw.WriteLine(x);
+            sw.Close();
+        }
+
+
+        public static void ServiceLog(string UserSno,string ServiceName, string Remarks)
+        {
+       
+        }
+
+        //Urlpost Method
+        public static bool SendOTP_FPWD_URL(string CID, string PH_MNo, string UOTP, string Flag, string key = "NO", string Urlpost = "")
+        {
+            var Strmsg = "";
+            Urlpost = Urlpost.Replace("@number@", PH_MNo);
+            if (Flag == "R")
+            {
+                if (key == "NO" || key.Trim() == "")
+                {
+                    Strmsg = UOTP + " OTP For Your Customer ID - " + CID + ".(OTPs are SECRET,DO NOT Disclose it to anyone) - FABRIKAM LABS";
+                }
+                else
+                {
+                    Strmsg = UOTP + " OTP For Your Customer ID - " + CID + ". " + key.Trim() + " (OTPs are SECRET,DO NOT Disclose it to anyone) - FABRIKAM LABS";
+
+                }
+            }
+            else
+            {
+                Strmsg = UOTP + " Login Password For Your Customer ID - " + CID + ".(DO NOT Disclose it to anyone) - FABRIKAM LABS";
+            }
+            Urlpost = Urlpost.Replace("@Strmsg@", Strmsg);
+            StreamReader reader = new StreamReader(WebRequest.Create(string.Format(Urlpost)).GetResponse().GetResponseStream());
+            return true;
+        }
+
+
+        public static bool SendOTP_FPWD(string CID, string PH_MNo, string UOTP, string Flag, string url)
+        {
+            var Strmsg = "";
+
+            if (Flag == "R")
+            {
+                Strmsg = UOTP + " OTP For Your Customer ID - " + CID + ".(OTPs are SECRET,DO NOT Disclose it to anyone) - FABRIKAM LABS";
+            }
+            else
+            {
+                Strmsg = UOTP + " Login Password For Your Customer ID - " + CID + ".(DO NOT Disclose it to anyone) - FABRIKAM LABS";
+            }
+
+            string number = "91" + PH_MNo;
+
+            url = "http://203.0.113.10/api/v3/sendsms/plain?user={0}&password={1}&sender={2}&SMSText={3}&GSM={4}&type=longsms";
+            url = string.Format(url, "<SMS_USER>", "<SMS_PASSWORD>", "<SMS_SENDER>", " " + Strmsg + " ", "@number@");
+
+            StreamReader reader = new StreamReader(WebRequest.Create(string.Format(url).Replace("@number@", number.ToString())).GetResponse().GetResponseStream());
+
+            return true;
+
+        }
+
+
+        public static string SendOTP(string CID, string name, string Code)
+        {
+            string msg = Code + " Is OTP[One Time Password] For Your CID- " + CID + ".";
+
+            string number = "91" + name;
+            string response = new StreamReader(WebRequest.Create(string.Format("http://gateway.web2sms.co.in/api/push?user=<SMS_USER>&pwd=<SMS_PASSWORD>&route=Transactional&sender=<SENDER_ID>&mobileno=" + number + "&text=" + msg).Replace("@number@", number.ToString())).GetResponse().GetResponseStream()).ReadToEnd().Substring(0, 1);
+            if (response == "S" || response == "1")
+            {
+                return "OTP Successfully Send To This Number: " + name + " ...";
+            }
+            else
+            {
+                return "Invalid Mobile Number";
+            }
+        }
+
+        public static string SendTokenSms(string CID, string MobNO, string Token, string Qty)
+        {
+            try
+            {
+                string msg = "Token Number : " + Token + " %0a Your CID : " + CID + " %0a Qty : " + Qty + " ";
+                string number = "91" + MobNO;
+                var url = "http://203.0.113.10/api/v3/sendsms/plain?user={0}&password={1}&sender={2}&SMSText={3}&GSM={4}&type=longsms";
+                url = String.Format(url, "<SMS_USER>", "<SMS_PASSWORD>", "<SMS_SENDER>", " " + msg + " ", "@number@");
+
+                string response = new StreamReader(WebRequest.Create(string.Format(url).Replace("@number@", number.ToString())).GetResponse().GetResponseStream()).ReadToEnd();
+                return "Token Successfully Send To This Number: " + MobNO + " ...";
+            }
+            catch (Exception ex)
+            {
+                return ex.Message.ToString();
+            }
+        }
+       
+
+        public static string RemoveExcessCharacters(string value, int maxLen)
+        {
+            if (value.Length <= maxLen)
+                return value;
+            else
+                return value.Substring(0, maxLen);
+        }
+    }
+}

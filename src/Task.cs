@@ -496,11 +496,6 @@ namespace TaskSvr
             }
         }
 
-        private static string SqlText(string value)
-        {
-            return value == null ? null : MySqlHelper.EscapeString(value);
-        }
-
         private static string SqlIdList(string value)
         {
             if (value == null)

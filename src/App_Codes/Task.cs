@@ -11,10 +11,10 @@ namespace TaskSvr
     {
         public void CommanHeading(iTextSharp.text.pdf.PdfPTable pdfTable, iTextSharp.text.Document document, float[] widths, float StrSize, string StrRpt, string FrDate, string ToDate, int NOC)
         {
-            var fontHeading = iTextSharp.text.FontFactory.GetFont("Calibri", 14, 1, iTextSharp.text.BaseColor.WHITE);
-            var fontTableHeading = iTextSharp.text.FontFactory.GetFont("Calibri", 9, 1, iTextSharp.text.BaseColor.BLACK);
-            var fontSubHeading = iTextSharp.text.FontFactory.GetFont("Calibri", 15, 1, iTextSharp.text.BaseColor.WHITE);
-            var fontBlueHeading = iTextSharp.text.FontFactory.GetFont("Calibri", 12, 1, iTextSharp.text.BaseColor.WHITE);
+            var fontHeading = iTextSharp.text.FontFactory.GetFont("Calibri", 14, 1, iTextSharp.text.BaseColor.White);
+            var fontTableHeading = iTextSharp.text.FontFactory.GetFont("Calibri", 9, 1, iTextSharp.text.BaseColor.Black);
+            var fontSubHeading = iTextSharp.text.FontFactory.GetFont("Calibri", 15, 1, iTextSharp.text.BaseColor.White);
+            var fontBlueHeading = iTextSharp.text.FontFactory.GetFont("Calibri", 12, 1, iTextSharp.text.BaseColor.White);
 
             pdfTable = new iTextSharp.text.pdf.PdfPTable(NOC);
             pdfTable.TotalWidth = StrSize;

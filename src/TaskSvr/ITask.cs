@@ -371,4 +371,14 @@ string MReminderDate, byte[] Updatedata, byte[] bytes, string USubSno, string Ta
         string TaskDetails_PDF(string USno, string TaskNo, string TaskVersion, string GrpCode);
         /*end 30042025*/
     }
+
+    [System.Runtime.Serialization.DataContract]
+    public class CompositeType
+    {
+        [System.Runtime.Serialization.DataMember]
+        public bool BoolValue { get; set; }
+
+        [System.Runtime.Serialization.DataMember]
+        public string StringValue { get; set; }
+    }
 }

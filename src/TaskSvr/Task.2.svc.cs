@@ -10,11 +10,8 @@ using System.Data;
 using Task1.App_Codes;
 using System.Data.SqlClient;
 using System.Data.OleDb;
-using FirebaseAdmin;
 using Google.Apis.Auth.OAuth2;
 using System.Threading.Tasks;
-using FirebaseAdmin.Messaging;
-using Google.Cloud.Firestore;
 using System.Net.Http;
 using System.Threading;
 

@@ -10,7 +10,6 @@ using System.Text;
 using System.ServiceModel;
 using System.Security.Cryptography;
 using Google.Apis.Auth.OAuth2;
-using FirebaseAdmin.Messaging;
 using ClosedXML.Excel;
 using MySql.Data.MySqlClient;
 using Task1.App_Codes;

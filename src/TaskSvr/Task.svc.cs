@@ -9,7 +9,6 @@ using TaskSvr.App_Codes;
 using System.Net.NetworkInformation;
 using System.Data.Common;
 using Org.BouncyCastle.Bcpg.OpenPgp;
-using Task1.App_Codes.Firebase;
 using System.Security.Cryptography;
 using System.Threading.Tasks;
 
@@ -515,7 +514,7 @@ namespace TaskSvr
 
                                 #endregion
 
-                                string HttpResult = Notificationcall(Ds3.Tables[0].Rows[k]["TUserSno"].ToString(), Ds3.Tables[0].Rows[k]["Tasksub"].ToString(), strTaskStatus, "", strwhatsappAckImage, newstrpdfPath, strtask, "27", Ds3.Tables[0].Rows[k]["TUserSno"].ToString(), GrpCode);
+                                string HttpResult = NotificationcallSendEmptyimage(Ds3.Tables[0].Rows[k]["TUserSno"].ToString(), Ds3.Tables[0].Rows[k]["Tasksub"].ToString(), strTaskStatus, "", strwhatsappAckImage, newstrpdfPath, strtask, "27", Ds3.Tables[0].Rows[k]["TUserSno"].ToString(), GrpCode);
                                 NotificationLog(Ds3.Tables[0].Rows[k]["TUserSno"].ToString(), strtask, "", Ds3.Tables[0].Rows[k]["Tasksub"].ToString(), Ds3.Tables[0].Rows[k]["Task"].ToString() + Ds3.Tables[0].Rows[k]["StrAssigned"].ToString().Trim(),
                                         Ds3.Tables[0].Rows[k]["TUserSno"].ToString(), "", strwhatsappAckImage, HttpResult, GrpCode);
                             }

@@ -10,11 +10,8 @@ using Newtonsoft.Json;
 using System.Threading.Tasks;
 
 using ClosedXML.Excel;
-using ClosedXML.Excel.Drawing;
 
-using FirebaseAdmin;
 using Google.Apis.Auth.OAuth2;
-using FirebaseAdmin.Messaging;
 
 using Amazon;
 using Amazon.S3;

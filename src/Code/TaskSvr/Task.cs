@@ -11,7 +11,7 @@ namespace TaskSvr
 {
     public partial class Task : ITask
     {
-        public byte[] GetMoveListout(string USno, string TasksnoList, string FrmDate, string ToDate, string TasksnoFlag, string GrpCode)
+        public byte[] GetMoveListout(string USno, string TasksnoList, string TasksnoFlag, string FrmDate, string ToDate, string GrpCode)
         {
             System.Data.DataTable dt = new System.Data.DataTable();
             dt.TableName = "InsertTask";

@@ -150,7 +150,7 @@ namespace TaskSvr
                                     TaskDes = TaskNonew + " - " + header + "\nStatus: PEN • " + pendingDate + " • " + remarks;
                                     string ApkVer = Convert.ToString(DB_Access.ExecuteScalar("Select ApkVer from Users where sno=" + UsNO[CntUsers], GrpCode));
 
-                                    Notificationcall_kk( UsNO[CntUsers], body_text, TaskDes, "", MTaskimage, FullPath, TaskNonew, ApkVer, MUSno, GrpCode);
+                                    NotificationcallSendEmptyimage( UsNO[CntUsers], body_text, TaskDes, "", MTaskimage, FullPath, TaskNonew, ApkVer, MUSno, GrpCode);
                                 }
                                 else
                                 {
@@ -161,7 +161,7 @@ namespace TaskSvr
 
                                     string ApkVer = Convert.ToString(DB_Access.ExecuteScalar("Select ApkVer from Users where sno=" + UsNO[CntUsers], GrpCode));
 
-                                    Notificationcall( UsNO[CntUsers], TaskNonew + " - " + MTaskSub, TaskDes, "", MTaskimage, FullPath, TaskNonew, ApkVer, MUSno, GrpCode);
+                                    NotificationcallSendEmptyimage( UsNO[CntUsers], TaskNonew + " - " + MTaskSub, TaskDes, "", MTaskimage, FullPath, TaskNonew, ApkVer, MUSno, GrpCode);
 
                                 }
 
@@ -175,7 +175,7 @@ namespace TaskSvr
                                     if (GrpCode.ToString().ToLower() != "kk")
                                     {
                                         string ApkVer = Convert.ToString(DB_Access.ExecuteScalar("Select ApkVer from Users where sno=" + MUSno, GrpCode));
-                                        Notificationcall( MUSno, TaskNonew + " - " + MTaskSub, TaskDes, "", MTaskimage, FullPath, TaskNonew, ApkVer, MUSno, GrpCode);
+                                        NotificationcallSendEmptyimage( MUSno, TaskNonew + " - " + MTaskSub, TaskDes, "", MTaskimage, FullPath, TaskNonew, ApkVer, MUSno, GrpCode);
                                     }
 
                                     found = true;

@@ -11,7 +11,6 @@ using System.Web;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
-using FirebaseAdmin.Messaging;
 using System.Data.SqlTypes;
 using System.Windows.Forms;
 
@@ -80,7 +79,7 @@ namespace TaskSvr
                                     JpegImages = "http://" + serverIP + "/Whatsappimage/" + DateTime.Now.ToString("ddMMyy") + "/" + uniqueName + "Task.png";
                                     var pdfname = Create_Pdf_new(TaskNo, GrpCode);
                                     write_info_logfile("NofifyMessge " + penidng);
-                                    Notificationcall(dsWorkStatus1.Tables[0].Rows[j]["TUserSno"].ToString(), dsWorkStatus1.Tables[0].Rows[j]["Tasksub"].ToString(), penidng, "", JpegImages, pdfname, TaskNo, "27", dsWorkStatus1.Tables[0].Rows[j]["TUserSno"].ToString(), GrpCode);
+                                    NotificationcallSendEmptyimage(dsWorkStatus1.Tables[0].Rows[j]["TUserSno"].ToString(), dsWorkStatus1.Tables[0].Rows[j]["Tasksub"].ToString(), penidng, "", JpegImages, pdfname, TaskNo, "27", dsWorkStatus1.Tables[0].Rows[j]["TUserSno"].ToString(), GrpCode);
                                 }
                             }
                         }
@@ -114,7 +113,7 @@ namespace TaskSvr
                     {
                         for (i = 0; i <= dsWorkStatus.Tables[0].Rows.Count - 1; i++)
                         {
-                            PushNotificationiosNew(dsWorkStatus.Tables[0].Rows[i]["MNID"].ToString().Trim(), "Reminder :- " + dsWorkStatus.Tables[0].Rows[i]["ReminderType"].ToString().Trim(), " Task : " + dsWorkStatus.Tables[0].Rows[i]["task"].ToString().Trim() + "\n Task Sub:" + dsWorkStatus.Tables[0].Rows[i]["TaskSub"].ToString().Trim() + "\n Target Dt:" + dsWorkStatus.Tables[0].Rows[i]["TargetDate"].ToString().Trim() + "\nReminder Time :" + dsWorkStatus.Tables[0].Rows[i]["Dt"].ToString().Trim(),
+                            PushNotificationios(dsWorkStatus.Tables[0].Rows[i]["MNID"].ToString().Trim(), "Reminder :- " + dsWorkStatus.Tables[0].Rows[i]["ReminderType"].ToString().Trim(), " Task : " + dsWorkStatus.Tables[0].Rows[i]["task"].ToString().Trim() + "\n Task Sub:" + dsWorkStatus.Tables[0].Rows[i]["TaskSub"].ToString().Trim() + "\n Target Dt:" + dsWorkStatus.Tables[0].Rows[i]["TargetDate"].ToString().Trim() + "\nReminder Time :" + dsWorkStatus.Tables[0].Rows[i]["Dt"].ToString().Trim(),
                                 "", "", "", dsWorkStatus.Tables[0].Rows[i]["TaskNo"].ToString().Trim(), "27", dsWorkStatus.Tables[0].Rows[i]["ReminderType"].ToString().Trim(), GrpCode);
 
                             NotificationLog(dsWorkStatus.Tables[0].Rows[i]["sno"].ToString().Trim(), "0", "0", "Reminder", dsWorkStatus.Tables[0].Rows[i]["task"].ToString().Trim(), dsWorkStatus.Tables[0].Rows[i]["sno"].ToString().Trim(), "", "", "reminder", GrpCode);

@@ -1,4 +1,3 @@
-using AuthInterface;
 using System;
 using System.Data;
 using System.Data.OleDb;
@@ -13,8 +12,6 @@ using System.ServiceModel.Description;
 using System.ServiceModel.Dispatcher;
 using System.Text;
 using System.Threading.Tasks;
-using DataLib;
-using Libdoneclus;
 using iTextSharp.text;
 using iTextSharp.text.pdf;
 using System.Data.SqlClient;
@@ -101,7 +98,7 @@ namespace TaskSvr
                 }
                 PdfWriter.GetInstance(document, new FileStream(filename, FileMode.Create));
                 document.Open();
-                Font headingFont = FontFactory.GetFont("Calibri", 14, Font.BOLD, BaseColor.BLACK);
+                Font headingFont = FontFactory.GetFont("Calibri", 14, Font.BOLD, BaseColor.Black);
                 Paragraph heading = new Paragraph("Notification Details on " + System.DateTime.Now.ToString("dd/MM/yyyy hh:mm tt"), headingFont);
                 heading.Alignment = Element.ALIGN_CENTER;
                 heading.SpacingAfter = 15;
@@ -114,8 +111,8 @@ namespace TaskSvr
                 80f, 80f, 80f, 80f };
                 tableHeader.SetWidths(widths);
 
-                Font SmallFontBOLD = FontFactory.GetFont("Calibri", 9, Font.BOLD, BaseColor.BLACK);
-                Font SmallFont = FontFactory.GetFont("Calibri", 9, Font.NORMAL, BaseColor.BLACK);
+                Font SmallFontBOLD = FontFactory.GetFont("Calibri", 9, Font.BOLD, BaseColor.Black);
+                Font SmallFont = FontFactory.GetFont("Calibri", 9, Font.NORMAL, BaseColor.Black);
                 BaseColor headerColor = new BaseColor(136, 231, 136);
 
                 tableHeader.AddCell(new PdfPCell(new Phrase("SNo", SmallFontBOLD)) { BackgroundColor = headerColor });
@@ -216,7 +213,7 @@ namespace TaskSvr
                         table.TotalWidth = 500f;
                         table.LockedWidth = true;
                         table.SetWidths(widths);
-                        Font HeaderFont = FontFactory.GetFont("Calibri", 9, Font.BOLD, BaseColor.BLACK);
+                        Font HeaderFont = FontFactory.GetFont("Calibri", 9, Font.BOLD, BaseColor.Black);
                         PdfPCell cell;
                         cell = new PdfPCell(new Phrase("TaskTitle", HeaderFont)) { HorizontalAlignment = 0, BackgroundColor = new BaseColor(Color.FromArgb(136, 231, 136)) };
                         table.AddCell(cell);
@@ -243,7 +240,7 @@ namespace TaskSvr
                             table.TotalWidth = 500f;
                             table.LockedWidth = true;
                             table.SetWidths(widths);
-                            Font HeaderFonts = FontFactory.GetFont("Calibri", 9, Font.BOLD, BaseColor.BLACK);
+                            Font HeaderFonts = FontFactory.GetFont("Calibri", 9, Font.BOLD, BaseColor.Black);
 
                             if (tkr == 0)
                             {

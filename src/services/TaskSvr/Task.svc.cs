@@ -13,11 +13,6 @@ namespace TaskSvr
 {
     public partial class Task : ITask
     {
-        private static string SqlText(string value)
-        {
-            return (value ?? "").Replace("\\", "\\\\").Replace("'", "''");
-        }
-
         private static string BuildTodayTaskHtmlFromDataTable(DateTime date, DataTable table)
         {
             string GetStr(DataRow ce, string col)

@@ -10,7 +10,7 @@ using System.Threading.Tasks;
 using Task1;
 using Task1.App_Codes;
 using TaskSvr.App_Codes;
-using TaskSvr.App_Codes.S3upload;
+using static TaskSvr.App_Codes.S3upload;
 
 namespace TaskSvr
 {

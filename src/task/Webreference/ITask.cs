@@ -11,8 +11,8 @@ namespace TaskSvr.TASKSVR {
         [System.ServiceModel.FaultContractAttribute(typeof(string), Action="http://tempuri.org/ITask/GetLoginStringFault", Name="string", Namespace="http://schemas.microsoft.com/2003/10/Serialization/")]
         byte[] GetLogin(string UID, string PWD, string ApkVersion, string f1, string GrpCode);
         
-        [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/ITask/GetLogin", ReplyAction="http://tempuri.org/ITask/GetLoginResponse")]
-        [System.ServiceModel.FaultContractAttribute(typeof(string), Action="http://tempuri.org/ITask/GetLoginStringFault", Name="string", Namespace="http://schemas.microsoft.com/2003/10/Serialization/")]
+        [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/ITask/GetLogin_Switch", ReplyAction="http://tempuri.org/ITask/GetLogin_SwitchResponse")]
+        [System.ServiceModel.FaultContractAttribute(typeof(string), Action="http://tempuri.org/ITask/GetLogin_SwitchStringFault", Name="string", Namespace="http://schemas.microsoft.com/2003/10/Serialization/")]
         byte[] GetLogin_Switch(string UID, string ApkVersion, string f1, string GrpCode);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/ITask/GetLogin", ReplyAction="http://tempuri.org/ITask/GetLoginResponse")]
@@ -457,6 +457,16 @@ namespace TaskSvr.TASKSVR {
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/ITask/TaskDetails_PDF", ReplyAction="http://tempuri.org/ITask/TaskDetails_PDFResponse")]
         System.Threading.Tasks.Task<string> TaskDetails_PDFAsync(string USno, string TaskNo, string TaskVersion, string GrpCode);
+    }
+
+    [System.Runtime.Serialization.DataContractAttribute(Name="CompositeType", Namespace="http://schemas.datacontract.org/2004/07/TaskSvr")]
+    public partial class CompositeType {
+        
+        [System.Runtime.Serialization.DataMemberAttribute()]
+        public bool BoolValue { get; set; }
+        
+        [System.Runtime.Serialization.DataMemberAttribute()]
+        public string StringValue { get; set; }
     }
 }
 

@@ -21,7 +21,6 @@ using System.Net.Http;
 using Newtonsoft.Json;
 using Google.Apis.Auth.OAuth2;
 using System.Threading.Tasks;
-using TaskSvr.AttendanceDS;
 using System.Net.Http.Headers;
 using Task1.App_Codes;
 namespace TaskSvr

@@ -282,7 +282,7 @@ namespace TaskSvr
 
 
                             string Apkver = Convert.ToString(DB_Access.ExecuteScalar("Select ApkVer from Users where sno=" + Ds1.Tables[0].Rows[i]["TUserSno"].ToString(), GrpCode));
-                            Notificationcall_kk(Ds1.Tables[0].Rows[i]["TUserSno"].ToString(), StrTitle, StrMessage, "", "", "", Tasksno, Apkver, Usersno, GrpCode);
+                            NotificationcallSendEmptyimage(Ds1.Tables[0].Rows[i]["TUserSno"].ToString(), StrTitle, StrMessage, "", "", "", Tasksno, Apkver, Usersno, GrpCode);
                         }
 
                     }
@@ -325,7 +325,7 @@ namespace TaskSvr
 
 
                         string Apkver = Convert.ToString(DB_Access.ExecuteScalar("Select ApkVer from Users where sno=" + Ds1.Tables[0].Rows[i]["TUserSno"].ToString(), GrpCode));
-                        MessageID1 = Notificationcall(Ds1.Tables[0].Rows[i]["TUserSno"].ToString(), Tasksno + " - " + Ds1.Tables[0].Rows[i]["MainTasksub"].ToString(),
+                        MessageID1 = NotificationcallSendEmptyimage(Ds1.Tables[0].Rows[i]["TUserSno"].ToString(), Tasksno + " - " + Ds1.Tables[0].Rows[i]["MainTasksub"].ToString(),
                                             StrMessage, "", ImageName, Attachment, Tasksno, Apkver, Usersno, GrpCode);
                         write_info_logfile_Update("Step4: MessageID1 " + MessageID1);
                         if (Ds1.Tables[0].Rows[i]["TUserSno"].ToString() != Ds1.Tables[0].Rows[i]["userSno"].ToString())
@@ -369,7 +369,7 @@ namespace TaskSvr
 
 
                             string Apkver1 = Convert.ToString(DB_Access.ExecuteScalar("Select ApkVer from Users where sno=" + Ds1.Tables[0].Rows[i]["userSno"].ToString(), GrpCode));
-                            MessageID = Notificationcall(Ds1.Tables[0].Rows[i]["userSno"].ToString(), Tasksno + " - " + Ds1.Tables[0].Rows[i]["MainTasksub"].ToString(),
+                            MessageID = NotificationcallSendEmptyimage(Ds1.Tables[0].Rows[i]["userSno"].ToString(), Tasksno + " - " + Ds1.Tables[0].Rows[i]["MainTasksub"].ToString(),
                                           StrMessage, "", ImageName, Attachment, Tasksno, Apkver1, Ds1.Tables[0].Rows[i]["TUserSno"].ToString(), GrpCode);
                             write_info_logfile_Update("Step5: MessageID " + MessageID);
                         }

@@ -3,6 +3,7 @@
 set -euo pipefail
 cd "$(dirname "$0")/.."
 bash tools/prepare.sh
+bash tools/db.sh 0001
 mkdir -p run
 cd run
 LANG=en_GB.UTF-8 exec xvfb-run -a mono ../src/bin/Debug/net48/TaskSvr.exe

@@ -243,7 +243,7 @@ namespace TaskSvr
                     try
                     {
 
-                        DB_Access.ExecuteNonQuery("delete from Gtask_" + GrpCode + "_doc.task_image where TaskNo='" + SqlEsc(TaskNo) + "';", "Gtask_" + GrpCode + "_doc");
+                        DB_Access.ExecuteNonQuery("delete from Gtask_" + GrpCode + "_doc.task_image where TaskNo='" + SqlEsc(TaskNo) + "';", GrpCode + "_doc");
                         using (MySqlCommand cmd = new MySqlCommand("INSERT INTO Gtask_" + GrpCode + "_doc.task_image(DtStamp,UserSno,TaskNo,Task_Img) VALUES (Now(),@usersno,@TaskNo,@Img);"))
                     {
                         cmd.Connection = mycon;

@@ -459,7 +459,7 @@ namespace TaskSvr
             try
             {
                 string strImages = "Notify_" + DateTime.Now.ToString("HHmmssffffff") + ".Pdf";
-                string drivepath = @"D:\Images\" + DateTime.Now.ToString("dd-MM-yyyy") + "\\" + USno.ToString() + "\\" + strImages;
+                string drivepath = Path.Combine(@"D:\Images\" + DateTime.Now.ToString("dd-MM-yyyy") + "\\" + USno.ToString(), strImages);
                 Create_Pdf_Msg(USno, strImages,GrpCode);
 
                 if (System.IO.File.Exists(drivepath))
@@ -506,7 +506,7 @@ namespace TaskSvr
                         Directory.CreateDirectory(drivepath);
                     }
 
-                    drivepath = drivepath + "\\" + strImages;
+                    drivepath = Path.Combine(drivepath, strImages);
 
                     serverIP = ConfigurationManager.AppSettings["Imgip"];
                     string ImgUrl = "http://" + serverIP + "/Whatsappimage/" + strSubFolderName + "/" + strImages;
@@ -554,7 +554,7 @@ namespace TaskSvr
                         Directory.CreateDirectory(drivepath);
                     }
 
-                    drivepath = drivepath + "\\" + strImages;
+                    drivepath = Path.Combine(drivepath, strImages);
 
                     Create_Pdf_MsgNew(ds.Tables[0], drivepath, GrpCode);
 

@@ -315,8 +315,8 @@ namespace TaskSvr
 
                             Action<string> AddMobile = delegate (string mob)
                             {
-
-
+                                foreach (string no in mob.Split(','))
+                                    if (no.Trim() != "") mobileNos.Add(no.Trim());
                             };
                             AddMobile(mobile1);
                             AddMobile(mobile2);
@@ -383,8 +383,8 @@ namespace TaskSvr
 
                             Action<string> AddMobile = delegate (string mob)
                             {
-
-
+                                foreach (string no in mob.Split(','))
+                                    if (no.Trim() != "") mobileNos.Add(no.Trim());
                             };
                             AddMobile(mobile1);
                             AddMobile(mobile2);

@@ -158,7 +158,7 @@ namespace TaskSvr
         {
             MySqlCommand cmd = new MySqlCommand();
             MySqlTransaction tran;
-            using (MySqlConnection conn = new MySqlConnection(GetCon("Gtask_" + Grpcode)))
+            using (MySqlConnection conn = new MySqlConnection(DB_Access.GetCon("Gtask_" + Grpcode)))
             {
                 conn.Open();
                 tran = conn.BeginTransaction();
@@ -205,7 +205,7 @@ namespace TaskSvr
             DataSet oDs = new DataSet();
             MySqlDataAdapter da = new MySqlDataAdapter();
             MySqlTransaction tran;
-            using (MySqlConnection conn = new MySqlConnection(GetCon("Gtask_" + Grpcode)))
+            using (MySqlConnection conn = new MySqlConnection(DB_Access.GetCon("Gtask_" + Grpcode)))
             {
                 conn.Open();
                 tran = conn.BeginTransaction();
@@ -247,7 +247,7 @@ namespace TaskSvr
             DataSet oDs = new DataSet();
             MySqlDataAdapter da = new MySqlDataAdapter();
             MySqlTransaction tran;
-            using (MySqlConnection conn = new MySqlConnection(GetCon("Gtask_" + Grpcode)))
+            using (MySqlConnection conn = new MySqlConnection(DB_Access.GetCon("Gtask_" + Grpcode)))
             {
                 conn.Open();
                 tran = conn.BeginTransaction();
@@ -290,7 +290,7 @@ namespace TaskSvr
             MySqlCommand cmd = new MySqlCommand();
             string result = "";
             MySqlTransaction tran;
-            using (MySqlConnection conn = new MySqlConnection(GetCon("Gtask_" + Grpcode)))
+            using (MySqlConnection conn = new MySqlConnection(DB_Access.GetCon("Gtask_" + Grpcode)))
             {
                 conn.Open();
                 tran = conn.BeginTransaction();

@@ -50,12 +50,12 @@ namespace BackEnd.Tests
         public static long WhatsappRows(string like) =>
             Convert.ToInt64(Scalar("SELECT COUNT(*) FROM Whatsapp.ws_" + DateTime.Now.ToString("ddMMyy") + " WHERE MSG LIKE '" + like + "' OR V1 LIKE '" + like + "'"));
 
-        // A new task from user 1 to the given users (#-separated), through InsertTaskNew_V; answers its TaskNo.
-        public static string NewTask(string users = "2", string targets = null, string sub = "Sub", string reminder = "")
+        // A new task from user `from` to the given users (#-separated), through InsertTaskNew_V; answers its TaskNo.
+        public static string NewTask(string users = "2", string targets = null, string sub = "Sub", string reminder = "", string from = "1")
         {
             targets = targets ?? string.Join("#", Array.ConvertAll(users.Split('#'), u => Today));
             string remarks = string.Join("#", Array.ConvertAll(users.Split('#'), u => "do it"));
-            return First(Svc.InsertTaskNew_V("1", Today, Today, sub, "Task body", reminder, "", users, targets, remarks, "dev", null, "0", "27", Grp));
+            return First(Svc.InsertTaskNew_V(from, Today, Today, sub, "Task body", reminder, "", users, targets, remarks, "dev", null, "0", "27", Grp));
         }
     }
 }

@@ -232,7 +232,7 @@ namespace TaskSvr
                     from = new MailAddress("noreply@mailer.example", " STAFF LEAVE  DETAILS  ");
                 if (Username == "Auto")
                     msg.Subject = "REMINDER : STAFF LEAVE & PERMISSION DETAILS ";
-                smc.Host = "smtp.gmail.com";
+                smc.Host = System.Configuration.ConfigurationManager.AppSettings["SmtpHost"];
                 smc.Port = 587;
 
                 msg.From = from;
@@ -344,6 +344,7 @@ namespace TaskSvr
                 imgacll(htmlText,GrpCode);
             }));
 
+            staThread.IsBackground = true;
             staThread.SetApartmentState(ApartmentState.STA);
             staThread.Start();
         }

@@ -17,4 +17,3 @@ mariadb -uroot < src/Database/main.sql
 for grp in "${@:-0001}"; do
   sed "s/GRP/$grp/g" src/Database/group.sql | mariadb -uroot
 done
-bash stubs/whatsapp.sh

@@ -3,7 +3,7 @@
 set -euo pipefail
 cd "$(dirname "$0")/.."
 need=()
-for p in mono-complete libgdiplus xvfb mariadb-server; do
+for p in mono-complete libgdiplus xvfb mariadb-server python3-aiosmtpd python3-cryptography openssl ca-certificates; do
   dpkg -s "$p" >/dev/null 2>&1 || need+=("$p")
 done
 if ((${#need[@]})); then

@@ -240,7 +240,7 @@ namespace TaskSvr
                 wb.SaveAs(Filenamesn);
                 wb.Dispose();
                 string status = string.Empty;
-                status = GenerateAutoMail(mailID, Subject, filePath, GrpCode);
+                status = GenerateAutoMail(mailID, Subject, Filenamesn, GrpCode);
                 if (status != "Sucess")
                 {
                     write_info_logfile(status.ToString());

@@ -66,10 +66,11 @@ namespace TaskSvr
                 "<div>Status: " + WebUtility.HtmlEncode(Status) + " - Dt: " + WebUtility.HtmlEncode(Date) + "</div>" +
                 "<div>Remark: " + WebUtility.HtmlEncode(Remark) + "</div></div></body></html>";
 
-            var staThread = new Thread(imgacll_Notify);
+            // Mono's WebBrowser has no HTML engine (its Document stays null): the image is not made there, and that must not end the process.
+            var staThread = new Thread(() => { try { imgacll_Notify(htmlText); } catch (NullReferenceException) { } });
             staThread.IsBackground = true;
             staThread.SetApartmentState(ApartmentState.STA);
-            staThread.Start(htmlText);
+            staThread.Start();
         }
         #endregion
 

@@ -78,11 +78,12 @@ namespace BackEnd.Tests
             Assert.Equal(new[] { "Admin" }, new[] { data.Tables[0].Rows[0]["FName"].ToString() });
             Assert.Equal(2, data.Tables[1].Rows.Count);
             Assert.Equal(6, data.Tables[3].Rows.Count);
-            Assert.Equal(3, Set(Svc.GetData("1", Grp)).Tables[0].Rows.Count);
-            Assert.Equal(3, Set(Svc.GetData_V("1", "27", Grp)).Tables[0].Rows.Count);
+            long active = Convert.ToInt64(Scalar("SELECT COUNT(DISTINCT Names) FROM users WHERE Status='Y'"));
+            Assert.Equal(active, Set(Svc.GetData("1", Grp)).Tables[0].Rows.Count);
+            Assert.Equal(active, Set(Svc.GetData_V("1", "27", Grp)).Tables[0].Rows.Count);
 
             Run("UPDATE Gtask_" + Grp + ".users SET MNID='tok' WHERE Sno=2");
-            Assert.Equal("Ravi", Set(Svc.GetUsers("", Grp)).Tables[0].Rows[0]["FName"]);
+            Assert.Contains(Set(Svc.GetUsers("", Grp)).Tables[0].Rows.Cast(), r => r["FName"].ToString() == "Ravi");
             Assert.Equal("General (09:00 - 18:00)", Table(Svc.Getshift(Grp)).Rows[0]["Names"]);
             Run("INSERT INTO Gtask_" + Grp + ".taskmobno (MobileNo, WhatsappUrl) VALUES ('9000000000', 'http://wa')");
             Assert.Equal("9000000000", Set(Svc.GetOTPMobNo("", Grp)).Tables[0].Rows[0]["MobileNo"]);

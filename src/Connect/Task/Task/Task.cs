@@ -440,7 +440,7 @@ namespace TaskSvr
                 
                 MailMessage msg = new MailMessage();
                 MailAddress fromAddress = new MailAddress("taskalerts@mail.example", " Task Details ");
-                mailclient.Host = "smtp.gmail.com";
+                mailclient.Host = System.Configuration.ConfigurationManager.AppSettings["SmtpHost"];
                 mailclient.Port = 587;
                 msg.From = fromAddress;
                 msg.To.Add(mailid);

@@ -47,8 +47,9 @@ class Handler(BaseHTTPRequestHandler):
             body = decode_chunks(body)
         path = self.target()
         os.makedirs(os.path.dirname(path), exist_ok=True)
-        with open(path, "wb") as f:
+        with open(path + ".part", "wb") as f:
             f.write(body)
+        os.replace(path + ".part", path)
         self.answer(200, headers=[("ETag", '"%s"' % hashlib.md5(body).hexdigest())])
 
     def do_GET(self):

@@ -69,6 +69,7 @@ namespace BackEnd.Tests
             Assert.Equal(DateTime.Today.AddDays(7), ((DateTime)Scalar("SELECT ReminderDate FROM task_master WHERE TaskNo=" + weekly)).Date);
             Assert.Equal(DateTime.Today.AddDays(1), ((DateTime)Scalar("SELECT ReminderDate FROM task_master WHERE TaskNo=" + daily)).Date);
 
+            Run("UPDATE Gtask_" + Grp + ".users SET MNID='' WHERE Sno IN (22,11,19,16,21,10,6,3,18)");
             string[] watched = { Token(12), Token(13) };
             Assert.Equal("1", First(Svc.TaskNotification("", Grp)));
             JObject check = watched.SelectMany(Pushes).Single();
@@ -145,16 +146,17 @@ namespace BackEnd.Tests
         [Fact]
         public void TaskImagesGoToS3AndComeBack()
         {
-            byte[] image = Enumerable.Range(0, 70000).Select(i => (byte)(i * 7)).ToArray();
+            byte[] image = Enumerable.Range(0, 70000).Select(i => (byte)(i * 7)).Concat(Guid.NewGuid().ToByteArray()).ToArray();
             string task = NewTask("2");
             Assert.Equal("1", First(Svc.ITaskimageNew_V("1", image, task, "27", Grp)));
-            Assert.Equal(image, WaitFor(() => Svc.ViewTaskImageNew_V(task, "27", Grp), b => b != null));
+            Assert.Equal(image, WaitFor(() => Svc.ViewTaskImageNew_V(task, "27", Grp), b => b != null && b.SequenceEqual(image)));
             Assert.True(File.Exists(Path.Combine(StubData, "s3", "test-bucket", "GTask", "Gtask_" + Grp, task, DateTime.Now.ToString("ddMMyyyy"), task)));
 
-            string details = First(Svc.InsertTaskDetails("1", Today, Today, Today, "S", "T", "2", "r", new byte[] { 1, 2, 3 }, "27", Grp));
-            Assert.Equal(new byte[] { 1, 2, 3 }, WaitFor(() => Svc.ViewTaskImageNew_V(details, "27", Grp), b => b != null));
-            string withImage = NewTask("3", image: new byte[] { 4, 5 });
-            Assert.Equal(new byte[] { 4, 5 }, WaitFor(() => Svc.ViewTaskImageNew_V(withImage, "27", Grp), b => b != null));
+            byte[] small = Guid.NewGuid().ToByteArray(), other = Guid.NewGuid().ToByteArray();
+            string details = First(Svc.InsertTaskDetails("1", Today, Today, Today, "S", "T", "2", "r", small, "27", Grp));
+            Assert.Equal(small, WaitFor(() => Svc.ViewTaskImageNew_V(details, "27", Grp), b => b != null && b.SequenceEqual(small)));
+            string withImage = NewTask("3", image: other);
+            Assert.Equal(other, WaitFor(() => Svc.ViewTaskImageNew_V(withImage, "27", Grp), b => b != null && b.SequenceEqual(other)));
         }
 
         static string[] Mails(string containing) =>

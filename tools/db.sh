@@ -2,9 +2,10 @@
 # Sets MariaDB up and starts it, then creates the shared database and the databases of each group code given (default 0001).
 set -euo pipefail
 cd "$(dirname "$0")/.."
-# table names in mixed case; no strict mode, as the queries compare dates with numbers inside CREATE TABLE ... SELECT
+# table names in mixed case; no strict mode, as the queries compare dates with numbers inside CREATE TABLE ... SELECT;
+# events on for the WhatsApp stand-in's day tables
 conf=/etc/mysql/mariadb.conf.d/90-backend.cnf
-want=$'[mysqld]\nlower_case_table_names=1\nsql_mode=NO_ENGINE_SUBSTITUTION'
+want=$'[mysqld]\nlower_case_table_names=1\nsql_mode=NO_ENGINE_SUBSTITUTION\nevent_scheduler=ON'
 if [ "$(cat "$conf" 2>/dev/null)" != "$want" ]; then
   echo "$want" > "$conf"
   service mariadb stop >/dev/null 2>&1 || true

@@ -599,7 +599,7 @@ namespace TaskSvr
                                 if (Nids[j].ToString().Length > 5)
                                 {
                                     status = PushNotificationios(Nids[j], Tittle, Messages + " " + AssinedBy, ImgUrl, strios, PDFUrl, Strtaskno, Strtaskversion).Result;
-                                    NotificationLog(UserSno, Strtaskno, "", Tittle, Messages, TUserSno, Strtaskno, ImgUrl, status, GrpCode);
+                                    NotificationLog(mystring[i], Strtaskno, "", Tittle, Messages, TUserSno, Strtaskno, ImgUrl, status, GrpCode);
 
                                 }
                             }

@@ -472,6 +472,7 @@ namespace TaskSvr
                         if (Ds1.Tables[0].Rows[k]["Mobile"].ToString().Length > 9)
                         {
                             string strtask = ""; string strDate = "";
+                            string strUser = "";
                             int dd = 0;
                             foreach (DataRow dr2 in dr)
                             {
@@ -482,13 +483,14 @@ namespace TaskSvr
 
                                 strtask = Convert.ToString(dr2["TaskNo"]);
                                 strDate = Convert.ToString(dr2["TargetDate"]);
+                                strUser = Convert.ToString(dr2["TUserSno"]);
                                 dd = dd + 1;
                             }
                             string Qry = "  select  d.TUserSno, (select names from users where sno= d.userSno) StrAssigned,m.Tasksub,m.Task, (select names from users where sno= d.TUserSno) StrAssignedto,DATE_FORMAT(d.TargetDate, '%d/%m/%y') TargetDate, " +
                                                "  CASE WHEN d.status = 'P' THEN IF(DATEDIFF(DATE_FORMAT(TargetDate, '%Y/%m/%d'), DATE_FORMAT(NOW(), '%Y/%m/%d')) < 0, 'TO',  " +
                                                " IF(IFNULL(TargetDate, 0) > 0, 'PE', 'NT')) WHEN d.status = 'O' THEN IF(DATEDIFF(DATE_FORMAT(TargetDate, '%Y/%m/%d'), DATE_FORMAT(NOW(), '%Y/%m/%d')) < 0, 'TO',   " +
                                                " IF(IFNULL(TargetDate, 0) > 0, 'PO', 'NT'))  ELSE d.status     END AS Status " +
-                                               "  from  task_details d  inner join task_master m on m.sno=d.MasterSno where m.TaskNo = " + strtask + " ";
+                                               "  from  task_details d  inner join task_master m on m.sno=d.MasterSno where m.TaskNo = " + strtask + " and d.TUserSno = " + strUser + " ";
                             DataSet Ds3 = new DataSet();
                             Ds3 = DB_Access.ExecuteDataSet(Qry, GrpCode);
                             if (Ds3.Tables[0].Rows.Count > 0)

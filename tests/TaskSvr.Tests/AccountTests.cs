@@ -44,6 +44,11 @@ namespace BackEnd.Tests
             Assert.Equal("token-c", Scalar("SELECT MNID FROM users WHERE Sno=3"));
             Assert.Equal("token-a", Scalar("SELECT MNID1 FROM users WHERE Sno=3"));
 
+            object fresh = Scalar("INSERT INTO users (Codes, Names) VALUES ('NEW', 'New'); SELECT LAST_INSERT_ID();");
+            foreach (string token in new[] { "token-old", "token-new", "token-new2" })
+                Svc.Update_MsgNotify_ID("NEW", Convert.ToInt32(fresh), token, Grp);
+            Assert.Equal("token-new", Scalar("SELECT MNID1 FROM users WHERE Sno=" + fresh));
+
             Assert.Equal("1", First(Svc.ResetMNID("3", Grp)));
             Assert.Equal("", Scalar("SELECT CONCAT(MNID, MNID1, MobDeviceId, MobDeviceId1) FROM users WHERE Sno=3"));
         }

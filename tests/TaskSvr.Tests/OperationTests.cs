@@ -66,9 +66,11 @@ namespace BackEnd.Tests
         public void ImagesKeptInTheDocDatabase()
         {
             byte[] image = { 1, 2, 3, 4, 5 };
-            Svc.InsertTaskimage("1", image, "77", Grp);
-            Svc.InsertTaskimage("1", new byte[] { 9 }, "77", Grp);
-            Assert.Equal(new byte[] { 9 }, (byte[])DB_AccessScalar("SELECT GROUP_CONCAT(Task_Img) FROM task_image WHERE TaskNo=77"));
+            string task = NewTask();
+            Svc.InsertTaskimage("1", image, task, Grp);
+            Svc.InsertTaskimage("1", new byte[] { 9 }, task, Grp);
+            Assert.Equal(new byte[] { 9 }, (byte[])DB_AccessScalar("SELECT GROUP_CONCAT(Task_Img) FROM task_images WHERE TaskNo=" + task));
+            Assert.Equal(new byte[] { 9 }, (byte[])Table(Svc.ViewTaskNew_V(int.Parse(task), "27", Grp)).Rows[0]["Task_Img"]);
 
             Assert.Equal(new byte[0], Svc.ViewUserProfile("2", Grp));
             Assert.Equal("1", First(Svc.InsertUserProfile("2", image, "", Grp)));
@@ -122,9 +124,11 @@ namespace BackEnd.Tests
         [Fact]
         public void Reports()
         {
-            Run("DELETE FROM Gtask_" + Grp + ".taskassign; INSERT INTO Gtask_" + Grp + ".taskassign (TaskNo, TUserSno, Type, TargetDate, Status, Task, PospandCnt) VALUES (5, 2, 1, '" + Today + "', 'C', 'report me', 0)");
+            Run("DELETE FROM Gtask_" + Grp + ".taskassign; INSERT INTO Gtask_" + Grp + ".taskassign (TaskNo, TUserSno, Type, TargetDate, Status, Task, PospandCnt) VALUES (5, 2, 1, '" + Today + "', 'C', 'report me', 0), (6, 2, 1, '2020-01-15', 'C', 'old one', 0)");
             using (var book = new XLWorkbook(new MemoryStream(Cr.BY_Decompress(Svc.Report(Today, Today, Grp)))))
-                Assert.Equal("report me", book.Worksheets.First().Cell(2, 8).GetString());
+                Assert.Equal(new[] { "report me", "" }, new[] { book.Worksheets.First().Cell(2, 8).GetString(), book.Worksheets.First().Cell(3, 8).GetString() });
+            using (var book = new XLWorkbook(new MemoryStream(Cr.BY_Decompress(Svc.Report("2020-01-01", "2020-01-31", Grp)))))
+                Assert.Equal(new[] { "old one", "" }, new[] { book.Worksheets.First().Cell(2, 8).GetString(), book.Worksheets.First().Cell(3, 8).GetString() });
 
             string task = NewTask("2#3", sub: "Pdf");
             string url = Svc.TaskDetails_PDF("1", task, "27", Grp);

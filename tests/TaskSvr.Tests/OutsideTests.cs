@@ -55,6 +55,11 @@ namespace BackEnd.Tests
             Run("UPDATE Gtask_" + Grp + ".users SET MNID='', MNID1='' WHERE Sno=3");
             Assert.Equal("1", First(Svc.TaskSendNotification("3", "Nobody", "home", "", "", "", "1", null, Grp)));
             Assert.Equal("", Scalar("SELECT MessageID FROM task_notificationlog WHERE TaskSub='Nobody'"));
+
+            Token(1);
+            Assert.Equal("1", First(Svc.TaskSendNotification("1,2", "Both", "of you", "", "", "", "1", null, Grp)));
+            foreach (string user in new[] { "1", "2" })
+                Assert.Contains(Query("CALL GetNotificationList('" + user + "')").Rows.Cast<DataRow>(), r => ((string)r["TaskMsg"]).StartsWith("Both"));
         }
 
         [Fact]
@@ -80,9 +85,9 @@ namespace BackEnd.Tests
         [Fact]
         public void CurrentTaskReminders()
         {
-            string late = Token(11);
-            string task = NewTask("11", sub: "Late one");
-            Run("UPDATE Gtask_" + Grp + ".task_details d JOIN Gtask_" + Grp + ".task_master m ON m.Sno=d.MasterSno SET d.TargetDate=CURDATE() - INTERVAL 1 DAY WHERE m.TaskNo=" + task);
+            string late = Token(11), onTime = Token(3);
+            string task = NewTask("3#11", sub: "Late one");
+            Run("UPDATE Gtask_" + Grp + ".task_details d JOIN Gtask_" + Grp + ".task_master m ON m.Sno=d.MasterSno SET d.TargetDate=CURDATE() - INTERVAL 1 DAY WHERE d.TUserSno=11 AND m.TaskNo=" + task);
             Svc.CurrentTaskReminder("", "", "", Grp);
             JObject push = WaitFor(() => Pushes(late), p => p.Any(m => (string)m["message"]["notification"]["title"] == "Late one")).Last();
             Assert.Equal(task, (string)push["message"]["data"]["TaskNo"]);
@@ -90,6 +95,7 @@ namespace BackEnd.Tests
             string pdf = (string)push["message"]["data"]["PDFUrl"];
             Assert.True(File.Exists(Path.Combine(@"D:\Images\BioMatric\" + Day, pdf.Substring(pdf.LastIndexOf('/') + 1))));
             Assert.Contains("Status: TO", (string)push["message"]["notification"]["body"]);
+            Assert.DoesNotContain(Pushes(onTime), m => (string)m["message"]["notification"]["title"] == "Late one");
 
             string today = Token(14);
             string current = NewTask("14", sub: "Due today");

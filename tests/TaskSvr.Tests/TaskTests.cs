@@ -140,6 +140,9 @@ namespace BackEnd.Tests
             Assert.Equal(all, Nos(Svc.ViewTaskshortTabNew_Version1("", "", "", "", "", 21, "", "27", Grp)));
             Assert.Equal(new[] { tasks["CO"] }, Nos(Svc.ViewTaskshortTabNew_V("", "", "", "", "'C'", 21, "", "27", Grp)));
             Assert.Equal(new[] { tasks["PE"], tasks["TO"] }.OrderBy(x => x), Nos(Svc.ViewTaskshortTabNew_V("", "", "", "", "'P'", 21, "", "27", Grp)));
+            Assert.Equal(new[] { tasks["TO"] }, Nos(Svc.ViewTaskshortTabNew_V("", "", yesterday, yesterday, "", 21, "", "27", Grp)));
+            Assert.Equal(all, Nos(Svc.ViewTaskshortTabNew_V(Today, Today, "", "", "", 21, "", "27", Grp)));
+            Assert.Empty(Nos(Svc.ViewTaskshortTabNew_V(yesterday, yesterday, "", "", "", 21, "", "27", Grp)));
         }
     }
 }

@@ -36,13 +36,13 @@ namespace TaskSvr
 
                 if (Ass_FDate.Length > 0 && Ass_TDate.Length > 0)
                 {
-                    s = s + "and d.AssignDate between '" + EscapeSql(Ass_FDate) + " 00:00:00' and '" + EscapeSql(Ass_TDate) + " 23:59:59' ";
+                    sts = sts + "and m.AssignDate between '" + EscapeSql(Ass_FDate) + " 00:00:00' and '" + EscapeSql(Ass_TDate) + " 23:59:59' ";
                 }
 
 
                 if (Tar_FDate.Length > 0 && Tar_TDate.Length > 0)
                 {
-                    s = s + "and d.TargetDate between '" + EscapeSql(Tar_FDate) + " 00:00:00' and '" + EscapeSql(Tar_TDate) + " 23:59:59'";
+                    sts = sts + "and d.TargetDate between '" + EscapeSql(Tar_FDate) + " 00:00:00' and '" + EscapeSql(Tar_TDate) + " 23:59:59'";
                 }
 
                 if (UserSno > 0)

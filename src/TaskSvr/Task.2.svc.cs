@@ -414,8 +414,8 @@ namespace TaskSvr
                 }
                 FileName = newPath + "\\TaskReport" + Convert.ToDateTime(System.DateTime.Now).ToString("dd-MM-yyyy") + ".xlsx";
 
-                string sql_cond = " and (date_format(t.TargetDate, '%Y/%m/%d') between date_format('" + MySqlHelper.EscapeString(FrDate) + "', '%Y/%m/%d') " +
-                                  "  AND date_format('" + MySqlHelper.EscapeString(ToDate) + "', '%Y/%m/%d'))";
+                string sql_cond = " and (date_format(t.TargetDate, '%Y/%m/%d') between date_format('" + SqlEsc(FrDate) + "', '%Y/%m/%d') " +
+                                  "  AND date_format('" + SqlEsc(ToDate) + "', '%Y/%m/%d'))";
                 Dt = DB_Access.ExecuteDataTable(" Set @a = 0; select @a:= @a + 1 as Sno, t.Taskno Tno, t.Sno as Tsno,tc.codes as Type,u.names Users, t.PospandCnt as NoExt ,Date_Format(TargetDate, '%d/%m/%y') TargetDate, Task TaskName, CASE WHEN t.Status = 'P' THEN if(datediff(Date_Format(TargetDate,'%Y/%m/%d'),Date_Format(now(),'%Y/%m/%d')) < 0,'TimeOut',if(ifnull(TargetDate,0) >0,'Pending','Pending-NT')) WHEN t.Status = 'O' THEN 'Pos.Req' WHEN t.Status = 'C' THEN 'Completed' WHEN t.Status = 'H' THEN 'Hold' END AS Status,T.NODCnt  From taskassign t inner join users u on u.sno=t.TUsersno inner join Taskcategory tc on t.type=tc.Sno where 1=1  " + sql_cond + " ;", GrpCode);
 
                 ds.Merge(Dt);

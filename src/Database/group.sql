@@ -16,7 +16,8 @@ CREATE TABLE IF NOT EXISTS userdetails (Sno INT AUTO_INCREMENT PRIMARY KEY, Mast
 CREATE TABLE IF NOT EXISTS taskcategory (Sno INT AUTO_INCREMENT PRIMARY KEY, Codes VARCHAR(20), Names VARCHAR(100));
 CREATE TABLE IF NOT EXISTS task_master (
   Sno INT AUTO_INCREMENT PRIMARY KEY, TaskNo INT, UserSno INT, Dtstamp DATETIME, Laction CHAR(1), AssignDate DATETIME, TaskDate DATE,
-  TaskSub VARCHAR(500), Task TEXT, ReminderType VARCHAR(20), ReminderDate DATETIME, LUpdateUsersno INT, Sub_Usersno INT, Grptask VARCHAR(10));
+  TaskSub VARCHAR(500), Task TEXT, ReminderType VARCHAR(20), ReminderDate DATETIME, LUpdateUsersno INT, Sub_Usersno INT, Grptask VARCHAR(10),
+  UNIQUE KEY (TaskNo));
 CREATE TABLE IF NOT EXISTS task_details (
   Sno INT AUTO_INCREMENT PRIMARY KEY, UserSno INT, Dtstamp DATETIME, Laction CHAR(1), MasterSno INT, TUserSno INT, AssignDate DATETIME,
   TargetDate DATE, Remarks TEXT, Status CHAR(1), LUpdateUsersno INT);
@@ -49,6 +50,9 @@ CREATE TABLE IF NOT EXISTS taskmobno (Sno INT AUTO_INCREMENT PRIMARY KEY, Mobile
 CREATE TABLE IF NOT EXISTS otp_compelte_task (
   Sno INT AUTO_INCREMENT PRIMARY KEY, UserSno INT, Dtstamp DATETIME, Laction CHAR(1), TaskNo INT, FrmUserSno INT, TOUserSno INT,
   OTPSendMobileNo VARCHAR(20), OTP VARCHAR(10), Status CHAR(1));
+-- wrong codes counted against each OTP, also in a group's databases made before these columns
+ALTER TABLE users ADD COLUMN IF NOT EXISTS OTPTries INT DEFAULT 0;
+ALTER TABLE otp_compelte_task ADD COLUMN IF NOT EXISTS Tries INT DEFAULT 0;
 CREATE TABLE IF NOT EXISTS gms_noc (Sno INT AUTO_INCREMENT PRIMARY KEY, FrmName VARCHAR(50), ClmName VARCHAR(50), Value VARCHAR(300));
 CREATE TABLE IF NOT EXISTS taskpermission (
   Sno INT AUTO_INCREMENT PRIMARY KEY, UserSno INT, Dtstamp DATETIME, ADate DATETIME, Job VARCHAR(50), Type INT, JSTime DATETIME,

@@ -1,7 +1,10 @@
 using System;
 using System.Configuration;
+using System.Collections.ObjectModel;
 using System.ServiceModel;
+using System.ServiceModel.Channels;
 using System.ServiceModel.Description;
+using System.ServiceModel.Dispatcher;
 using System.Threading;
 using System.Xml;
 
@@ -19,9 +22,32 @@ namespace TaskSvr
         {
             ServiceHost host = new ServiceHost(typeof(Task), new Uri(address));
             host.AddServiceEndpoint(typeof(ITask), Binding(), "");
-            host.Description.Behaviors.Find<ServiceDebugBehavior>().IncludeExceptionDetailInFaults = true;
+            host.Description.Behaviors.Add(new FaultMessages());
             host.Open();
             return host;
+        }
+
+        // A fault carries the message of the operation's own FaultException, and no other detail of the server:
+        // any other exception answers with one plain text.
+        class FaultMessages : IErrorHandler, IServiceBehavior
+        {
+            public bool HandleError(Exception error) => false;
+
+            public void ProvideFault(Exception error, MessageVersion version, ref Message fault)
+            {
+                string text = error is FaultException ? error.Message : "The service could not complete the request.";
+                fault = Message.CreateMessage(version, MessageFault.CreateFault(new FaultCode("Server", "http://schemas.xmlsoap.org/soap/envelope/"), text), null);
+            }
+
+            public void ApplyDispatchBehavior(ServiceDescription description, ServiceHostBase host)
+            {
+                foreach (ChannelDispatcher dispatcher in host.ChannelDispatchers)
+                    dispatcher.ErrorHandlers.Add(this);
+            }
+
+            public void AddBindingParameters(ServiceDescription description, ServiceHostBase host, Collection<ServiceEndpoint> endpoints, BindingParameterCollection parameters) { }
+
+            public void Validate(ServiceDescription description, ServiceHostBase host) { }
         }
 
         static void Main()

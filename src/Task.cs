@@ -22,6 +22,11 @@ namespace TaskSvr
                 string strSql = " Select u.Sno,Codes,Names,PWD,UType,Status,Mobile,EMail,Date_Format(LastLogin,'%d/%m/%y %h:%i %p') LastLogin,s.sip,ifnull(u.notes,'') as notes,IFNULL(u.TaskUserType,0) TaskUserType,  IFNULL(ud.T_UserType,0) T_UserType , IFNULL(ud.T_MailSno,0) T_MailSno, IFNULL(ud.T_LeaveSno,0) T_LeaveSno,ifnull(ApkVer,'') ApkVer,ifnull(NewVersion,'') NewVersion,ifnull(VerLock,'') VerLock,ifnull(ExeDownloadIP,'') ExeDownloadIP,ifnull(Resetflg,0) Resetflg ,ifnull(AdPermission,0) AdPermission,ifnull(lockversion,0) lockversion    from users u  left join sip as s on s.sno = s.sno left join userdetails ud on u.sno=ud.mastersno  Where u.Codes='" + SqlText(UID) + "' ";
                 DataTable dtLogin = new DataTable();
                 dtLogin = DB_Access.ExecuteDataTable(strSql, GrpCode);
+                // the user is answered only with the password, typed or in its stored form
+                if (dtLogin.Rows.Count > 0 && PWD != dtLogin.Rows[0]["PWD"].ToString() && PWD != UnScramble(dtLogin.Rows[0]["PWD"].ToString()))
+                {
+                    dtLogin.Rows.Clear();
+                }
                 if (!string.IsNullOrEmpty(ApkVersion))
                 {
                     DB_Access.ExecuteNonQuery(" UPDATE Users SET ApkVer='" + SqlText(ApkVersion) + "' ,VerLock=0  WHERE Codes='" + SqlText(UID) + "' ", GrpCode);
@@ -398,7 +403,7 @@ namespace TaskSvr
                     rng.GetBytes(otpBytes);
                 }
                 int Otp = 1000 + (int)(BitConverter.ToUInt32(otpBytes, 0) % 8999);
-                if (DB_Access.ExecuteNonQuery("Update users Set otpdatetime=now(),OTP='" + Otp.ToString("0000") + "' where codes = '" + SqlText(UID) + "';  ", GrpCode) == 1)
+                if (DB_Access.ExecuteNonQuery("Update users Set otpdatetime=now(),OTP='" + Otp.ToString("0000") + "',OTPTries=0 where codes = '" + SqlText(UID) + "';  ", GrpCode) == 1)
                 {
                     dt = DB_Access.ExecuteDataTable("Select codes UID ,codes UID ,Names, Mobile MNO,'' Flag,'' ErrMsg from users where codes = '" + SqlText(UID) + "';", GrpCode);
                     if (dt.Rows.Count > 0)
@@ -438,7 +443,7 @@ namespace TaskSvr
             try
             {
                 DataTable dt = new DataTable();
-                dt = DB_Access.ExecuteDataTable("Select * from users where Codes = '" + SqlText(UID) + "' and OTP = '" + OTP.ToString() + "' and date_format(OTPDatetime,'%Y/%m/%d')=date_format(now(),'%Y/%m/%d');", GrpCode);
+                dt = DB_Access.ExecuteDataTable("Select * from users where Codes = '" + SqlText(UID) + "' and OTP = '" + OTP.ToString() + "' and OTPTries < 3 and date_format(OTPDatetime,'%Y/%m/%d')=date_format(now(),'%Y/%m/%d');", GrpCode);
                 if (dt.Rows.Count > 0)
                 {
                     string Pwd = dt.Rows[0]["PWD"].ToString();
@@ -446,6 +451,8 @@ namespace TaskSvr
                 }
                 else
                 {
+                    // three wrong codes and the code is spent
+                    DB_Access.ExecuteNonQuery("Update users Set OTPTries=OTPTries+1 where Codes = '" + SqlText(UID) + "';", GrpCode);
                     dt = DB_Access.ExecuteDataTable(" Select -1 Flag,'Enter Correct OTP.' ErrMsg;", GrpCode);
                 }
                 return Cr.DtCompress(dt);

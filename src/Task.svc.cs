@@ -7,6 +7,7 @@ using System.Net;
 using System.Net.Mail;
 using System.ServiceModel;
 using System.Text;
+using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using Task1.App_Codes;
@@ -198,7 +199,8 @@ namespace TaskSvr
                     if (SendMail(ids, dtprev, dtcur, dtadv, dtw, Username, "", opt_Type,GrpCode).Split('#')[0].Trim().ToString() == "Sucess")
                     {
 
-                        if (Task1.App_Codes.DB_Access.ExecuteNonQuery(@" Update taskpermission Set MailSendInfo = 1  ;",GrpCode) == -1)
+                        string sent = string.Join(",", dtprev.AsEnumerable().Concat(dtcur.AsEnumerable()).Concat(dtadv.AsEnumerable()).Concat(dtw.AsEnumerable()).Select(r => Convert.ToInt64(r["Sno"])).Concat(new long[] { 0 }));
+                        if (Task1.App_Codes.DB_Access.ExecuteNonQuery(@" Update taskpermission Set MailSendInfo = 1 Where Sno in (" + sent + ") ;",GrpCode) == -1)
                             dtSendMail.Rows.Add("-1");
                         else
                             dtSendMail.Rows.Add("1");
@@ -328,7 +330,7 @@ namespace TaskSvr
                 smc.DeliveryMethod = SmtpDeliveryMethod.Network;
                 smc.Credentials = new NetworkCredential(id, pass);
                 smc.Send(msg);
-                StartBrowser(imagebodydata,GrpCode);
+                StartBrowser(imagebodydata,GrpCode,Username);
                 return "Sucess#" + trnid;
             }
             catch (Exception ex)
@@ -337,11 +339,11 @@ namespace TaskSvr
             }
         }
 
-        public static void StartBrowser(string htmlText,string GrpCode)
+        public static void StartBrowser(string htmlText,string GrpCode,string Username)
         {
             var staThread = new Thread((ThreadStart)(() =>
             {
-                imgacll(htmlText,GrpCode);
+                imgacll(htmlText,GrpCode,Username);
             }));
 
             staThread.IsBackground = true;
@@ -349,7 +351,7 @@ namespace TaskSvr
             staThread.Start();
         }
 
-        private static void imgacll(string htmlText,string GrpCode)
+        private static void imgacll(string htmlText,string GrpCode,string Username)
         {
             var webBrowser = new WebBrowser
             {
@@ -358,13 +360,13 @@ namespace TaskSvr
                 AllowNavigation = true
             };
 
-            webBrowser.DocumentCompleted += (sender, e) => webBrowser_DocumentCompleted(sender, e, GrpCode);
+            webBrowser.DocumentCompleted += (sender, e) => webBrowser_DocumentCompleted(sender, e, GrpCode, Username);
             webBrowser.DocumentText = htmlText.ToString();
 
             Application.Run();
         }
 
-        public static void webBrowser_DocumentCompleted(object sender, WebBrowserDocumentCompletedEventArgs e, string GrpCode)
+        public static void webBrowser_DocumentCompleted(object sender, WebBrowserDocumentCompletedEventArgs e, string GrpCode, string Username)
         {
             WebBrowser webBrowser = sender as WebBrowser;
             if (webBrowser == null || webBrowser.Document == null)
@@ -405,7 +407,7 @@ namespace TaskSvr
 
                 string ws_tablename = "ws_" + System.DateTime.Now.ToString("ddMMyy");
                 string message = "Hi, Today (*" + System.DateTime.Now.ToString("dd-MM-yyyy") + "*) Leave and Permission details list";
-                if (User == "Auto")
+                if (Username == "Auto")
                     message = " *REMINDER :* Hi, Today (*" + System.DateTime.Now.ToString("dd-MM-yyyy") + "*) Leave and Permission details list";
 
                 string ip = System.Configuration.ConfigurationManager.AppSettings["Imgip"];

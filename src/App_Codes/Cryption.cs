@@ -87,7 +87,10 @@ namespace Task1.App_Codes
             return output.ToArray();
         }
 
-        private static readonly byte[] initVectorBytes = Encoding.ASCII.GetBytes("IV_PLACEHOLDER16");
+        // each encryption draws its own salt and IV, written before the cipher text
+        private const int saltsize = 16;
+        private const int ivsize = 16;
+        private const int iterations = 100000;
 
         private const int keysize = 256;
 
@@ -95,7 +98,13 @@ namespace Task1.App_Codes
         public string Encrypt(string plainText, string passPhrase)
         {
             byte[] plainTextBytes = Encoding.UTF8.GetBytes(plainText);
-            using (PasswordDeriveBytes password = new PasswordDeriveBytes(passPhrase, null))
+            byte[] saltBytes = new byte[saltsize], initVectorBytes = new byte[ivsize];
+            using (RandomNumberGenerator rng = RandomNumberGenerator.Create())
+            {
+                rng.GetBytes(saltBytes);
+                rng.GetBytes(initVectorBytes);
+            }
+            using (Rfc2898DeriveBytes password = new Rfc2898DeriveBytes(passPhrase, saltBytes, iterations))
             {
                 byte[] keyBytes = password.GetBytes(keysize / 8);
                 using (RijndaelManaged symmetricKey = new RijndaelManaged())
@@ -105,6 +114,8 @@ namespace Task1.App_Codes
                     {
                         using (MemoryStream memoryStream = new MemoryStream())
                         {
+                            memoryStream.Write(saltBytes, 0, saltsize);
+                            memoryStream.Write(initVectorBytes, 0, ivsize);
                             using (CryptoStream cryptoStream = new CryptoStream(memoryStream, encryptor, CryptoStreamMode.Write))
                             {
                                 cryptoStream.Write(plainTextBytes, 0, plainTextBytes.Length);
@@ -123,7 +134,8 @@ namespace Task1.App_Codes
             try
             {
                 byte[] cipherTextBytes = Convert.FromBase64String(cipherText);
-                using (PasswordDeriveBytes password = new PasswordDeriveBytes(passPhrase, null))
+                byte[] saltBytes = cipherTextBytes.Take(saltsize).ToArray(), initVectorBytes = cipherTextBytes.Skip(saltsize).Take(ivsize).ToArray();
+                using (Rfc2898DeriveBytes password = new Rfc2898DeriveBytes(passPhrase, saltBytes, iterations))
                 {
                     byte[] keyBytes = password.GetBytes(keysize / 8);
                     using (RijndaelManaged symmetricKey = new RijndaelManaged())
@@ -131,13 +143,13 @@ namespace Task1.App_Codes
                         symmetricKey.Mode = CipherMode.CBC;
                         using (ICryptoTransform decryptor = symmetricKey.CreateDecryptor(keyBytes, initVectorBytes))
                         {
-                            using (MemoryStream memoryStream = new MemoryStream(cipherTextBytes))
+                            using (MemoryStream memoryStream = new MemoryStream(cipherTextBytes, saltsize + ivsize, cipherTextBytes.Length - saltsize - ivsize))
                             {
                                 using (CryptoStream cryptoStream = new CryptoStream(memoryStream, decryptor, CryptoStreamMode.Read))
                                 {
-                                    byte[] plainTextBytes = new byte[cipherTextBytes.Length];
-                                    int decryptedByteCount = cryptoStream.Read(plainTextBytes, 0, plainTextBytes.Length);
-                                    return Encoding.UTF8.GetString(plainTextBytes, 0, decryptedByteCount);
+                                    MemoryStream plainTextBytes = new MemoryStream();
+                                    cryptoStream.CopyTo(plainTextBytes);
+                                    return Encoding.UTF8.GetString(plainTextBytes.ToArray());
                                 }
                             }
                         }
@@ -165,12 +177,14 @@ namespace Task1.App_Codes
             }
             var sb = new StringBuilder();
             var headers = dt.Columns.Cast<DataColumn>();
-            sb.AppendLine(string.Join(",", headers.Select(column => column.ColumnName)));
+            // a field with a comma, quote or line break goes in quotes, its quotes doubled
+            Func<string, string> csvField = f => f.IndexOfAny(new[] { ',', '"', '\r', '\n' }) < 0 ? f : "\"" + f.Replace("\"", "\"\"") + "\"";
+            sb.AppendLine(string.Join(",", headers.Select(column => csvField(column.ColumnName))));
             foreach (DataRow row in dt.Rows)
             {
                 var fields = row.ItemArray.Select(
                     field =>
-                       field.ToString());
+                       csvField(field.ToString()));
                 sb.AppendLine(string.Join(",", fields));
             }
             
@@ -222,7 +236,7 @@ namespace Task1.App_Codes
                 Strmsg = UOTP + " Login Password For Your Customer ID - " + CID + ".(DO NOT Disclose it to anyone) - FABRIKAM LABS";
             }
             Urlpost = Urlpost.Replace("@Strmsg@", Strmsg);
-            StreamReader reader = new StreamReader(WebRequest.Create(string.Format(Urlpost)).GetResponse().GetResponseStream());
+            using WebResponse response = WebRequest.Create(string.Format(Urlpost)).GetResponse();
             return true;
         }
 
@@ -245,7 +259,7 @@ namespace Task1.App_Codes
             url = "http://203.0.113.10/api/v3/sendsms/plain?user={0}&password={1}&sender={2}&SMSText={3}&GSM={4}&type=longsms";
             url = string.Format(url, "<SMS_USER>", "<SMS_PASSWORD>", "<SMS_SENDER>", " " + Strmsg + " ", "@number@");
 
-            StreamReader reader = new StreamReader(WebRequest.Create(string.Format(url).Replace("@number@", number.ToString())).GetResponse().GetResponseStream());
+            using WebResponse response = WebRequest.Create(string.Format(url).Replace("@number@", number.ToString())).GetResponse();
 
             return true;
 
@@ -257,8 +271,13 @@ namespace Task1.App_Codes
             string msg = Code + " Is OTP[One Time Password] For Your CID- " + CID + ".";
 
             string number = "91" + name;
-            string response = new StreamReader(WebRequest.Create(string.Format("http://gateway.web2sms.co.in/api/push?user=<SMS_USER>&pwd=<SMS_PASSWORD>&route=Transactional&sender=<SENDER_ID>&mobileno=" + number + "&text=" + msg).Replace("@number@", number.ToString())).GetResponse().GetResponseStream()).ReadToEnd().Substring(0, 1);
-            if (response == "S" || response == "1")
+            string response;
+            using (WebResponse webResponse = WebRequest.Create(string.Format("http://gateway.web2sms.co.in/api/push?user=<SMS_USER>&pwd=<SMS_PASSWORD>&route=Transactional&sender=<SENDER_ID>&mobileno=" + number + "&text=" + msg).Replace("@number@", number.ToString())).GetResponse())
+            using (StreamReader reader = new StreamReader(webResponse.GetResponseStream()))
+            {
+                response = reader.ReadToEnd();
+            }
+            if (response.StartsWith("S") || response.StartsWith("1"))
             {
                 return "OTP Successfully Send To This Number: " + name + " ...";
             }
@@ -277,7 +296,7 @@ namespace Task1.App_Codes
                 var url = "http://203.0.113.10/api/v3/sendsms/plain?user={0}&password={1}&sender={2}&SMSText={3}&GSM={4}&type=longsms";
                 url = String.Format(url, "<SMS_USER>", "<SMS_PASSWORD>", "<SMS_SENDER>", " " + msg + " ", "@number@");
 
-                string response = new StreamReader(WebRequest.Create(string.Format(url).Replace("@number@", number.ToString())).GetResponse().GetResponseStream()).ReadToEnd();
+                using WebResponse webResponse = WebRequest.Create(string.Format(url).Replace("@number@", number.ToString())).GetResponse();
                 return "Token Successfully Send To This Number: " + MobNO + " ...";
             }
             catch (Exception ex)

@@ -23,6 +23,16 @@ namespace TaskSvr
         {
             return value == null ? "" : MySqlHelper.EscapeString(value);
         }
+        // a name inside `...`, such as the group's database
+        private static string SqlName(string value)
+        {
+            return value == null ? "" : value.Replace("`", "``");
+        }
+        // a list of values such as 'P','C', each one quoted anew
+        private static string SqlInList(string list)
+        {
+            return string.Join(",", list.Split(',').Select(v => "'" + SqlEsc(v.Trim().Trim('\'')) + "'"));
+        }
         private static Bitmap CropInsideBlackBorder(Bitmap src)
         {
             // adjust threshold if needed (0..255); lower = darker counts as border
@@ -243,10 +253,11 @@ namespace TaskSvr
                     try
                     {
 
-                        DB_Access.ExecuteNonQuery("delete from Gtask_" + GrpCode + "_doc.task_images where TaskNo='" + SqlEsc(TaskNo) + "';", GrpCode + "_doc");
-                        using (MySqlCommand cmd = new MySqlCommand("INSERT INTO Gtask_" + GrpCode + "_doc.task_images(DtStamp,UserSno,TaskNo,Task_Img) VALUES (Now(),@usersno,@TaskNo,@Img);"))
+                        new MySqlCommand("delete from `Gtask_" + SqlName(GrpCode) + "_doc`.task_images where TaskNo='" + SqlEsc(TaskNo) + "';", mycon, mytrans1).ExecuteNonQuery();
+                        using (MySqlCommand cmd = new MySqlCommand("INSERT INTO `Gtask_" + SqlName(GrpCode) + "_doc`.task_images(DtStamp,UserSno,TaskNo,Task_Img) VALUES (Now(),@usersno,@TaskNo,@Img);"))
                     {
                         cmd.Connection = mycon;
+                        cmd.Transaction = mytrans1;
 
                         cmd.Parameters.AddWithValue("@usersno", usersno);
                         cmd.Parameters.AddWithValue("@TaskNo", TaskNo);
@@ -347,7 +358,7 @@ namespace TaskSvr
                 StrSql.Append(" LEFT JOIN users u2 ON u2.sno = d.LUpdateUsersno ");
                 StrSql.Append(" LEFT JOIN sub_users s ON s.sno = m.Sub_Usersno ");
                 StrSql.Append(" LEFT JOIN taskcategory tc ON tc.sno = u.TaskUserType ");
-                StrSql.Append(" LEFT JOIN Gtask_0001_doc.task_images gi ON gi.TaskNo = m.TaskNo ");
+                StrSql.Append(" LEFT JOIN `Gtask_" + SqlName(GrpCode) + "_doc`.task_images gi ON gi.TaskNo = m.TaskNo ");
                 StrSql.Append(" WHERE 1 = 1 AND d.TUserSno="+ UserSnoSql + " or d.UserSno=" + UserSnoSql + "   GROUP BY d.sno ORDER BY d.TargetDate ASC ");
                 StrSql.Append(" ) s    WHERE 1 = 1  GROUP BY s.TaskNo, s.sno ORDER BY TaskNo DESC ) a ");
                 StrSql.Append(" INNER JOIN (SELECT TaskNo, MAX(STR_TO_DATE(TargetDate, '%d/%m/%Y')) AS MaxTargetDate,Status ");

@@ -512,8 +512,10 @@ namespace TaskSvr
                     string ImgUrl = "http://" + serverIP + "/Whatsappimage/" + strSubFolderName + "/" + strImages;
 
 
-                    TaskPdf(ds, drivepath);
-
+                    if (!TaskPdf(ds, drivepath))
+                    {
+                        return "";
+                    }
                     return ImgUrl;
                 }
             return "";
@@ -528,7 +530,7 @@ namespace TaskSvr
         {
             try
             {
-                if (StrUsno.ToString().Trim() != "")
+                if (StrUsno.ToString().Trim() != "" && long.TryParse(StrUsno, out _))
                 {
                     string Query = "call GetNotificationList('" + MySqlHelper.EscapeString(StrUsno) + "') ";
 

@@ -35,8 +35,8 @@ namespace TaskSvr
 
                         string date = DateTime.Now.ToString("ddMMyyyy");
                         s3Key = "GTask/Gtask_" + GrpCode + "/" + TaskNo + "/" + date + "/" + TaskNo;
-                        DB_Access.ExecuteNonQuery("delete from Gtask_" + GrpCode + "_doc.task_images_path where TaskNo='" + SqlText(TaskNo) + "';", GrpCode + "_doc");
-                        int res = DB_Access.ExecuteNonQuery("INSERT INTO Gtask_" + GrpCode + "_doc.task_images_path(DtStamp,UserSno,TaskNo,Task_Path)" + "VALUES (Now(),'" + SqlText(usersno) + "','" + SqlText(TaskNo) + "','" + SqlText(s3Key) + "')", GrpCode + "_doc");
+                        new MySqlCommand("delete from `Gtask_" + SqlName(GrpCode) + "_doc`.task_images_path where TaskNo='" + SqlText(TaskNo) + "';", myConnection, myTrans).ExecuteNonQuery();
+                        int res = new MySqlCommand("INSERT INTO `Gtask_" + SqlName(GrpCode) + "_doc`.task_images_path(DtStamp,UserSno,TaskNo,Task_Path)" + "VALUES (Now(),'" + SqlText(usersno) + "','" + SqlText(TaskNo) + "','" + SqlText(s3Key) + "')", myConnection, myTrans).ExecuteNonQuery();
 
                         if (res == 1)
                         {
@@ -312,6 +312,10 @@ namespace TaskSvr
                     }
                 }
 
+                if (Dt.Rows.Count > 0)
+                {
+                    return Cr.DtCompress(Dt);
+                }
                 if (DB_Access.ExecuteNonQuery(Qry, GrpCode) == -1)
                 {
                     Dt.Rows.Add("-1");
@@ -415,8 +419,8 @@ namespace TaskSvr
 
                         string date = DateTime.Now.ToString("ddMMyyyy");
                         s3Key = "GTask/Gtask_" + GrpCode + "/" + TaskNo + "/" + date + "/" + TaskNo;
-                        DB_Access.ExecuteNonQuery("delete from Gtask_" + GrpCode + "_doc.task_images_path where TaskNo='" + SqlText(TaskNo) + "';", GrpCode + "_doc");
-                        int res = DB_Access.ExecuteNonQuery("INSERT INTO Gtask_" + GrpCode + "_doc.task_images_path(DtStamp,UserSno,TaskNo,Task_Path)" + "VALUES (Now(),'" + SqlText(usersno) + "','" + SqlText(TaskNo) + "','" + SqlText(s3Key) + "')", GrpCode + "_doc");
+                        new MySqlCommand("delete from `Gtask_" + SqlName(GrpCode) + "_doc`.task_images_path where TaskNo='" + SqlText(TaskNo) + "';", myConnection, myTrans).ExecuteNonQuery();
+                        int res = new MySqlCommand("INSERT INTO `Gtask_" + SqlName(GrpCode) + "_doc`.task_images_path(DtStamp,UserSno,TaskNo,Task_Path)" + "VALUES (Now(),'" + SqlText(usersno) + "','" + SqlText(TaskNo) + "','" + SqlText(s3Key) + "')", myConnection, myTrans).ExecuteNonQuery();
 
                         if (res == 1)
                         {
@@ -459,10 +463,10 @@ namespace TaskSvr
 
                 Ds1 = DB_Access.ExecuteDataSet(" SELECT   distinct ifnull( u.Mobile,0) Mobile " +
                     " FROM task_details d inner join task_master m on m.sno=d.MasterSno inner join users u on u.sno=d.TUserSno " +
-                    "  WHERE (d.Status = 'P' or  d.Status='O') AND d.TargetDate < CURDATE()  and d.TUserSno=11  order by u.Mobile,d.TargetDate; " +
+                    "  WHERE (d.Status = 'P' or  d.Status='O') AND d.TargetDate < CURDATE()  order by u.Mobile,d.TargetDate; " +
                     " SELECT   distinct u.Names, d.TUserSno TUserSno, m.TaskNo,m.Task, DATE_FORMAT(d.TargetDate, '%d/%m/%y') TargetDate, d.Remarks ,ifnull( u.Mobile,0) Mobile " +
                     "  FROM task_details d inner join task_master m on m.sno=d.MasterSno inner join users u on u.sno=d.TUserSno " +
-                    "WHERE (d.Status = 'P' or  d.Status='O')  AND d.TargetDate < CURDATE()  and d.TUserSno=11  order by u.Mobile,d.TargetDate ", GrpCode);
+                    "WHERE (d.Status = 'P' or  d.Status='O')  AND d.TargetDate < CURDATE()  order by u.Mobile,d.TargetDate ", GrpCode);
                 if (Ds1.Tables[0].Rows.Count > 0)
                 {
                     for (int k = 0; k <= Ds1.Tables[0].Rows.Count - 1; k++)
@@ -498,16 +502,16 @@ namespace TaskSvr
                                 string strTaskStatus = "";
                                 string Imagename = DateTime.Now.ToString("ddMMyyyyHHmmss");
 
-                                strTaskStatus = "Assign: " + Ds3.Tables[0].Rows[k]["StrAssigned"].ToString().Trim() + " --> " + Ds3.Tables[0].Rows[k]["StrAssignedto"].ToString() + "\n";
+                                strTaskStatus = "Assign: " + Ds3.Tables[0].Rows[0]["StrAssigned"].ToString().Trim() + " --> " + Ds3.Tables[0].Rows[0]["StrAssignedto"].ToString() + "\n";
                                 strTaskStatus += string.Format(
                                     "Status: {0} - Dt: {1:dd/MM/yy}\n",
-                                    Ds3.Tables[0].Rows[k]["Status"].ToString().Trim(),
-                                    Convert.ToDateTime(strDate)
+                                    Ds3.Tables[0].Rows[0]["Status"].ToString().Trim(),
+                                    strDate
                                 );
-                                strTaskStatus = strTaskStatus + "Remark : " + Ds3.Tables[0].Rows[k]["Tasksub"].ToString();
+                                strTaskStatus = strTaskStatus + "Remark : " + Ds3.Tables[0].Rows[0]["Tasksub"].ToString();
 
-                                CreatePushNotificationImage(Imagename, strtask + " - " + Ds3.Tables[0].Rows[k]["Tasksub"].ToString(), Ds3.Tables[0].Rows[k]["StrAssigned"].ToString().Trim(),
-                                            Ds3.Tables[0].Rows[k]["StrAssignedto"].ToString(), Ds3.Tables[0].Rows[k]["Status"].ToString().Trim(), Convert.ToDateTime(strDate).ToString("dd/MM/yy"), Ds3.Tables[0].Rows[k]["Tasksub"].ToString());
+                                CreatePushNotificationImage(Imagename, strtask + " - " + Ds3.Tables[0].Rows[0]["Tasksub"].ToString(), Ds3.Tables[0].Rows[0]["StrAssigned"].ToString().Trim(),
+                                            Ds3.Tables[0].Rows[0]["StrAssignedto"].ToString(), Ds3.Tables[0].Rows[0]["Status"].ToString().Trim(), strDate, Ds3.Tables[0].Rows[0]["Tasksub"].ToString());
                                 string strwhatsappAckImage = "http://" + serverIP + "/Whatsappimage/" + DateTime.Now.ToString("ddMMyy") + "/" + Imagename + "Task.png";
 
                                 #region PDF create by task wise
@@ -516,9 +520,9 @@ namespace TaskSvr
 
                                 #endregion
 
-                                string HttpResult = NotificationcallSendEmptyimage(Ds3.Tables[0].Rows[k]["TUserSno"].ToString(), Ds3.Tables[0].Rows[k]["Tasksub"].ToString(), strTaskStatus, "", strwhatsappAckImage, newstrpdfPath, strtask, "27", Ds3.Tables[0].Rows[k]["TUserSno"].ToString(), GrpCode);
-                                NotificationLog(Ds3.Tables[0].Rows[k]["TUserSno"].ToString(), strtask, "", Ds3.Tables[0].Rows[k]["Tasksub"].ToString(), Ds3.Tables[0].Rows[k]["Task"].ToString() + Ds3.Tables[0].Rows[k]["StrAssigned"].ToString().Trim(),
-                                        Ds3.Tables[0].Rows[k]["TUserSno"].ToString(), "", strwhatsappAckImage, HttpResult, GrpCode);
+                                string HttpResult = NotificationcallSendEmptyimage(Ds3.Tables[0].Rows[0]["TUserSno"].ToString(), Ds3.Tables[0].Rows[0]["Tasksub"].ToString(), strTaskStatus, "", strwhatsappAckImage, newstrpdfPath, strtask, "27", Ds3.Tables[0].Rows[0]["TUserSno"].ToString(), GrpCode);
+                                NotificationLog(Ds3.Tables[0].Rows[0]["TUserSno"].ToString(), strtask, "", Ds3.Tables[0].Rows[0]["Tasksub"].ToString(), Ds3.Tables[0].Rows[0]["Task"].ToString() + Ds3.Tables[0].Rows[0]["StrAssigned"].ToString().Trim(),
+                                        Ds3.Tables[0].Rows[0]["TUserSno"].ToString(), "", strwhatsappAckImage, HttpResult, GrpCode);
                             }
                         }
                     }

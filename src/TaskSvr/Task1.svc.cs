@@ -32,8 +32,8 @@ namespace TaskSvr
             {
                 StringBuilder sb = new StringBuilder();
 
-                sb.AppendLine("DROP  TABLE IF EXISTS T12;");
-                sb.AppendLine("CREATE  TABLE T12 AS SELECT x.TaskNo,LEFT( x.Users, 3) Users ,x.sts,DATE_FORMAT(x.TargetDate, '%d/%m')  TargetDate,x.TaskSub,x.TaskSubFul,x.TaskName,x.Status,x.TargetDateNew,x.USno,x.TaskDate,x.FromUSno,x.Users UsersName,x.FromUser,x.LastUpdatedUSno,x.LastUpdatedUser,DATE_FORMAT(x.LastUpdatedDate, '%d/%m/%Y') LastUpdatedDate,x.LastUpdatedDate LastUpdatedDateNew,x.SubUserSno,x.SubUser,x.TaskUserTypeSno,x.TaskUserType,x.Remarks LastUpdatedRemarks,x.LastUpdatedTime,x.LastUpdatedDateTime,(select group_concat( Td.TUserSno) from task_master t inner join task_details td on t.sno=td.MasterSno where  t.TaskNo=X.TaskNo ) UserSnoLst,x.Tsno");
+                sb.AppendLine("DROP TEMPORARY TABLE IF EXISTS T12;");
+                sb.AppendLine("CREATE TEMPORARY TABLE T12 AS SELECT x.TaskNo,LEFT( x.Users, 3) Users ,x.sts,DATE_FORMAT(x.TargetDate, '%d/%m')  TargetDate,x.TaskSub,x.TaskSubFul,x.TaskName,x.Status,x.TargetDateNew,x.USno,x.TaskDate,x.FromUSno,x.Users UsersName,x.FromUser,x.LastUpdatedUSno,x.LastUpdatedUser,DATE_FORMAT(x.LastUpdatedDate, '%d/%m/%Y') LastUpdatedDate,x.LastUpdatedDate LastUpdatedDateNew,x.SubUserSno,x.SubUser,x.TaskUserTypeSno,x.TaskUserType,x.Remarks LastUpdatedRemarks,x.LastUpdatedTime,x.LastUpdatedDateTime,(select group_concat( Td.TUserSno) from task_master t inner join task_details td on t.sno=td.MasterSno where  t.TaskNo=X.TaskNo ) UserSnoLst,x.Tsno");
                 sb.AppendLine("FROM ( SELECT m.TaskNo,m.Sno Tsno,u.SName Users,IF(DATE(d.TargetDate)=CURDATE() AND d.Status IN('P','O'),'PE',d.Status) sts,DATE(d.TargetDate) TargetDate,LEFT(m.TaskSub,40) TaskSub,m.TaskSub TaskSubFul,LEFT(m.Task,40) TaskName,");
                 sb.AppendLine("CASE WHEN d.Status='P' THEN IF(DATE(d.TargetDate)<CURDATE(),'TO',IF(d.TargetDate IS NOT NULL,'PE','NT')) WHEN d.Status='O' THEN IF(DATE(d.TargetDate)<CURDATE(),'TO',IF(d.TargetDate IS NOT NULL,'PR','NT')) WHEN d.Status='C' THEN 'CO' WHEN d.Status='H' THEN 'HO' WHEN d.Status='L' THEN 'LI' WHEN d.Status='N' THEN 'CA' WHEN d.Status='D' THEN 'DE' ELSE d.Status END Status,");
                 sb.AppendLine("d.TargetDate TargetDateNew,u.Sno USno,DATE_FORMAT(m.TaskDate,'%d/%m/%Y') TaskDate,u1.Sno FromUSno,u1.SName FromUser,u2.Sno LastUpdatedUSno,u2.SName LastUpdatedUser,DATE(d.Dtstamp) LastUpdatedDate,IFNULL(s.Sno,0) SubUserSno,IFNULL(s.Names,'') SubUser,");
@@ -44,13 +44,13 @@ namespace TaskSvr
                 sb.AppendLine("LEFT JOIN sub_users s ON s.Sno=m.Sub_Usersno LEFT JOIN taskcategory tc ON tc.Sno=u.TaskUserType");
 
                 sb.AppendLine("WHERE d.UserSno IN (" + UserSno.ToString() + ") OR d.TUserSno IN (" + UserSno.ToString() + ")");
-                sb.AppendLine(") x;");
+                sb.AppendLine(") x WHERE x.RowNo=1;");
                 sb.AppendLine("SELECT DISTINCT TaskNo,Users,UsersName,TaskSub,TaskSubFul,TaskName,'PE' Status,USno,TargetDate,LastUpdatedRemarks,Tsno,FromUSno,UserSnoLst,LEFT(FromUser, 3)  FromUser FROM T12 WHERE TargetDateNew = CURDATE() AND Status IN ('PE','PR')  group by TaskNo  union all ");
                 sb.AppendLine("SELECT DISTINCT TaskNo,Users,UsersName,TaskSub,TaskSubFul,TaskName,'TO' Status,USno,TargetDate,LastUpdatedRemarks,Tsno,FromUSno,UserSnoLst,LEFT(FromUser, 3) FromUser FROM T12 WHERE TargetDateNew < CURDATE() AND Status = 'TO'  group by TaskNo union all ");
                 sb.AppendLine("SELECT  DISTINCT TaskNo,Users,UsersName,TaskSub,TaskSubFul,TaskName,'PO' Status,USno,TargetDate,LastUpdatedRemarks,Tsno,FromUSno,UserSnoLst,LEFT(FromUser, 3) FromUser FROM T12 WHERE LastUpdatedDateNew = CURDATE() AND Status = 'PR'  group by TaskNo union all ");
                 sb.AppendLine("SELECT DISTINCT TaskNo,Users,UsersName,TaskSub,TaskSubFul,TaskName,'CO' Status,USno,TargetDate,LastUpdatedRemarks,Tsno,FromUSno,UserSnoLst,LEFT(FromUser, 3) FromUser FROM T12 WHERE LastUpdatedDateNew = CURDATE() AND Status = 'CO'  group by TaskNo union all ");
                 sb.AppendLine("SELECT DISTINCT TaskNo,Users,UsersName,TaskSub,TaskSubFul,TaskName,'LI' Status,USno,TargetDate,LastUpdatedRemarks,Tsno,FromUSno,UserSnoLst,LEFT(FromUser, 3) FromUser FROM T12 WHERE LastUpdatedDateNew = CURDATE() AND Status = 'LI'  group by TaskNo  union all ");
-                sb.AppendLine("SELECT DISTINCT TaskNo,Users,UsersName,TaskSub,TaskSubFul,TaskName,'HO' Status,USno,TargetDate,LastUpdatedRemarks,Tsno,FromUSno,UserSnoLst,LEFT(FromUser, 3) FromUser FROM T12 WHERE LastUpdatedDateNew = CURDATE() AND Status = 'HO'  group by TaskNo; DROP TABLE T12;");
+                sb.AppendLine("SELECT DISTINCT TaskNo,Users,UsersName,TaskSub,TaskSubFul,TaskName,'HO' Status,USno,TargetDate,LastUpdatedRemarks,Tsno,FromUSno,UserSnoLst,LEFT(FromUser, 3) FromUser FROM T12 WHERE LastUpdatedDateNew = CURDATE() AND Status = 'HO'  group by TaskNo; DROP TEMPORARY TABLE T12;");
 
                 write_info_logfileView("TodayallTaskToday - " + UserSno.ToString() + " - " + sb.ToString());
                 DataTable _dt = Task1.App_Codes.DB_Access.ExecuteDataTable(sb.ToString(), GrpCode);
@@ -108,7 +108,7 @@ namespace TaskSvr
                 sb.AppendLine("LEFT JOIN sub_users s ON s.Sno=m.Sub_Usersno LEFT JOIN taskcategory tc ON tc.Sno=u.TaskUserType");
 
                 sb.AppendLine("WHERE d.UserSno IN (" + UserSno.ToString() + ") OR d.TUserSno IN (" + UserSno.ToString() + ")");
-                sb.AppendLine(") x;");
+                sb.AppendLine(") x WHERE x.RowNo=1;");
 
                 if (Status == "PE")
                 {
@@ -164,7 +164,7 @@ namespace TaskSvr
                 sb.AppendLine("LEFT JOIN sub_users s ON s.Sno=m.Sub_Usersno LEFT JOIN taskcategory tc ON tc.Sno=u.TaskUserType");
 
                 sb.AppendLine("WHERE d.UserSno IN (" + UserSno.ToString() + ") OR d.TUserSno IN (" + UserSno.ToString() + ")");
-                sb.AppendLine(") x;");
+                sb.AppendLine(") x WHERE x.RowNo=1;");
 
                 if (Status == "PE")
                 {
@@ -198,6 +198,7 @@ namespace TaskSvr
                 }catch(Exception ex)
                 {
                     write_info_logfileView("ViewTaskToday - " + ex.Message.ToString());
+                    throw new FaultException(ex.Message.ToString());
                 }
 
                 write_info_logfileView("ViewTaskToday - " + dt.Rows.Count.ToString());

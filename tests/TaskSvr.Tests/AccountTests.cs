@@ -13,7 +13,9 @@ namespace BackEnd.Tests
             DataTable company = Table(Svc.GetGroupCode("9876500001", ""));
             Assert.Contains(company.Rows.Cast(), r => r["Code"].ToString() == Grp && r["Names"].ToString() == "Test Company");
 
-            DataTable login = Table(Svc.GetLogin("RAVI", "", "31", "", Grp));
+            Assert.Empty(Table(Svc.GetLogin("RAVI", "", "", "", Grp)).Rows);
+            Assert.Empty(Table(Svc.GetLogin("RAVI", "abc124", "", "", Grp)).Rows);
+            DataTable login = Table(Svc.GetLogin("RAVI", "abc123", "31", "", Grp));
             Assert.Single(login.Rows);
             Assert.Equal("klm;<=", login.Rows[0]["PWD"]);
             Assert.Equal("127.0.0.1", login.Rows[0]["sip"]);
@@ -74,6 +76,9 @@ namespace BackEnd.Tests
             DataTable right = Table(Svc.SendPWD("KUMAR", otp, Grp));
             Assert.Equal("abc123", right.Rows[0]["ErrMsg"]);
             Assert.Equal("Enter Correct OTP.", Table(Svc.SendPWD("KUMAR", otp + 1, Grp)).Rows[0]["ErrMsg"]);
+            Svc.SendPWD("KUMAR", otp + 1, Grp);
+            Svc.SendPWD("KUMAR", otp + 1, Grp);
+            Assert.Equal("Enter Correct OTP.", Table(Svc.SendPWD("KUMAR", otp, Grp)).Rows[0]["ErrMsg"]);
         }
 
         [Fact]
@@ -119,7 +124,8 @@ namespace BackEnd.Tests
             Assert.Equal("User Name Already Found In Task", First(Svc.CommonInsert_V("1", "", "sub_users", "D", other, "", "", "27", Grp)));
 
             Assert.Equal("1", First(Svc.CommonInsert_V("1", "Staff", "users", "I_S", "", "", "", "27", Grp)));
-            Assert.Equal("User Name Already Found", First(Svc.CommonInsert_V("1", "Staff", "users", "I_S", "", "", "", "27", Grp)));
+            DataTable taken = Table(Svc.CommonInsert_V("1", "Staff", "users", "I_S", "", "", "", "27", Grp));
+            Assert.Equal("User Name Already Found|1", taken.Rows[0][0] + "|" + taken.Rows.Count);
             string staff = Scalar("SELECT Sno FROM users WHERE Names='Staff'").ToString();
             Assert.Equal("User Name Already Found", First(Svc.CommonInsert_V("1", "Ravi", "users", "U_S", staff, "", "", "27", Grp)));
             Assert.Equal("1", First(Svc.CommonInsert_V("1", "Staff2", "users", "U_S", staff, "", "", "27", Grp)));

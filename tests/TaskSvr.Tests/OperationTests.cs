@@ -40,6 +40,10 @@ namespace BackEnd.Tests
             SetDetail(done, "C", Today);
             DataTable got = Table(Svc.GetMoveListout("40", "", "get", Yesterday, Today, Grp));
             Assert.Equal(new[] { done }, got.Rows.Cast<DataRow>().Select(r => r["TaskNo"].ToString()).ToArray());
+            string others = NewTask("2");
+            SetDetail(others, "C", Today);
+            Assert.Equal("1", First(Svc.GetMoveListout("40", others, "move", "", "", Grp)));
+            Assert.Equal("C", Scalar("SELECT d.Status FROM task_details d JOIN task_master m ON m.Sno=d.MasterSno WHERE m.TaskNo=" + others));
             Assert.Equal("1", First(Svc.GetMoveListout("40", done, "move", "", "", Grp)));
             Assert.Equal("L", Scalar("SELECT d.Status FROM task_details d JOIN task_master m ON m.Sno=d.MasterSno WHERE m.TaskNo=" + done));
             Assert.Equal("P", Scalar("SELECT d.Status FROM task_details d JOIN task_master m ON m.Sno=d.MasterSno WHERE m.TaskNo=" + open));
@@ -98,6 +102,15 @@ namespace BackEnd.Tests
             Assert.Equal("1", First(Svc.TaskComplete_Verify_OTP(task, "3", "3", "1", otp, Grp)));
             Assert.Equal("V", Scalar("SELECT Status FROM otp_compelte_task WHERE TaskNo=" + task));
             Assert.Equal("0", First(Svc.TaskComplete_Checkc_OTP_pending(task, "3", "3", "1", Grp)));
+
+            string next = NewTask("3");
+            Assert.Equal("1", First(Svc.TaskComplete_OTP_Send(next, "3", "3", "1", Grp)));
+            Assert.NotEqual(image, Scalar("SELECT imgpath FROM Whatsapp.ws_" + DateTime.Now.ToString("ddMMyy") + " WHERE V1 LIKE 'TASK-Complete#%' ORDER BY Sno DESC LIMIT 1").ToString());
+            string right = Scalar("SELECT OTP FROM otp_compelte_task WHERE TaskNo=" + next).ToString();
+            for (int i = 0; i < 3; i++)
+                Assert.Equal("0", First(Svc.TaskComplete_Verify_OTP(next, "3", "3", "1", right == "1000" ? "1001" : "1000", Grp)));
+            Assert.Equal("0", First(Svc.TaskComplete_Checkc_OTP_pending(next, "3", "3", "1", Grp)));
+            Assert.Equal("0", First(Svc.TaskComplete_Verify_OTP(next, "3", "3", "1", right, Grp)));
         }
 
         [Fact]
@@ -119,6 +132,11 @@ namespace BackEnd.Tests
             Assert.Equal("R", Scalar("SELECT CONCAT(DeliverySts, IF(DeliveryTime IS NULL OR ViewTime IS NULL, '?', '')) FROM task_notificationlog WHERE MessageID='msg-1'"));
             Assert.Equal(1, Svc.Update_NotificationMsgIDNew("RAVI", 2, "msg-2", "D", "25/11/26 14:30:05", Grp));
             Assert.Equal(new DateTime(2026, 11, 25, 14, 30, 5), Scalar("SELECT DeliveryTime FROM task_notificationlog WHERE MessageID='msg-2'"));
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-US");
+            try { Svc.Update_NotificationMsgIDNew("RAVI", 2, "msg-1", "D", "25/11/26 14:30:05", Grp); }
+            finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
+            Assert.Equal(new DateTime(2026, 11, 25, 14, 30, 5), Scalar("SELECT DeliveryTime FROM task_notificationlog WHERE MessageID='msg-1'"));
         }
 
         [Fact]
@@ -131,6 +149,13 @@ namespace BackEnd.Tests
                 Assert.Equal(new[] { "old one", "" }, new[] { book.Worksheets.First().Cell(2, 8).GetString(), book.Worksheets.First().Cell(3, 8).GetString() });
 
             string task = NewTask("2#3", sub: "Pdf");
+            var history = new DataSet();
+            history.Tables.Add(Query("CALL GetHistoryTaskDetails_new('" + task + "')"));
+            history.Tables[0].Columns["AssignTo"].ReadOnly = false;
+            history.Tables[0].Rows[0]["AssignTo"] = DBNull.Value;
+            Assert.True(Svc.TaskPdf(history, Path.Combine("pdf-test", "nobody.pdf")));
+            history.Tables[0].Rows.Clear();
+            Assert.False(Svc.TaskPdf(history, Path.Combine("pdf-test", "empty.pdf")));
             string url = Svc.TaskDetails_PDF("1", task, "27", Grp);
             Assert.StartsWith("http://127.0.0.1:8080/Whatsappimage/" + DateTime.Now.ToString("ddMMyy") + "/", url);
             string pdf = Path.Combine(@"D:\Images\BioMatric\" + DateTime.Now.ToString("ddMMyy"), url.Substring(url.LastIndexOf('/') + 1));
@@ -138,6 +163,21 @@ namespace BackEnd.Tests
 
             Run("INSERT INTO Gtask_" + Grp + ".task_notificationlog (NotifiedUser, FromUsersno, TaskMasterSno, TaskSub) VALUES ('3', '1', '" + task + "', 'logged')");
             Assert.Equal("%PDF", Encoding.ASCII.GetString(Cr.BY_Decompress(Svc.GetNotificationLog("3", Grp)), 0, 4));
+        }
+
+        [Fact]
+        public void EncryptionAndCsv()
+        {
+            string one = Cr.Encrypt("secret text", "pass"), two = Cr.Encrypt("secret text", "pass");
+            Assert.NotEqual(one, two);
+            Assert.Equal(new[] { "secret text", "secret text" }, new[] { Cr.Decrypt(one, "pass"), Cr.Decrypt(two, "pass") });
+            var table = new DataTable();
+            table.Columns.Add("Name");
+            table.Columns.Add("Note");
+            table.Rows.Add("Ravi, K", "said \"hi\"");
+            string csv = Path.GetFullPath(Path.Combine("csv-test", "out.csv"));
+            Cr.ToCSV(table, csv);
+            Assert.Equal(new[] { "Name,Note", "\"Ravi, K\",\"said \"\"hi\"\"\"" }, File.ReadAllLines(csv));
         }
 
         [Fact]

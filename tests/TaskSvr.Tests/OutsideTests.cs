@@ -77,19 +77,23 @@ namespace BackEnd.Tests
             Run("UPDATE Gtask_" + Grp + ".users SET MNID='' WHERE Sno IN (22,11,19,16,21,10,6,3,18)");
             string[] watched = { Token(12), Token(13) };
             Assert.Equal("1", First(Svc.TaskNotification("", Grp)));
-            JObject check = watched.SelectMany(Pushes).Single();
-            Assert.Equal("GTASK", (string)check["message"]["notification"]["title"]);
-            Assert.NotNull(Scalar("SELECT Sno FROM task_notificationlog WHERE MessageID='" + check["name"] + "'"));
+            foreach (JObject check in watched.Select(t => Pushes(t).Single()))
+            {
+                Assert.Equal("GTASK", (string)check["message"]["notification"]["title"]);
+                Assert.NotNull(Scalar("SELECT Sno FROM task_notificationlog WHERE MessageID='" + check["name"] + "'"));
+            }
         }
 
         [Fact]
         public void CurrentTaskReminders()
         {
-            string late = Token(11), onTime = Token(3);
+            string late = Token(11), onTime = Token(3), alsoLate = Token(15);
             string task = NewTask("3#11", sub: "Late one");
-            Run("UPDATE Gtask_" + Grp + ".task_details d JOIN Gtask_" + Grp + ".task_master m ON m.Sno=d.MasterSno SET d.TargetDate=CURDATE() - INTERVAL 1 DAY WHERE d.TUserSno=11 AND m.TaskNo=" + task);
+            Run("UPDATE Gtask_" + Grp + ".task_details d JOIN Gtask_" + Grp + ".task_master m ON m.Sno=d.MasterSno SET d.TargetDate=CURDATE() - INTERVAL 1 DAY WHERE d.TUserSno IN (11, 15) AND m.TaskNo IN (" + task + "," + NewTask("15", sub: "Late too") + ")");
             Svc.CurrentTaskReminder("", "", "", Grp);
-            JObject push = WaitFor(() => Pushes(late), p => p.Any(m => (string)m["message"]["notification"]["title"] == "Late one")).Last();
+            Assert.Contains(WaitPushes(alsoLate, 1), m => (string)m["message"]["notification"]["title"] == "Late too");
+            Func<JObject, bool> reminder = m => (string)m["message"]["notification"]["title"] == "Late one" && ((string)m["message"]["notification"]["body"]).StartsWith("Assign: ");
+            JObject push = WaitFor(() => Pushes(late), p => p.Any(reminder)).Last(reminder);
             Assert.Equal(task, (string)push["message"]["data"]["TaskNo"]);
             Assert.StartsWith("http://127.0.0.1:8080/Whatsappimage/" + Day + "/", (string)push["message"]["notification"]["image"]);
             string pdf = (string)push["message"]["data"]["PDFUrl"];
@@ -175,8 +179,10 @@ namespace BackEnd.Tests
                 "INSERT INTO taskpermission (UserSno, Dtstamp, ADate, Job, Type, JSTime, JCTime, Laction, ProjectSno, MailSendInfo, Reason) VALUES" +
                 " (2, NOW(), NOW() - INTERVAL 1 HOUR, 'Full Day', 0, CONCAT(CURDATE(), ' 09:00'), CONCAT(CURDATE(), ' 18:00'), 'A', 1, 0, 'fever-" + Guid.NewGuid().ToString("N") + "')");
             string reason = Scalar("SELECT Reason FROM taskpermission ORDER BY Sno DESC LIMIT 1").ToString();
+            Run("INSERT INTO Gtask_" + Grp + ".taskpermission (UserSno, Dtstamp, ADate, Job, Type, JSTime, JCTime, Laction, ProjectSno, MailSendInfo, Reason) VALUES" +
+                " (2, NOW(), NOW(), 'Full Day', 0, CURDATE(), CURDATE(), 'N', 1, 0, 'cancelled')");
             Assert.Equal("1", First(Svc.SendMailleave("", "Manual", "t", Grp)));
-            Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM taskpermission WHERE MailSendInfo<>1")));
+            Assert.Equal("1,0", Scalar("SELECT GROUP_CONCAT(MailSendInfo ORDER BY Laction) FROM taskpermission WHERE Reason IN ('" + reason + "', 'cancelled')"));
             string mail = Mails(reason).Single();
             Assert.Contains("To: leave@example.com", mail);
             Assert.Contains("STAFF LEAVE & PERMISSION DETAILS T", mail);
@@ -199,6 +205,15 @@ namespace BackEnd.Tests
                 Assert.Equal(before + 1, mails.Length);
                 Assert.Contains(mails, m => m.Contains("To: tasks@example.com") && m.Contains("_Task_") && m.Contains(".xlsx\""));
             }
+            string sent = new DirectoryInfo(".").GetFiles().Where(f => f.Name.Contains("_Task_")).OrderBy(f => f.LastWriteTime).Last().FullName;
+            File.Open(sent, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
+
+            Run("USE Gtask_" + Grp + "; INSERT IGNORE INTO taskcategory (Sno, Codes, Names) VALUES (9, 'SUM', 'Summary');" +
+                "INSERT INTO taskassign (TaskNo, TUserSno, Type, AssignDate, TargetDate, Status, Task, PospandCnt) VALUES (3, 2, 9, NOW(), CURDATE(), 'P', 'summed', 0)");
+            using (var book = new XLWorkbook(new MemoryStream(Cr.BY_Decompress(Svc.SendMailTaskDetails_Cat("", "CAT", Grp)))))
+                Assert.Equal("Sno", book.Worksheet("Summary").Cell(1, 1).GetString());
+            Run("USE Gtask_" + Grp + "; DELETE FROM taskassign; DELETE FROM taskcategory WHERE Sno=9");
+            Assert.Null(Svc.SendMailTaskDetails_Cat("", "USERS", Grp));
         }
     }
 }

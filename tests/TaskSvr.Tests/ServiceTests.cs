@@ -32,7 +32,9 @@ namespace BackEnd.Tests
                     Assert.True(answer.BoolValue);
 
                     var fault = Assert.ThrowsAny<FaultException>(() => client.GetDataUsingDataContract(null));
-                    Assert.Contains("composite", fault.Message);
+                    Assert.Equal("The service could not complete the request.", fault.Message);
+                    fault = Assert.ThrowsAny<FaultException>(() => client.SelectDT("", "SELECT NoSuchColumn FROM users", "9001"));
+                    Assert.Equal("Unknown column 'NoSuchColumn' in 'SELECT'", fault.Message);
                 }
             });
         }

@@ -47,6 +47,10 @@ namespace BackEnd.Tests
             Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM task_details d JOIN task_master m ON m.Sno=d.MasterSno WHERE m.TaskNo=" + basic)));
             string details = First(Svc.InsertTaskDetails("1", Today, Today, Today, "DSub", "DTask", "3", "note", null, "27", Grp));
             Assert.Equal("note", Scalar("SELECT d.Remarks FROM task_details d JOIN task_master m ON m.Sno=d.MasterSno WHERE m.TaskNo=" + details));
+
+            string tomorrow = DateTime.Today.AddDays(1).ToString("yyyy-MM-dd");
+            string dated = First(Svc.InsertTaskNew_V("1", Today, Today, @"Copy to D:\", "Task body", "Date", tomorrow, "2", Today, @"in C:\", "dev", null, "0", "27", Grp));
+            Assert.Equal(@"Copy to D:\|in C:\|" + tomorrow, Scalar("SELECT CONCAT(m.TaskSub, '|', d.Remarks, '|', DATE(m.ReminderDate)) FROM task_master m JOIN task_details d ON d.MasterSno=m.Sno WHERE m.TaskNo=" + dated));
         }
 
         [Fact]
@@ -66,9 +70,16 @@ namespace BackEnd.Tests
             Assert.NotNull(Scalar("SELECT TaskNo FROM task_master_h WHERE TaskNo=" + task));
             Assert.Equal(queued + 2, WhatsappRows("Update Task#%"));
 
+            string both = NewTask("2#3", from: "2");
+            Svc.UpdateTaskNew_V(both, "2", Today, Today, "Sub", "Task", "", "", Rows(new object[] { "U", MasterSno(both), "3", Today, "new remark", "P", DetailSno(both, 3), "2" }), null, "0", "27", Grp);
+            Assert.Equal("new remark", Scalar("SELECT Remarks FROM task_details WHERE Sno=" + DetailSno(both, 3)));
+
             string quick = NewTask("3");
             Assert.Equal("1", First(Svc.UpdateTaskNew_Quick(quick, "", "3", tomorrow, "later", "O", "27", Grp)));
             Assert.Equal("O|" + tomorrow, Scalar("SELECT CONCAT(Status, '|', TargetDate) FROM task_details WHERE Sno=" + DetailSno(quick, 3)));
+            string slash = NewTask("3");
+            Assert.Equal("1", First(Svc.UpdateTaskNew_Quick(slash, "", "3", tomorrow, @"saved in C:\", "O", "27", Grp)));
+            Assert.Equal(@"saved in C:\", Scalar("SELECT Remarks FROM task_details WHERE Sno=" + DetailSno(slash, 3)));
             Assert.Equal("-1", First(Svc.UpdateTaskNew_Quick("999999", "", "3", "", "x", "C", "27", Grp)));
             Assert.Equal("1", First(Svc.UpdateTaskNew_Quick_Version1(quick, "", "3", "3", "1", "", "done", "C", "27", Grp)));
             Assert.Equal("C|" + Today, Scalar("SELECT CONCAT(Status, '|', TargetDate) FROM task_details WHERE Sno=" + DetailSno(quick, 3)));
@@ -143,6 +154,19 @@ namespace BackEnd.Tests
             Assert.Equal(new[] { tasks["TO"] }, Nos(Svc.ViewTaskshortTabNew_V("", "", yesterday, yesterday, "", 21, "", "27", Grp)));
             Assert.Equal(all, Nos(Svc.ViewTaskshortTabNew_V(Today, Today, "", "", "", 21, "", "27", Grp)));
             Assert.Empty(Nos(Svc.ViewTaskshortTabNew_V(yesterday, yesterday, "", "", "", 21, "", "27", Grp)));
+
+            // from user 20's side: a task whose newest row is pending and an older one complete, a task held two days ago,
+            // and a task overdue for 20 that has no target date for user 1
+            string mixed = NewTask("1#20", from: "20"), held = NewTask("20", from: "20"), gap = NewTask("1#20", from: "20");
+            Run("USE Gtask_" + Grp + "; UPDATE task_details d JOIN task_master m ON m.Sno=d.MasterSno SET d.Status=IF(d.TUserSno=1, 'C', 'P'), d.TargetDate=IF(d.TUserSno=1, CURDATE(), CURDATE() + INTERVAL 1 DAY), d.Dtstamp=IF(d.TUserSno=1, NOW() - INTERVAL 1 MINUTE, NOW()) WHERE m.TaskNo=" + mixed + ";" +
+                "UPDATE task_details d JOIN task_master m ON m.Sno=d.MasterSno SET d.Status='H', d.Dtstamp=NOW() - INTERVAL 2 DAY WHERE m.TaskNo=" + held + ";" +
+                "UPDATE task_details d JOIN task_master m ON m.Sno=d.MasterSno SET d.TargetDate=IF(d.TUserSno=1, NULL, CURDATE() - INTERVAL 1 DAY) WHERE m.TaskNo=" + gap);
+            Assert.DoesNotContain(mixed, Nos(Svc.ViewTaskAllsplitV3("CO", 20, "", "27", Grp)));
+            Assert.Equal(1, Convert.ToInt32(Table(Svc.QuikActionV1("20", Grp)).Rows[0]["Complete"]));
+            Assert.Equal(new[] { "PE" }, JArray.Parse(Encoding.UTF8.GetString(Svc.ViewTaskAllV1("", 20, "27", Grp))).Where(j => (string)j["TaskNo"] == mixed).Select(j => (string)j["Status"]).ToArray());
+            Assert.Contains(held, Nos(Svc.ViewTaskshortTabNew_Version1("", "", "", "", "", 20, "", "27", Grp)));
+            DataRow row = Table(Svc.ViewTaskshortTabNew_V("", "", "", "", "", 20, "", "27", Grp)).Rows.Cast<DataRow>().Single(r => r["TaskNo"].ToString() == gap);
+            Assert.Equal("TO|" + DateTime.Today.AddDays(-1).ToString("dd/MM/yyyy"), row["Status"] + "|" + row["TargetDate"]);
         }
     }
 }

@@ -61,7 +61,7 @@ namespace TaskSvr
                         taskupdate += "UPDATE task_details d " +
                                      "INNER JOIN task_master m ON d.MasterSno = m.Sno " +
                                      "SET d.Status = 'L',d.Dtstamp=now() " +
-                                    "WHERE m.TaskNo IN(" + taskNumber.ToString() + ");";
+                                    "WHERE m.TaskNo IN(" + taskNumber.ToString() + ") AND m.UserSno = " + userSnoValue + " AND d.UserSno = " + userSnoValue + ";";
                     }
 
                     int nonquery_result = DB_Access.ExecuteNonQuery(taskupdate, GrpCode);
@@ -145,7 +145,7 @@ namespace TaskSvr
                 ChildQuery.AppendLine("    OR (LastUpdatedDateNew = CURDATE() AND Status = 'PR')");
                 ChildQuery.AppendLine("    OR (LastUpdatedDateNew = CURDATE() AND Status = 'CO')");
                 ChildQuery.AppendLine("    OR (LastUpdatedDateNew = CURDATE() AND Status = 'LI')");
-                ChildQuery.AppendLine("    OR Status = 'HO'");
+                ChildQuery.AppendLine("    OR (LastUpdatedDateNew = CURDATE() AND Status = 'HO')");
                 ChildQuery.AppendLine(");");
 
 
@@ -230,8 +230,8 @@ namespace TaskSvr
             {
 
                 System.Text.StringBuilder ChildQuery = new System.Text.StringBuilder();
-                ChildQuery.AppendLine("DROP TABLE IF EXISTS T11;");
-                ChildQuery.AppendLine("CREATE TABLE T11 AS SELECT x.TaskNo,LEFT( x.Users, 3) Users ,x.sts,DATE_FORMAT(x.TargetDate, '%d/%m')  TargetDate,x.TaskSub,x.TaskSubFul,x.TaskName,x.Status,x.TargetDateNew,x.USno,x.TaskDate,x.FromUSno,x.Users UsersName,x.FromUser,x.LastUpdatedUSno,x.LastUpdatedUser,DATE_FORMAT(x.LastUpdatedDate, '%d/%m/%Y') LastUpdatedDate,x.LastUpdatedDate LastUpdatedDateNew,x.SubUserSno,x.SubUser,x.TaskUserTypeSno,x.TaskUserType,x.Remarks LastUpdatedRemarks,x.LastUpdatedTime,x.LastUpdatedDateTime,(select group_concat( Td.TUserSno) from task_master t inner join task_details td on t.sno=td.MasterSno where  t.TaskNo=X.TaskNo ) UserSnoLst,x.Tsno");
+                ChildQuery.AppendLine("DROP TEMPORARY TABLE IF EXISTS T11;");
+                ChildQuery.AppendLine("CREATE TEMPORARY TABLE T11 AS SELECT x.TaskNo,LEFT( x.Users, 3) Users ,x.sts,DATE_FORMAT(x.TargetDate, '%d/%m')  TargetDate,x.TaskSub,x.TaskSubFul,x.TaskName,x.Status,x.TargetDateNew,x.USno,x.TaskDate,x.FromUSno,x.Users UsersName,x.FromUser,x.LastUpdatedUSno,x.LastUpdatedUser,DATE_FORMAT(x.LastUpdatedDate, '%d/%m/%Y') LastUpdatedDate,x.LastUpdatedDate LastUpdatedDateNew,x.SubUserSno,x.SubUser,x.TaskUserTypeSno,x.TaskUserType,x.Remarks LastUpdatedRemarks,x.LastUpdatedTime,x.LastUpdatedDateTime,(select group_concat( Td.TUserSno) from task_master t inner join task_details td on t.sno=td.MasterSno where  t.TaskNo=X.TaskNo ) UserSnoLst,x.Tsno");
                 ChildQuery.AppendLine("FROM ( SELECT m.TaskNo,m.Sno Tsno,u.SName Users,IF(DATE(d.TargetDate)=CURDATE() AND d.Status IN('P','O'),'PE',d.Status) sts,DATE(d.TargetDate) TargetDate,LEFT(m.TaskSub,40) TaskSub,m.TaskSub TaskSubFul,LEFT(m.Task,40) TaskName,");
                 ChildQuery.AppendLine("CASE WHEN d.Status='P' THEN IF(DATE(d.TargetDate)<CURDATE(),'TO',IF(d.TargetDate IS NOT NULL,'PE','NT')) WHEN d.Status='O' THEN IF(DATE(d.TargetDate)<CURDATE(),'TO',IF(d.TargetDate IS NOT NULL,'PR','NT')) WHEN d.Status='C' THEN 'CO' WHEN d.Status='H' THEN 'HO' WHEN d.Status='L' THEN 'LI' WHEN d.Status='N' THEN 'CA' WHEN d.Status='D' THEN 'DE' ELSE d.Status END Status,");
                 ChildQuery.AppendLine("d.TargetDate TargetDateNew,u.Sno USno,DATE_FORMAT(m.TaskDate,'%d/%m/%Y') TaskDate,u1.Sno FromUSno,u1.SName FromUser,u2.Sno LastUpdatedUSno,u2.SName LastUpdatedUser,DATE(d.Dtstamp) LastUpdatedDate,IFNULL(s.Sno,0) SubUserSno,IFNULL(s.Names,'') SubUser,");
@@ -241,13 +241,13 @@ namespace TaskSvr
                 ChildQuery.AppendLine("LEFT JOIN users u1 ON u1.Sno=d.UserSno LEFT JOIN users u2 ON u2.Sno=d.LUpdateUsersno");
                 ChildQuery.AppendLine("LEFT JOIN sub_users s ON s.Sno=m.Sub_Usersno LEFT JOIN taskcategory tc ON tc.Sno=u.TaskUserType");
                 ChildQuery.AppendLine("WHERE d.UserSno IN (" + UserSno.ToString() + ") OR d.TUserSno IN (" + UserSno.ToString() + ")");
-                ChildQuery.AppendLine(") x;");
+                ChildQuery.AppendLine(") x WHERE x.RowNo=1;");
                 ChildQuery.AppendLine("SELECT DISTINCT TaskNo,Users,UsersName,TaskSub,TaskSubFul,TaskName,'PE' Status,USno,TargetDate,LastUpdatedRemarks,Tsno,FromUSno,UserSnoLst,LEFT(FromUser, 3)  FromUser FROM T11 WHERE TargetDateNew  >= CURDATE() AND Status IN ('PE','PR')  group by TaskNo union all ");
                 ChildQuery.AppendLine("SELECT DISTINCT TaskNo,Users,UsersName,TaskSub,TaskSubFul,TaskName,'TO' Status,USno,TargetDate,LastUpdatedRemarks,Tsno,FromUSno,UserSnoLst,LEFT(FromUser, 3) FromUser FROM T11 WHERE TargetDateNew < CURDATE() AND Status = 'TO'  group by TaskNo union all");
                 ChildQuery.AppendLine("SELECT  DISTINCT TaskNo,Users,UsersName,TaskSub,TaskSubFul,TaskName,'PO' Status,USno,TargetDate,LastUpdatedRemarks,Tsno,FromUSno,UserSnoLst,LEFT(FromUser, 3) FromUser FROM T11 WHERE TargetDateNew  >= CURDATE() AND Status = 'PR' and sts<>'P' group by TaskNo union all");
                 ChildQuery.AppendLine("SELECT DISTINCT TaskNo,Users,UsersName,TaskSub,TaskSubFul,TaskName,'CO' Status,USno,TargetDate,LastUpdatedRemarks,Tsno,FromUSno,UserSnoLst,LEFT(FromUser, 3) FromUser FROM T11 WHERE  Status = 'CO'  group by TaskNo union all ");
                 ChildQuery.AppendLine("SELECT DISTINCT TaskNo,Users,UsersName,TaskSub,TaskSubFul,TaskName,'LI' Status,USno,TargetDate,LastUpdatedRemarks,Tsno,FromUSno,UserSnoLst,LEFT(FromUser, 3) FromUser FROM T11 WHERE  Status = 'LI'  group by TaskNo union all ");
-                ChildQuery.AppendLine("SELECT DISTINCT TaskNo,Users,UsersName,TaskSub,TaskSubFul,TaskName,'HO' Status,USno,TargetDate,LastUpdatedRemarks,Tsno,FromUSno,UserSnoLst,LEFT(FromUser, 3) FromUser FROM T11 WHERE  Status = 'HO'  group by TaskNo; DROP TABLE T11; ");
+                ChildQuery.AppendLine("SELECT DISTINCT TaskNo,Users,UsersName,TaskSub,TaskSubFul,TaskName,'HO' Status,USno,TargetDate,LastUpdatedRemarks,Tsno,FromUSno,UserSnoLst,LEFT(FromUser, 3) FromUser FROM T11 WHERE  Status = 'HO'  group by TaskNo; DROP TEMPORARY TABLE T11; ");
 
 
                 System.Data.DataTable dt = new System.Data.DataTable();

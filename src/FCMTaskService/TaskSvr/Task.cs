@@ -34,8 +34,8 @@ namespace TaskSvr
 
                 if (MReminderType.ToString().Trim().Length > 0)
                 {
-                    addRty = ",`ReminderType`";
-                    addrt = ",'" + MReminderType + "'";
+                    addRty = ",`ReminderType`,ReminderDate";
+                    addrt = ",'" + SqlEsc(MReminderType) + "'," + (MReminderDate.Trim().Length > 0 ? "'" + SqlEsc(MReminderDate) + "'" : "NULL");
 
                     if (MReminderType.ToString().ToLower() == "weekly")
                     {
@@ -44,7 +44,7 @@ namespace TaskSvr
                         addRty =
                         ",`ReminderType`,ReminderDate";
                         addrt =
-                        ",'" + MReminderType + "' , NOW() + INTERVAL 7 DAY";
+                        ",'" + SqlEsc(MReminderType) + "' , NOW() + INTERVAL 7 DAY";
                     }
                     else if (MReminderType.ToString().ToLower() == "daily")
                     {
@@ -53,7 +53,7 @@ namespace TaskSvr
                         addRty =
                         ",`ReminderType`,ReminderDate";
                         addrt =
-                        ",'" + MReminderType + "' ,NOW() + INTERVAL 1 DAY";
+                        ",'" + SqlEsc(MReminderType) + "' ,NOW() + INTERVAL 1 DAY";
                     }
 
                 }
@@ -63,11 +63,11 @@ namespace TaskSvr
                     addrt = "";
                 }
 
-                string MTaskSub2 = MTaskSub.Replace("'", "''");
-                string MTask2 = MTask.Replace("'", "''");
+                string MTaskSub2 = SqlEsc(MTaskSub);
+                string MTask2 = SqlEsc(MTask);
 
                 string SQLI =
-                "Set @m=0;  Insert into task_master(`TaskNo` ,  `UserSno` ,  `Dtstamp` ,  `Laction`,  `AssignDate` ,  `TaskDate` ,  `TaskSub`,`Task` " + addRty + " ,LUpdateUsersno,Sub_Usersno) Values(" + TaskNonew + "," + MUSno + ",now(),'A',CONCAT('" + MAssignDate + "', ' ', TIME(NOW()))  ,'" + MTaskDate + "','" + MTaskSub2 + "','" + MTask2 + "' " + addrt + "," + MUSno + "," + USubSno + "); Select last_insert_id() into @m ;";
+                "Set @m=0;  Insert into task_master(`TaskNo` ,  `UserSno` ,  `Dtstamp` ,  `Laction`,  `AssignDate` ,  `TaskDate` ,  `TaskSub`,`Task` " + addRty + " ,LUpdateUsersno,Sub_Usersno) Values(" + TaskNonew + ",'" + SqlEsc(MUSno) + "',now(),'A',CONCAT('" + SqlEsc(MAssignDate) + "', ' ', TIME(NOW()))  ,'" + SqlEsc(MTaskDate) + "','" + MTaskSub2 + "','" + MTask2 + "' " + addrt + ",'" + SqlEsc(MUSno) + "','" + SqlEsc(USubSno) + "'); Select last_insert_id() into @m ;";
 
                 string[] ArrayUserSno = DTUsersno.Split('#');
                 ArrayTargetDate = DTargetDate.Split('#');
@@ -75,18 +75,18 @@ namespace TaskSvr
 
                 for (var c = 0; c <= ArrayUserSno.Length - 1; c++)
                 {
-                    string remark = ArrayDRemarks[c].Replace("'", "''");
+                    string remark = SqlEsc(ArrayDRemarks[c]);
 
                     SQLI = SQLI + " Insert into task_details(`UserSno`,  `Dtstamp`,  `Laction`,  `MasterSno`,  `TUserSno`,  `TargetDate`,  `Remarks`,  `Status`,LUpdateUsersno) "
                     + "Values("
-                    + MUSno + ","
+                    + "'" + SqlEsc(MUSno) + "',"
                     + "now(),"
                     + "'A',"
                     + "@m ,"
-                    + "'" + ArrayUserSno[c] + "',"
-                    + "'" + ArrayTargetDate[c] + "',"
+                    + "'" + SqlEsc(ArrayUserSno[c]) + "',"
+                    + "'" + SqlEsc(ArrayTargetDate[c]) + "',"
                     + "'" + remark + "',"
-                    + "'P'," + MUSno + ");";
+                    + "'P','" + SqlEsc(MUSno) + "');";
 
                     e = e + "," + ArrayUserSno[c];
 
@@ -113,7 +113,7 @@ namespace TaskSvr
 
                     DT_Result.Rows.Add(TaskNonew);
 
-                    StrAssigned = Convert.ToString(DB_Access.ExecuteScalar("Select concat ('', ifnull(SName,'')) Assignedby From Users Where sno=" + MUSno + " ", GrpCode));
+                    StrAssigned = Convert.ToString(DB_Access.ExecuteScalar("Select concat ('', ifnull(SName,'')) Assignedby From Users Where sno='" + SqlEsc(MUSno) + "' ", GrpCode));
 
                     UsNO = g.Split(',');
 
@@ -125,7 +125,7 @@ namespace TaskSvr
                         {
                             for (int CntUsers = 0; CntUsers <= UsNO.Length - 1; CntUsers++)
                             {
-                                string StrTasked = Convert.ToString(DB_Access.ExecuteScalar("Select concat ('    ', ifnull(SName,'')) Assignedto From Users Where sno=" + UsNO[CntUsers], GrpCode));
+                                string StrTasked = Convert.ToString(DB_Access.ExecuteScalar("Select concat ('    ', ifnull(SName,'')) Assignedto From Users Where sno='" + SqlEsc(UsNO[CntUsers]) + "'", GrpCode));
                                 int padWidth = 9;
 
                                 string TaskDes = 
@@ -231,22 +231,22 @@ namespace TaskSvr
                 string UpdSQL = "";
                 int ResultUpDate;
 
-                string TaskMtrSno = Convert.ToString(DB_Access.ExecuteScalar("Select Sno from task_master where TaskNo=" + TaskNo, GrpCode));
-                string TaskNotiSno = Convert.ToString(DB_Access.ExecuteScalar("Select Sno from task_master where TaskNo=" + TaskNo, GrpCode));
+                string TaskMtrSno = Convert.ToString(DB_Access.ExecuteScalar("Select Sno from task_master where TaskNo='" + SqlEsc(TaskNo) + "'", GrpCode));
+                string TaskNotiSno = Convert.ToString(DB_Access.ExecuteScalar("Select Sno from task_master where TaskNo='" + SqlEsc(TaskNo) + "'", GrpCode));
 
-                string Remarks2 = (Remarks ?? "").Replace("'", "''");
+                string Remarks2 = SqlEsc(Remarks);
 
                 if (TaskMtrSno != "")
                 {
-                    UpdSQL = UpdSQL + " insert into task_details_h (Sno,UserSno,Dtstamp,Laction,MasterSno,TUserSno,TargetDate,Remarks,Status,HStatus,LUpdateUsersno) SELECT Sno,UserSno,Dtstamp,Laction,MasterSno,TUserSno,TargetDate,Remarks,Status,'L',LUpdateUsersno FROM task_details where Mastersno=" + TaskMtrSno + " and TUserSno ='" + TaskUSno + "' ; ";
+                    UpdSQL = UpdSQL + " insert into task_details_h (Sno,UserSno,Dtstamp,Laction,MasterSno,TUserSno,TargetDate,Remarks,Status,HStatus,LUpdateUsersno) SELECT Sno,UserSno,Dtstamp,Laction,MasterSno,TUserSno,TargetDate,Remarks,Status,'L',LUpdateUsersno FROM task_details where Mastersno='" + SqlEsc(TaskMtrSno) + "' and TUserSno ='" + SqlEsc(TaskUSno) + "' ; ";
 
                     if (TrgetDate == "")
                     {
-                        UpdSQL = UpdSQL + " update task_details set Laction='E' , Dtstamp=now(), LUpdateUsersno='" + TaskUSno + "', TUserSno='" + TaskUSno + "',TargetDate=now(),Remarks='" + Remarks2 + "' ,Status='" + Sts + "' where Mastersno ='" + TaskMtrSno + "' and TUserSno ='" + TaskUSno + "' ;";
+                        UpdSQL = UpdSQL + " update task_details set Laction='E' , Dtstamp=now(), LUpdateUsersno='" + SqlEsc(TaskUSno) + "', TUserSno='" + SqlEsc(TaskUSno) + "',TargetDate=now(),Remarks='" + Remarks2 + "' ,Status='" + SqlEsc(Sts) + "' where Mastersno ='" + SqlEsc(TaskMtrSno) + "' and TUserSno ='" + SqlEsc(TaskUSno) + "' ;";
                     }
                     else
                     {
-                        UpdSQL = UpdSQL + " update task_details set Laction='E' , Dtstamp=now(), LUpdateUsersno='" + TaskUSno + "', TUserSno='" + TaskUSno + "',TargetDate='" + TrgetDate + "',Remarks='" + Remarks2 + "' ,Status='" + Sts + "' where Mastersno ='" + TaskMtrSno + "' and TUserSno ='" + TaskUSno + "' ;";
+                        UpdSQL = UpdSQL + " update task_details set Laction='E' , Dtstamp=now(), LUpdateUsersno='" + SqlEsc(TaskUSno) + "', TUserSno='" + SqlEsc(TaskUSno) + "',TargetDate='" + SqlEsc(TrgetDate) + "',Remarks='" + Remarks2 + "' ,Status='" + SqlEsc(Sts) + "' where Mastersno ='" + SqlEsc(TaskMtrSno) + "' and TUserSno ='" + SqlEsc(TaskUSno) + "' ;";
                     }
 
                     ResultUpDate = DB_Access.ExecuteNonQuery(UpdSQL, GrpCode);
@@ -302,12 +302,12 @@ namespace TaskSvr
             Fsql = Fsql + " m.Sno Mastersno,d.sno DetailSno,d.TUserSno,ifnull(su.Names, '') SubUserName from task_master m  ";
             Fsql = Fsql + " inner join task_details d on m.sno=d.MasterSno ";
             Fsql = Fsql + " inner join users u on u.sno= d.TUserSno  left join sub_users su on su.sno = m.Sub_Usersno ";
-            Fsql = Fsql + " left join Gtask_" + GrpCode + "_doc.task_images gi on gi.TaskNo=m.TaskNo ";
-            Fsql = Fsql + " where 1=1 and m.TaskNo=" + TaskNo + " order by d.TargetDate asc ";
+            Fsql = Fsql + " left join `Gtask_" + SqlName(GrpCode) + "_doc`.task_images gi on gi.TaskNo=m.TaskNo ";
+            Fsql = Fsql + " where 1=1 and m.TaskNo='" + SqlEsc(TaskNo) + "' order by d.TargetDate asc ";
 
-            if (Convert.ToString(DB_Access.ExecuteScalar("Select TaskNo from task_master_h where TaskNo=" + TaskNo, GrpCode)).ToString().Trim() == "")
+            if (Convert.ToString(DB_Access.ExecuteScalar("Select TaskNo from task_master_h where TaskNo='" + SqlEsc(TaskNo) + "'", GrpCode)).ToString().Trim() == "")
             {
-                taskno_joined = taskno_joined + " insert into task_master_h (Sno,UserSno,Dtstamp,Laction,TaskNo,AssignDate,TaskDate,TaskSub,Task,ReminderType,ReminderDate,Hstatus) SELECT Sno,UserSno,now(),Laction,TaskNo,AssignDate,TaskDate,TaskSub,Task,ReminderType,ReminderDate,'L' FROM task_master where TaskNo=" + TaskNo + "; ";
+                taskno_joined = taskno_joined + " insert into task_master_h (Sno,UserSno,Dtstamp,Laction,TaskNo,AssignDate,TaskDate,TaskSub,Task,ReminderType,ReminderDate,Hstatus) SELECT Sno,UserSno,now(),Laction,TaskNo,AssignDate,TaskDate,TaskSub,Task,ReminderType,ReminderDate,'L' FROM task_master where TaskNo='" + SqlEsc(TaskNo) + "'; ";
 
             }
 
@@ -341,12 +341,12 @@ namespace TaskSvr
 
                         if (MReminderType.ToString().Trim().Length > 0)
                         {
-                            remindertype = ",`ReminderType`='" + MReminderType + "'";
+                            remindertype = ",`ReminderType`='" + SqlEsc(MReminderType) + "'";
                             if (MReminderType.ToString().ToLower() == "date")
                             {
                                 remindertype = "";
                                 remindertype =
-                                ",`ReminderType`='" + MReminderType + "',ReminderDate='" + MReminderDate + "'";
+                                ",`ReminderType`='" + SqlEsc(MReminderType) + "',ReminderDate='" + SqlEsc(MReminderDate) + "'";
                             }
                            
 
@@ -355,17 +355,17 @@ namespace TaskSvr
                         {
                             remindertype = "";
                         }
-                        string MTask2 = MTask.Replace("'", "''");
-                        string MTaskSub2 = MTaskSub.Replace("'", "''");
+                        string MTask2 = SqlEsc(MTask);
+                        string MTaskSub2 = SqlEsc(MTaskSub);
 
-                        UpdSQL = UpdSQL + " UPDATE task_master SET Laction='E' , Dtstamp=now(), LUpdateUsersno='" + ChnUSno + "',`TaskSub`='" + MTaskSub2 + "',Sub_Usersno='" + ChnSubUSno + "', `Task`='" + MTask2 + "'  " + remindertype + "  WHERE `TaskNo`=" + TaskNo + ";  ";
+                        UpdSQL = UpdSQL + " UPDATE task_master SET Laction='E' , Dtstamp=now(), LUpdateUsersno='" + SqlEsc(ChnUSno) + "',`TaskSub`='" + MTaskSub2 + "',Sub_Usersno='" + SqlEsc(ChnSubUSno) + "', `Task`='" + MTask2 + "'  " + remindertype + "  WHERE `TaskNo`='" + SqlEsc(TaskNo) + "';  ";
 
-                        string DURemarks2 = DURemarks.Replace("'", "''");
+                        string DURemarks2 = SqlEsc(DURemarks);
 
                         if (Flag == "I")
                         {
                             UpdSQL = UpdSQL + " Insert into task_details(`UserSno`,  `Dtstamp`,  `Laction`,  `MasterSno`,  `TUserSno`,  `TargetDate`,  `Remarks`,  `Status`,LUpdateUsersno) "
-                                + "Values(" + MUSno + ",now(),'A','" + MSno + "' ,'" + TUSno + "','" + DUDate + "','" + DURemarks2 + "','" + STS + "'," + MUSno + ");";
+                                + "Values('" + SqlEsc(MUSno) + "',now(),'A','" + SqlEsc(MSno) + "' ,'" + SqlEsc(TUSno) + "','" + SqlEsc(DUDate) + "','" + DURemarks2 + "','" + SqlEsc(STS) + "','" + SqlEsc(MUSno) + "');";
                         }
                         else if (Flag == "U")
                         {
@@ -373,7 +373,7 @@ namespace TaskSvr
                             if (STS != "")
                             {
                                 STSymbol = STS;
-                                STS = ",Status='" + STS + "'";
+                                STS = ",Status='" + SqlEsc(STS) + "'";
 
                                 string STSn = "'" + STS + "'";
                             }
@@ -386,18 +386,18 @@ namespace TaskSvr
 
                             if (Convert.ToString(DB_Access.ExecuteScalar("Select  d.TUserSno from  task_master m "
                                                 + "inner join  task_details d on m.sno=d.MasterSno "
-                                                + "where m.TaskNo=" + TaskNo + " and d.TUserSno=" + MUSno + " group by d.sno ", GrpCode)).Trim() == "")
+                                                + "where m.TaskNo='" + SqlEsc(TaskNo) + "' and d.TUserSno='" + SqlEsc(MUSno) + "' group by d.sno ", GrpCode)).Trim() == "")
                             {
                                 if (STSymbol == "C" | STSymbol == "L" | STSymbol == "H")
                                 {
-                                    UpdSQL = UpdSQL + " update task_details set Laction='E' , Dtstamp=now(), LUpdateUsersno='" + ChnUSno + "', TUserSno='" + TUSno + "',TargetDate=now(),Remarks='" + DURemarks2 + "' " + STS + " where Sno ='" + DSno + "' ;";
+                                    UpdSQL = UpdSQL + " update task_details set Laction='E' , Dtstamp=now(), LUpdateUsersno='" + SqlEsc(ChnUSno) + "', TUserSno='" + SqlEsc(TUSno) + "',TargetDate=now(),Remarks='" + DURemarks2 + "' " + STS + " where Sno ='" + SqlEsc(DSno) + "' ;";
                                 }
                                 else
                                 {
-                                    UpdSQL = UpdSQL + " update task_details set Laction='E' , Dtstamp=now(), LUpdateUsersno='" + ChnUSno + "', TUserSno='" + TUSno + "',TargetDate='" + DUDate + "',Remarks='" + DURemarks2 + "' " + STS + " where Sno ='" + DSno + "' AND NOT (TargetDate <=> '" + DUDate + "' AND Remarks <=> '" + DURemarks2 + "') ;";
+                                    UpdSQL = UpdSQL + " update task_details set Laction='E' , Dtstamp=now(), LUpdateUsersno='" + SqlEsc(ChnUSno) + "', TUserSno='" + SqlEsc(TUSno) + "',TargetDate='" + SqlEsc(DUDate) + "',Remarks='" + DURemarks2 + "' " + STS + " where Sno ='" + SqlEsc(DSno) + "' AND NOT (TargetDate <=> '" + SqlEsc(DUDate) + "' AND Remarks <=> '" + DURemarks2 + "') ;";
                                 }
 
-                                taskno_joined = taskno_joined + " insert into task_details_h (Sno,UserSno,Dtstamp,Laction,MasterSno,TUserSno,TargetDate,Remarks,Status,HStatus,LUpdateUsersno) SELECT Sno,UserSno,Dtstamp,Laction,MasterSno,TUserSno,TargetDate,Remarks,Status,'L',LUpdateUsersno FROM task_details where Sno=" + DSno + "; ";
+                                taskno_joined = taskno_joined + " insert into task_details_h (Sno,UserSno,Dtstamp,Laction,MasterSno,TUserSno,TargetDate,Remarks,Status,HStatus,LUpdateUsersno) SELECT Sno,UserSno,Dtstamp,Laction,MasterSno,TUserSno,TargetDate,Remarks,Status,'L',LUpdateUsersno FROM task_details where Sno='" + SqlEsc(DSno) + "'; ";
                             }
                             else
                             {
@@ -405,22 +405,22 @@ namespace TaskSvr
                                 if (STSymbol == "C" | STSymbol == "L" | STSymbol == "H")
                                 {
 
-                                    UpdSQL = UpdSQL + " update task_details set Laction='E' , Dtstamp=now(), LUpdateUsersno='" + ChnUSno + "', TUserSno='" + TUSno + "',TargetDate=now(),Remarks='" + DURemarks2 + "' " + STS + " where Sno ='" + DSno + "'  and TUserSno=" + TUSno + "; ";
+                                    UpdSQL = UpdSQL + " update task_details set Laction='E' , Dtstamp=now(), LUpdateUsersno='" + SqlEsc(ChnUSno) + "', TUserSno='" + SqlEsc(TUSno) + "',TargetDate=now(),Remarks='" + DURemarks2 + "' " + STS + " where Sno ='" + SqlEsc(DSno) + "'  and TUserSno='" + SqlEsc(TUSno) + "'; ";
                                 }
                                 else
                                 {
-                                    UpdSQL = UpdSQL + " update task_details set Laction='E' , Dtstamp=now(), LUpdateUsersno='" + ChnUSno + "', TUserSno='" + TUSno + "',TargetDate='" + DUDate + "',Remarks='" + DURemarks2 + "' " + STS + " where Sno ='" + DSno + "' AND TargetDate <> '" + DUDate + "' and TUserSno=" + TUSno + "; ";
+                                    UpdSQL = UpdSQL + " update task_details set Laction='E' , Dtstamp=now(), LUpdateUsersno='" + SqlEsc(ChnUSno) + "', TUserSno='" + SqlEsc(TUSno) + "',TargetDate='" + SqlEsc(DUDate) + "',Remarks='" + DURemarks2 + "' " + STS + " where Sno ='" + SqlEsc(DSno) + "' AND NOT (TargetDate <=> '" + SqlEsc(DUDate) + "' AND Remarks <=> '" + DURemarks2 + "' AND Status <=> '" + SqlEsc(STSymbol) + "') and TUserSno='" + SqlEsc(TUSno) + "'; ";
                                 }
 
-                                taskno_joined = taskno_joined + " insert into task_details_h (Sno,UserSno,Dtstamp,Laction,MasterSno,TUserSno,TargetDate,Remarks,Status,HStatus,LUpdateUsersno) SELECT Sno,UserSno,Dtstamp,Laction,MasterSno,TUserSno,TargetDate,Remarks,Status,'L',LUpdateUsersno FROM task_details where Sno=" + DSno + " AND TargetDate <> '" + DUDate + "' and TUserSno=" + TUSno + "; ";
+                                taskno_joined = taskno_joined + " insert into task_details_h (Sno,UserSno,Dtstamp,Laction,MasterSno,TUserSno,TargetDate,Remarks,Status,HStatus,LUpdateUsersno) SELECT Sno,UserSno,Dtstamp,Laction,MasterSno,TUserSno,TargetDate,Remarks,Status,'L',LUpdateUsersno FROM task_details where Sno='" + SqlEsc(DSno) + "' AND NOT (TargetDate <=> '" + SqlEsc(DUDate) + "' AND Remarks <=> '" + DURemarks2 + "' AND Status <=> '" + SqlEsc(STSymbol) + "') and TUserSno='" + SqlEsc(TUSno) + "'; ";
                             }
                         }
                         else if (Flag == "D")
                         {
-                            UpdSQL = UpdSQL + " delete from task_details  where Sno ='" + DSno + "' ;";
+                            UpdSQL = UpdSQL + " delete from task_details  where Sno ='" + SqlEsc(DSno) + "' ;";
                             try
                             {
-                                foreach (DataRow dr in DT_Response.Select("DetailSno = '" + DSno + "'"))
+                                foreach (DataRow dr in DT_Response.Select("DetailSno = '" + DSno.Replace("'", "''") + "'"))
                                 {
                                     dr.Delete();
                                 }
@@ -517,7 +517,7 @@ namespace TaskSvr
                     + " inner join users u on u.sno= d.TUserSno"
                     + " left join sub_users s on s.sno=m.Sub_Usersno "
                     + " left join taskcategory tc on tc.sno=u.TaskUserType "
-                    + " left join Gtask_" + GrpCode + "_doc.task_images gi on gi.TaskNo=m.TaskNo where 1=1 "
+                    + " left join `Gtask_" + SqlName(GrpCode) + "_doc`.task_images gi on gi.TaskNo=m.TaskNo where 1=1 "
                     + addTask + "  order by d.Dtstamp Desc  " + limit + " ; ";
 
                 write_info_logfile(Fsql);

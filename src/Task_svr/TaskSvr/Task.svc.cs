@@ -70,12 +70,12 @@ namespace TaskSvr
                                 for (int j = 0; j <= dsWorkStatus1.Tables[0].Rows.Count - 1; j++)
                                 {
                                     string JpegImages = "", penidng = "";
-                                    var uniqueName = DateTime.Now.ToString("ddMMyyyyHHmmss");
+                                    var uniqueName = DateTime.Now.ToString("ddMMyyyyHHmmss") + Guid.NewGuid().ToString("N");
 
                                     penidng = "Assign: " + dsWorkStatus1.Tables[0].Rows[j]["StrAssigned"].ToString().Trim() + " --> " + dsWorkStatus1.Tables[0].Rows[j]["StrAssignedto"].ToString() + "\n";
-                                    penidng += $"Status: {dsWorkStatus1.Tables[0].Rows[j]["Status"].ToString().Trim()} - Dt: {Convert.ToDateTime(Greeting):dd/MM/yy}\n";
+                                    penidng += $"Status: {dsWorkStatus1.Tables[0].Rows[j]["Status"].ToString().Trim()} - Dt: {Greeting}\n";
                                     penidng = penidng + "Remark : " + dsWorkStatus1.Tables[0].Rows[j]["Tasksub"].ToString();
-                                    CreatePushNotificationImage(uniqueName, TaskNo + " - " + dsWorkStatus1.Tables[0].Rows[j]["Tasksub"].ToString(), dsWorkStatus1.Tables[0].Rows[j]["StrAssigned"].ToString().Trim(), dsWorkStatus1.Tables[0].Rows[j]["StrAssignedto"].ToString(), dsWorkStatus1.Tables[0].Rows[j]["Status"].ToString().Trim(), Convert.ToDateTime(Greeting).ToString("dd/MM/yy"), dsWorkStatus1.Tables[0].Rows[j]["Tasksub"].ToString());
+                                    CreatePushNotificationImage(uniqueName, TaskNo + " - " + dsWorkStatus1.Tables[0].Rows[j]["Tasksub"].ToString(), dsWorkStatus1.Tables[0].Rows[j]["StrAssigned"].ToString().Trim(), dsWorkStatus1.Tables[0].Rows[j]["StrAssignedto"].ToString(), dsWorkStatus1.Tables[0].Rows[j]["Status"].ToString().Trim(), Greeting, dsWorkStatus1.Tables[0].Rows[j]["Tasksub"].ToString());
                                     JpegImages = "http://" + serverIP + "/Whatsappimage/" + DateTime.Now.ToString("ddMMyy") + "/" + uniqueName + "Task.png";
                                     var pdfname = Create_Pdf_new(TaskNo, GrpCode);
                                     write_info_logfile("NofifyMessge " + penidng);
@@ -167,7 +167,7 @@ namespace TaskSvr
                                                       , GrpCode);
                     if (dsWorkStatus.Tables[0].Rows.Count > 0)
                     {
-                        for (int j = 0; j < dsWorkStatus.Tables[0].Rows.Count - 1; j++)
+                        for (int j = 0; j < dsWorkStatus.Tables[0].Rows.Count; j++)
                         {
                             String stringResult = PushNotificationios(dsWorkStatus.Tables[0].Rows[j]["MNID"].ToString().Trim(), DBName, "", "", "", "", "", "19").Result;
                             NotificationLog(dsWorkStatus.Tables[1].Rows[j]["sno"].ToString().Trim(), "0", "0", DBName, DBName, dsWorkStatus.Tables[1].Rows[j]["sno"].ToString().Trim(), "", "", stringResult, GrpCode);

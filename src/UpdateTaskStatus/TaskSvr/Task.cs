@@ -40,6 +40,7 @@ namespace TaskSvr
             webBrowser.Document.GetElementsByTagName("TITLE");
 
             Application.Run();
+            webBrowser.Dispose();
         }
 
         public static void webBrowser_DocumentCompleted_Notify(Object sender, System.Windows.Forms.WebBrowserDocumentCompletedEventArgs e)
@@ -321,7 +322,7 @@ namespace TaskSvr
                             cell4 = new PdfPCell(new Phrase("LstUptBy", HeaderFont)) { HorizontalAlignment = 0, BackgroundColor = new BaseColor(Color.FromArgb(136, 231, 136)) };
                             table.AddCell(cell4);
                             doc.Add(table);
-                            ds1.Merge(Dss.Tables[0].Select("AssignTo='" + DRd["AssignTo"].ToString().Replace("'", "''") + "'"));
+                            ds1.Merge(Dss.Tables[0].Select("ISNULL(AssignTo, '')='" + DRd["AssignTo"].ToString().Replace("'", "''") + "'"));
                             foreach (DataTable dt in ds1.Tables)
                             {
                                 foreach (DataRow DRtd in dt.Rows)
@@ -368,7 +369,7 @@ namespace TaskSvr
 
                     }
                 }
-                return true;
+                return Dss.Tables[0].Rows.Count > 0;
             }
             catch (Exception Ex)
             {
@@ -377,7 +378,11 @@ namespace TaskSvr
             }
             finally
             {
-                doc.Close();
+                // a document with no page cannot be closed: it throws "The document has no pages."
+                if (Dss.Tables.Count > 0 && Dss.Tables[0].Rows.Count > 0)
+                {
+                    doc.Close();
+                }
             }
         }
 

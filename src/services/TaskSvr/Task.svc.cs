@@ -326,7 +326,7 @@ namespace TaskSvr
 
                         string taskno = Convert.ToString(obj.Tables[0].Rows[0]["TaskNo"]);
 
-                        var time = DateTime.Now.ToString("HHmm");
+                        var time = DateTime.Now.ToString("HHmmssfff");
                         var fileName = taskno.Trim() + "_" + time + "_Update.png";
                         var filePath = Path.Combine(@"D:\Images\BioMatric\Task", GrpCode.Trim(), fileName);
 

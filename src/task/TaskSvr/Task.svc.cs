@@ -27,7 +27,7 @@ namespace TaskSvr
                 string Limtsql = "";
                 if (Status.Length > 0)
                 {
-                    sts = sts + "and left(d.Status,2) in (" + Status + ") ";
+                    sts = sts + "and left(d.Status,2) in (" + SqlInList(Status) + ") ";
                 }
                 else
                 {
@@ -98,7 +98,7 @@ namespace TaskSvr
                 " left join users u2 on u2.sno= d.LUpdateUsersno" +
                 " left join sub_users s on s.sno=m.Sub_Usersno" +
                 " left join taskcategory tc on tc.sno=u.TaskUserType  " +
-                 " left join Gtask_" + GrpCode + "_doc.task_images gi on gi.TaskNo=m.TaskNo where 1=1 " + sts + "   " +
+                 " left join `Gtask_" + SqlName(GrpCode) + "_doc`.task_images gi on gi.TaskNo=m.TaskNo where 1=1 " + sts + "   " +
                 " order by d.TargetDate asc    " +
                 "    )s   where 1=1 " + s + "  " +
                 " group by s.TaskNo  " +
@@ -145,7 +145,7 @@ namespace TaskSvr
                  " left join users u2 on u2.sno= d.LUpdateUsersno" +
                  " left join sub_users s on s.sno=m.Sub_Usersno" +
                  " left join taskcategory tc on tc.sno=u.TaskUserType  " +
-                 " left join Gtask_" + GrpCode + "_doc.task_images gi on gi.TaskNo=m.TaskNo where 1=1 " + sts + "   " +
+                 " left join `Gtask_" + SqlName(GrpCode) + "_doc`.task_images gi on gi.TaskNo=m.TaskNo where 1=1 " + sts + "   " +
                  " group by d.sno order by d.TargetDate asc    " +
                  "    )s   where 1=1 " + s + "  " +
                  " group by s.TaskNo,s.sno  " +
@@ -158,13 +158,13 @@ namespace TaskSvr
                 string rs_chk_existing_log_tbl = "0";
                 string ins_qry = "";
                 rs_chk_existing_log_tbl = System.Convert.ToString(Task1.App_Codes.DB_Access.ExecuteScalar(" SELECT COUNT(*) INTO @table_exists FROM information_schema.tables " +
-           " WHERE table_schema = 'Gtask_log_" + GrpCode + " ' AND table_name = 'UserQueryLog_" + UserSno + "' ", GrpCode));
+           " WHERE table_schema = 'Gtask_log_" + EscapeSql(GrpCode) + " ' AND table_name = 'UserQueryLog_" + UserSno + "' ", GrpCode));
                 try
                 {
                     if (rs_chk_existing_log_tbl == "1")
                     {
 
-                        ins_qry = " INSERT INTO  Gtask_log_" + GrpCode + " .UserQueryLog_" + UserSno +
+                        ins_qry = " INSERT INTO  `Gtask_log_" + SqlName(GrpCode) + "` .UserQueryLog_" + UserSno +
                          "   " + strQry.Replace(" Set @a = 0; Select " +
                                       " @a:= @a + 1 as Sno,", " Select " + UserSno + " QryUsersno,now() Dt, ")
                          + " ";
@@ -172,7 +172,7 @@ namespace TaskSvr
                     }
                     else
                     {
-                        ins_qry = " CREATE TABLE IF NOT EXISTS  Gtask_log_" + GrpCode + " .UserQueryLog_" + UserSno + " AS  " + strQry.Replace(" Set @a = 0; Select " +
+                        ins_qry = " CREATE TABLE IF NOT EXISTS  `Gtask_log_" + SqlName(GrpCode) + "` .UserQueryLog_" + UserSno + " AS  " + strQry.Replace(" Set @a = 0; Select " +
                                      " @a:= @a + 1 as Sno,", " Select " + UserSno + " QryUsersno,now() Dt, ") + " ";
                         Task1.App_Codes.DB_Access.ExecuteNonQuery(ins_qry, GrpCode);
                     }
@@ -223,15 +223,12 @@ namespace TaskSvr
                             if (row["StatusLSt"] != DBNull.Value && !string.IsNullOrEmpty(row["StatusLSt"].ToString()))
                             {
                                 statusList.Add(row["StatusLSt"].ToString());
-                            }
-                            if (row["TargetDate"] != DBNull.Value && !string.IsNullOrEmpty(row["TargetDate"].ToString()))
-                            {
                                 dateList.Add(row["TargetDate"].ToString());
                             }
                         }
 
-                        newRow["TargetDateLst"] = string.Join(",", statusList);
-                        newRow["StatusLSt"] = string.Join(",", dateList);
+                        newRow["TargetDateLst"] = string.Join(",", dateList);
+                        newRow["StatusLSt"] = string.Join(",", statusList);
 
                         DateTime? minTargetDate = null;
                         int flg_row_status = 0;
@@ -463,7 +460,7 @@ namespace TaskSvr
                 }
 
 
-                string fname = "TaskCom_" + System.DateTime.Now.ToString("ddMMyyyy_HHmm");
+                string fname = "TaskCom_" + System.DateTime.Now.ToString("ddMMyyyy_HHmm") + "_" + Guid.NewGuid().ToString("N");
                 String dirPath = @"D:\Images\BioMatric\CompeleteTaskOTP";
 
                 if (!Directory.Exists(dirPath))
@@ -549,6 +546,8 @@ namespace TaskSvr
 
                 if (string.IsNullOrWhiteSpace(otpSno))
                 {
+                    // three wrong codes and the pending code is spent, so that a new one can be sent
+                    Task1.App_Codes.DB_Access.ExecuteNonQuery("update otp_compelte_task set Tries=Tries+1, Status=IF(Tries>=3,'X',Status) where TaskNo='" + TaskNo.Replace("'", "''") + "' and FrmUserSno='" + TaskFrmUSno.Replace("'", "''") + "' and TOUserSno='" + TaskToUSno.Replace("'", "''") + "' and Laction='A' and Status='P'", GrpCode);
                     dtout.Rows.Add(new object[] { "0", "Invalid OTP" });
                     return Cr.DtCompress(dtout);
                 }
@@ -646,7 +645,7 @@ Select 6 as Sno,'Cancel' Status
         {
             try
             {
-                string path = System.Convert.ToString(Task1.App_Codes.DB_Access.ExecuteScalar("Select  Task_Path from Gtask_" + GrpCode + "_doc.task_images_path where 1=1 and TaskNo='" + EscapeSql(TaskNo) + "' ; ",GrpCode));
+                string path = System.Convert.ToString(Task1.App_Codes.DB_Access.ExecuteScalar("Select  Task_Path from `Gtask_" + SqlName(GrpCode) + "_doc`.task_images_path where 1=1 and TaskNo='" + EscapeSql(TaskNo) + "' ; ",GrpCode));
                 return S3.ViewS3(path,GrpCode);
             }
             catch (Exception ex)

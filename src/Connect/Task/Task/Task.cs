@@ -69,6 +69,7 @@ namespace TaskSvr
                             ws.Row(1).Style.Font.Bold = true;
                             ws.Row(dsresult.Tables[a].Rows.Count + 1).Style.Font.Bold = true;
                             ws.Columns().AdjustToContents();
+                            continue;
                         }
 
                         ws.Cell("A1").Value = "S.No";
@@ -380,10 +381,10 @@ namespace TaskSvr
                 if (Sts == "D")
                 {
                     DateTime delverydt = DateTime.ParseExact(Delverydate, "dd/MM/yy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
-                    write_info_logfile("Update task_notificationlog Set DeliverySts='D',DeliveryTime=STR_TO_DATE('" + delverydt.ToString() + "', '%d/%m/%Y %H:%i:%s')  " +
+                    write_info_logfile("Update task_notificationlog Set DeliverySts='D',DeliveryTime=STR_TO_DATE('" + delverydt.ToString("dd/MM/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) + "', '%d/%m/%Y %H:%i:%s')  " +
                                                  "where MessageID='" + MsgID + "'");
 
-                    return Task1.App_Codes.DB_Access.ExecuteNonQuery("Update task_notificationlog Set DeliverySts='D',DeliveryTime=STR_TO_DATE('" + delverydt.ToString() + "', '%d/%m/%Y %H:%i:%s')  " +
+                    return Task1.App_Codes.DB_Access.ExecuteNonQuery("Update task_notificationlog Set DeliverySts='D',DeliveryTime=STR_TO_DATE('" + delverydt.ToString("dd/MM/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) + "', '%d/%m/%Y %H:%i:%s')  " +
                                                  "where MessageID='" + MySqlHelper.EscapeString(MsgID ?? "") + "' ;", GrpCode);
                 }
                 else if (Sts == "R")
@@ -435,10 +436,11 @@ namespace TaskSvr
 
             try
             {
-                SmtpClient mailclient = new SmtpClient();
+                using SmtpClient mailclient = new SmtpClient();
                 mailclient.EnableSsl = true;
                 
-                MailMessage msg = new MailMessage();
+                using MailMessage msg = new MailMessage();
+                using AttachmentCollection attachments = msg.Attachments; // Mono's MailMessage.Dispose leaves the attached file open
                 MailAddress fromAddress = new MailAddress("taskalerts@mail.example", " Task Details ");
                 mailclient.Host = System.Configuration.ConfigurationManager.AppSettings["SmtpHost"];
                 mailclient.Port = 587;

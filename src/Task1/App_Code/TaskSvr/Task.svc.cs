@@ -45,7 +45,7 @@ namespace TaskSvr
                 if (typeval.ToString().ToUpper() == "SELCAT")
                 {
                     Clause = " Selcted Category";
-                    Qry = " set  @a:=0;Select  @a:=@a+1 Sno,s.Type,s.TaskNo,s.AssignDate, s.Task,cstatus, s.TargetDate, s.Names, s.Status,LastAction from( select tc.names as Type,Task,Date_Format(TargetDate,'%d/%m/%Y') as TargetDate,u.Names,t.TaskNo,Date_Format(t.AssignDate,'%d/%m/%Y') AssignDate, t.Description cstatus, t.Dtstamp lastaction,  CASE WHEN t.Status = 'P' THEN if(datediff(Date_Format(TargetDate,'%Y/%m/%d'),Date_Format(now(),'%Y/%m/%d')) < 0,'TOUT',if(ifnull(TargetDate,0) >0,'PEN','NT')) WHEN t.Status = 'O' THEN if(datediff(Date_Format(TargetDate,'%Y/%m/%d'),Date_Format(now(),'%Y/%m/%d')) < 0,'TOUT',if(ifnull(TargetDate,0) >0,'POST','NT')) WHEN t.Status = 'C' THEN 'COM' WHEN t.Status = 'H' THEN 'HOLD' WHEN t.Status = 'L' THEN 'LIST OUT' END AS Status,IFNULL(TargetDate, '31/12/3090') odrtdate  From taskassign t inner join users u on u.sno=t.TUsersno inner join Taskcategory tc on t.type=tc.Sno where 1=1 and t.Status <> 'N' order by u.Names,t.TargetDate asc ) s  where  S.Status in (" + Whereclasetask + ") order by FIELD(Status,'PEN','COM','HOLD','NT','TOUT'),YEAR(odrtdate) desc, month(odrtdate) asc, date(odrtdate) asc; ";
+                    Qry = " set  @a:=0;Select  @a:=@a+1 Sno,s.Type,s.TaskNo,s.AssignDate, s.Task,cstatus, s.TargetDate, s.Names, s.Status,LastAction from( select tc.names as Type,Task,Date_Format(TargetDate,'%d/%m/%Y') as TargetDate,u.Names,t.TaskNo,Date_Format(t.AssignDate,'%d/%m/%Y') AssignDate, t.Description cstatus, t.Dtstamp lastaction,  CASE WHEN t.Status = 'P' THEN if(datediff(Date_Format(TargetDate,'%Y/%m/%d'),Date_Format(now(),'%Y/%m/%d')) < 0,'TOUT',if(ifnull(TargetDate,0) >0,'PEN','NT')) WHEN t.Status = 'O' THEN if(datediff(Date_Format(TargetDate,'%Y/%m/%d'),Date_Format(now(),'%Y/%m/%d')) < 0,'TOUT',if(ifnull(TargetDate,0) >0,'POST','NT')) WHEN t.Status = 'C' THEN 'COM' WHEN t.Status = 'H' THEN 'HOLD' WHEN t.Status = 'L' THEN 'LIST OUT' END AS Status,IFNULL(TargetDate, '31/12/3090') odrtdate  From taskassign t inner join users u on u.sno=t.TUsersno inner join Taskcategory tc on t.type=tc.Sno where 1=1 and t.Status <> 'N' order by u.Names,t.TargetDate asc ) s  where  S.Status in (" + SqlInList(Whereclasetask) + ") order by FIELD(Status,'PEN','COM','HOLD','NT','TOUT'),YEAR(odrtdate) desc, month(odrtdate) asc, date(odrtdate) asc; ";
                     ItemWise = "Details Report";
                 }
                 else if (typeval.ToString().ToUpper() == "POSREQ")
@@ -80,13 +80,13 @@ namespace TaskSvr
                     }
                 }
 
-                ds = DB_Access.ExecuteDataSet(Qry, GrpCode);
+                ds = Qry == "" ? new DataSet() : DB_Access.ExecuteDataSet(Qry, GrpCode);
                 var worksheet = new DataTable();
                 worksheet.TableName = "InsertTask";
                 worksheet.Columns.Add("Result");
 
                 
-                if (ds.Tables[0].Rows.Count > 0)
+                if (ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0)
                 {
                     string fileNMs = "";
                     worksheet.Rows.Add("1");
@@ -353,13 +353,14 @@ namespace TaskSvr
                         write_info_logfile("delete from Gtask_" + GrpCode + "_doc.task_userprofile where UserSno=" + USno + ";");
 
                         write_info_logfile("Gtask_" + GrpCode + "_doc");
-                        DB_Access.ExecuteNonQuery("delete from Gtask_" + GrpCode + "_doc.task_userprofile where UserSno='" + MySqlHelper.EscapeString(USno ?? "") + "';", GrpCode + "_doc");
+                        new MySqlCommand("delete from `Gtask_" + SqlName(GrpCode) + "_doc`.task_userprofile where UserSno='" + MySqlHelper.EscapeString(USno ?? "") + "';", conn, tran).ExecuteNonQuery();
 
-                        using (MySqlCommand cmd = new MySqlCommand(" INSERT INTO Gtask_" + GrpCode + "_doc.task_userprofile(DtStamp,UserSno,IDP_Img) VALUES (Now(),@usersno,@Img);"))
+                        using (MySqlCommand cmd = new MySqlCommand(" INSERT INTO `Gtask_" + SqlName(GrpCode) + "_doc`.task_userprofile(DtStamp,UserSno,IDP_Img) VALUES (Now(),@usersno,@Img);"))
                         {
                             write_info_logfile("INSERT INTO Gtask_" + GrpCode + "_doc.task_userprofile(DtStamp,UserSno,IDP_Img) VALUES (Now(),@usersno,@Img);");
 
                             cmd.Connection = conn;
+                            cmd.Transaction = tran;
 
 
                             cmd.Parameters.AddWithValue("@usersno", USno);
@@ -409,7 +410,7 @@ namespace TaskSvr
 
             try
             {
-                strSql = "Select IDP_Img from Gtask_" + GrpCode + "_doc.task_userprofile where UserSno='" + MySqlHelper.EscapeString(USno ?? "") + "';";
+                strSql = "Select IDP_Img from `Gtask_" + SqlName(GrpCode) + "_doc`.task_userprofile where UserSno='" + MySqlHelper.EscapeString(USno ?? "") + "';";
 
                 write_info_logfile(strSql);
                 Object objview = DB_Access.ExecuteScalar(strSql, GrpCode + "_doc");

@@ -33,7 +33,7 @@ namespace TaskSvr
                 strQry.AppendLine("LEFT JOIN users u1 ON u1.Sno=d.UserSno LEFT JOIN users u2 ON u2.Sno=d.LUpdateUsersno");
                 strQry.AppendLine("LEFT JOIN sub_users s ON s.Sno=m.Sub_Usersno LEFT JOIN taskcategory tc ON tc.Sno=u.TaskUserType");
                 strQry.AppendLine($"WHERE d.UserSno IN ({UserSno}) OR d.TUserSno IN ({UserSno})");
-                strQry.AppendLine(") x;");
+                strQry.AppendLine(") x WHERE x.RowNo=1;");
 
                 if (Status == "PE")
                 {
@@ -151,7 +151,7 @@ namespace TaskSvr
                 strQry.AppendLine("LEFT JOIN users u1 ON u1.Sno=d.UserSno LEFT JOIN users u2 ON u2.Sno=d.LUpdateUsersno");
                 strQry.AppendLine("LEFT JOIN sub_users s ON s.Sno=m.Sub_Usersno LEFT JOIN taskcategory tc ON tc.Sno=u.TaskUserType");
                 strQry.AppendLine($"WHERE d.UserSno IN ({ToSqlIdList(StrUsersno)}) OR d.TUserSno IN ({ToSqlIdList(StrUsersno)})");
-                strQry.AppendLine(") x;");
+                strQry.AppendLine(") x WHERE x.RowNo=1;");
 
                 strQry.AppendLine("SELECT COUNT(DISTINCT CASE WHEN TargetDate=CURDATE() AND Status IN('PE','PR') THEN TaskNo END) Pending,");
                 strQry.AppendLine("COUNT(DISTINCT CASE WHEN TargetDate<CURDATE() AND Status='TO' THEN TaskNo END) Timeout, COUNT(DISTINCT CASE WHEN LastUpdatedDate=CURDATE() AND Status='PR' THEN TaskNo END) Postpond,");
@@ -175,9 +175,9 @@ namespace TaskSvr
             try
             {
                 StringBuilder strQry = new StringBuilder();
-                strQry.AppendLine("DROP   TABLE IF EXISTS T13;");
+                strQry.AppendLine("DROP TEMPORARY TABLE IF EXISTS T13;");
 
-                strQry.AppendLine("CREATE    TABLE T13 AS SELECT x.TaskNo,LEFT( x.Users, 3) Users ,x.sts,DATE_FORMAT(x.TargetDate, '%d/%m')  TargetDate,x.TaskSub,x.TaskName,x.Status,x.TargetDateNew,x.USno,x.TaskDate,x.FromUSno,x.Users UsersName,x.FromUser,x.LastUpdatedUSno,x.LastUpdatedUser,DATE_FORMAT(x.LastUpdatedDate, '%d/%m/%Y') LastUpdatedDate,x.LastUpdatedDate LastUpdatedDateNew,x.SubUserSno,x.SubUser,x.TaskUserTypeSno,x.TaskUserType,x.Remarks LastUpdatedRemarks,x.LastUpdatedTime,x.LastUpdatedDateTime,(select group_concat( Td.TUserSno) from task_master t inner join task_details td on t.sno=td.MasterSno where  t.TaskNo=X.TaskNo ) UserSnoLst,x.Tsno");
+                strQry.AppendLine("CREATE TEMPORARY TABLE T13 AS SELECT x.TaskNo,LEFT( x.Users, 3) Users ,x.sts,DATE_FORMAT(x.TargetDate, '%d/%m')  TargetDate,x.TaskSub,x.TaskName,x.Status,x.TargetDateNew,x.USno,x.TaskDate,x.FromUSno,x.Users UsersName,x.FromUser,x.LastUpdatedUSno,x.LastUpdatedUser,DATE_FORMAT(x.LastUpdatedDate, '%d/%m/%Y') LastUpdatedDate,x.LastUpdatedDate LastUpdatedDateNew,x.SubUserSno,x.SubUser,x.TaskUserTypeSno,x.TaskUserType,x.Remarks LastUpdatedRemarks,x.LastUpdatedTime,x.LastUpdatedDateTime,(select group_concat( Td.TUserSno) from task_master t inner join task_details td on t.sno=td.MasterSno where  t.TaskNo=X.TaskNo ) UserSnoLst,x.Tsno");
                 strQry.AppendLine("FROM ( SELECT m.TaskNo,m.Sno Tsno,u.SName Users,IF(DATE(d.TargetDate)=CURDATE() AND d.Status IN('P','O'),'PE',d.Status) sts,DATE(d.TargetDate) TargetDate,LEFT(m.TaskSub,40) TaskSub,LEFT(m.Task,40) TaskName,");
                 strQry.AppendLine("CASE WHEN d.Status='P' THEN IF(DATE(d.TargetDate)<CURDATE(),'TO',IF(d.TargetDate IS NOT NULL,'PE','NT')) WHEN d.Status='O' THEN IF(DATE(d.TargetDate)<CURDATE(),'TO',IF(d.TargetDate IS NOT NULL,'PR','NT')) WHEN d.Status='C' THEN 'CO' WHEN d.Status='H' THEN 'HO' WHEN d.Status='L' THEN 'LI' WHEN d.Status='N' THEN 'CA' WHEN d.Status='D' THEN 'DE' ELSE d.Status END Status,");
                 strQry.AppendLine("d.TargetDate TargetDateNew,u.Sno USno,DATE_FORMAT(m.TaskDate,'%d/%m/%Y') TaskDate,u1.Sno FromUSno,u1.SName FromUser,u2.Sno LastUpdatedUSno,u2.SName LastUpdatedUser,DATE(d.Dtstamp) LastUpdatedDate,IFNULL(s.Sno,0) SubUserSno,IFNULL(s.Names,'') SubUser,");
@@ -187,7 +187,7 @@ namespace TaskSvr
                 strQry.AppendLine("LEFT JOIN users u1 ON u1.Sno=d.UserSno LEFT JOIN users u2 ON u2.Sno=d.LUpdateUsersno");
                 strQry.AppendLine("LEFT JOIN sub_users s ON s.Sno=m.Sub_Usersno LEFT JOIN taskcategory tc ON tc.Sno=u.TaskUserType");
                 strQry.AppendLine($"WHERE d.UserSno IN ({ToSqlIdList(StrUsersno)}) OR d.TUserSno IN ({ToSqlIdList(StrUsersno)})");
-                strQry.AppendLine(") x;");
+                strQry.AppendLine(") x WHERE x.RowNo=1;");
 
                 strQry.AppendLine("SELECT ");
 
@@ -197,7 +197,7 @@ namespace TaskSvr
                 strQry.AppendLine("(SELECT COUNT(DISTINCT TaskNo) FROM T13 WHERE TargetDateNew>=CURDATE() AND Status='PR' AND sts<>'P') AS Postpond,");
                 strQry.AppendLine("(SELECT COUNT(DISTINCT TaskNo) FROM T13 WHERE Status='CO') AS Complete,");
                 strQry.AppendLine("(SELECT COUNT(DISTINCT TaskNo) FROM T13 WHERE Status='LI') AS ListOut,");
-                strQry.AppendLine("(SELECT COUNT(DISTINCT TaskNo) FROM T13 WHERE Status='HO') AS Hold; DROP TABLE T13; ");
+                strQry.AppendLine("(SELECT COUNT(DISTINCT TaskNo) FROM T13 WHERE Status='HO') AS Hold; DROP TEMPORARY TABLE T13; ");
 
 
                 DataTable dt = new DataTable();
@@ -277,7 +277,7 @@ namespace TaskSvr
                                                    + " - ID " + Tasksno + " Completed. ";
                             }
 
-                            StrMessage = StrMessage + String.Format("Dt: {0:dd/MM/yy},Task: {1}\n", Convert.ToDateTime(NotifyTaskDate), Ds1.Tables[0].Rows[i]["Task"].ToString());
+                            StrMessage = StrMessage + String.Format("Dt: {0:dd/MM/yy},Task: {1}\n", NotifyTaskDate, Ds1.Tables[0].Rows[i]["Task"].ToString());
                             StrMessage = StrMessage + "Remark : " + Ds1.Tables[0].Rows[i]["Tasksub"].ToString();
 
 
@@ -291,12 +291,12 @@ namespace TaskSvr
                         StrMessage = "Assign: " + Ds1.Tables[0].Rows[i]["StrAssigned"].ToString().Trim() + " --> " + Ds1.Tables[0].Rows[i]["StrAssignedto"].ToString() + "\n";
                         if (DelFlg == "DE")
                         {
-                            StrMessage = StrMessage + String.Format("Status: DE - Dt: {0:dd/MM/yy}\n", Convert.ToDateTime(NotifyTaskDate));
+                            StrMessage = StrMessage + String.Format("Status: DE - Dt: {0:dd/MM/yy}\n", NotifyTaskDate);
 
                         }
                         else
                         {
-                            StrMessage = StrMessage + String.Format("Status: {0} - Dt: {1:dd/MM/yy}\n", Ds1.Tables[0].Rows[i]["Status"].ToString().Trim(), Convert.ToDateTime(NotifyTaskDate));
+                            StrMessage = StrMessage + String.Format("Status: {0} - Dt: {1:dd/MM/yy}\n", Ds1.Tables[0].Rows[i]["Status"].ToString().Trim(), NotifyTaskDate);
                         }
                         StrMessage = StrMessage + "Remark : " + Ds1.Tables[0].Rows[i]["Tasksub"].ToString();
 
@@ -308,13 +308,13 @@ namespace TaskSvr
                         {
                             CreatePushNotificationImage(ID, Tasksno + " - " + Ds1.Tables[0].Rows[i]["MainTasksub"].ToString(),
                             Ds1.Tables[0].Rows[i]["StrAssigned"].ToString().Trim(), Ds1.Tables[0].Rows[i]["StrAssignedto"].ToString(), "DE",
-                            Convert.ToDateTime(NotifyTaskDate).ToString("dd/MM/yy"), Ds1.Tables[0].Rows[i]["Tasksub"].ToString());
+                            NotifyTaskDate, Ds1.Tables[0].Rows[i]["Tasksub"].ToString());
                         }
                         else
                         {
                             CreatePushNotificationImage(ID, Tasksno + " - " + Ds1.Tables[0].Rows[i]["MainTasksub"].ToString(),
                             Ds1.Tables[0].Rows[i]["StrAssigned"].ToString().Trim(), Ds1.Tables[0].Rows[i]["StrAssignedto"].ToString(), Ds1.Tables[0].Rows[i]["Status"].ToString(),
-                            Convert.ToDateTime(NotifyTaskDate).ToString("dd/MM/yy"), Ds1.Tables[0].Rows[i]["Tasksub"].ToString());
+                            NotifyTaskDate, Ds1.Tables[0].Rows[i]["Tasksub"].ToString());
                         }
 
                         string ImageName = "http://" + serverIP + "/Whatsappimage/" + System.DateTime.Now.ToString("ddMMyy") + "/" + ID + "Task.png";
@@ -337,11 +337,11 @@ namespace TaskSvr
                             + " --> " + Ds1.Tables[0].Rows[i]["StrAssignedto"].ToString() + "\n";
                             if (DelFlg == "DE")
                             {
-                                StrMessage = StrMessage + String.Format("Status: DE - Dt: {0:dd/MM/yy}\n", Convert.ToDateTime(NotifyTaskDate));
+                                StrMessage = StrMessage + String.Format("Status: DE - Dt: {0:dd/MM/yy}\n", NotifyTaskDate);
                             }
                             else
                             {
-                                StrMessage = StrMessage + String.Format("Status: {0} - Dt: {1:dd/MM/yy}\n", Ds1.Tables[0].Rows[i]["Status"].ToString().Trim(), Convert.ToDateTime(NotifyTaskDate));
+                                StrMessage = StrMessage + String.Format("Status: {0} - Dt: {1:dd/MM/yy}\n", Ds1.Tables[0].Rows[i]["Status"].ToString().Trim(), NotifyTaskDate);
                             }
                             StrMessage = StrMessage + "Remark : " + Ds1.Tables[0].Rows[i]["Tasksub"].ToString();
 
@@ -352,13 +352,13 @@ namespace TaskSvr
                             {
                                 CreatePushNotificationImage(ID, Tasksno + " - " + Ds1.Tables[0].Rows[i]["MainTasksub"].ToString(),
                                Ds1.Tables[0].Rows[i]["StrAssigned"].ToString().Trim(), Ds1.Tables[0].Rows[i]["StrAssignedto"].ToString(), "DE",
-                               Convert.ToDateTime(NotifyTaskDate).ToString("dd/MM/yy"), Ds1.Tables[0].Rows[i]["Tasksub"].ToString());
+                               NotifyTaskDate, Ds1.Tables[0].Rows[i]["Tasksub"].ToString());
                             }
                             else
                             {
                                 CreatePushNotificationImage(ID, Tasksno + " - " + Ds1.Tables[0].Rows[i]["MainTasksub"].ToString(),
                                 Ds1.Tables[0].Rows[i]["StrAssigned"].ToString().Trim(), Ds1.Tables[0].Rows[i]["StrAssignedto"].ToString(), Ds1.Tables[0].Rows[i]["Status"].ToString(),
-                                Convert.ToDateTime(NotifyTaskDate).ToString("dd/MM/yy"), Ds1.Tables[0].Rows[i]["Tasksub"].ToString());
+                                NotifyTaskDate, Ds1.Tables[0].Rows[i]["Tasksub"].ToString());
                             }
 
 

@@ -34,7 +34,7 @@ namespace TaskSvr.App_Codes
                         MaxErrorRetry = 5
                     };
                     s3Config.LogMetrics = true;
-                    var s3ClientObject = new AmazonS3Client(awsCredentials, s3Config);
+                    using var s3ClientObject = new AmazonS3Client(awsCredentials, s3Config);
                     using (MemoryStream fileStream = new MemoryStream(fileBytes))
                     {
                         var transferUtilityRequest = new TransferUtilityUploadRequest
@@ -44,7 +44,7 @@ namespace TaskSvr.App_Codes
                             Key = keyName,
                             ContentType = "image/jpeg"
                         };
-                        var transferUtility = new TransferUtility(s3ClientObject);
+                        using var transferUtility = new TransferUtility(s3ClientObject);
                         transferUtility.Upload(transferUtilityRequest);
                     }
 

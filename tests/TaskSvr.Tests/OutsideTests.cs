@@ -131,8 +131,11 @@ namespace BackEnd.Tests
             var rows = new DataTable("Update");
             foreach (string c in new[] { "Flag", "MasterSno", "TaskUserSno", "TargetDate", "Remarks", "Status", "DSno", "UserSno" }) rows.Columns.Add(c);
             rows.Rows.Add("U", master, "16", DateTime.Today.AddDays(3).ToString("yyyy-MM-dd"), "again", "O", detail, "15");
-            Svc.UpdateTaskNew_V(task, "15", Today, Today, "Pushed", "Task body", "", "", Cr.DtCompress(rows), null, "0", "27", Grp);
-            Assert.Contains("Status: PO", (string)WaitPushes(doer, 3).Last()["message"]["notification"]["body"]);
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-US");
+            try { Svc.UpdateTaskNew_V(task, "15", Today, Today, "Pushed", "Task body", "", "", Cr.DtCompress(rows), null, "0", "27", Grp); }
+            finally { Thread.CurrentThread.CurrentCulture = culture; }
+            Assert.Contains("Status: PO - Dt: " + DateTime.Today.AddDays(3).ToString("dd/MM/yy"), (string)WaitPushes(doer, 3).Last()["message"]["notification"]["body"]);
 
             Assert.Equal("1", First(Svc.DeleteTaskNew_V("15", task, "27", Grp)));
             Assert.Contains("Status: DE", (string)WaitPushes(doer, 4).Last()["message"]["notification"]["body"]);

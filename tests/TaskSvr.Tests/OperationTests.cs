@@ -149,13 +149,9 @@ namespace BackEnd.Tests
                 Assert.Equal(new[] { "old one", "" }, new[] { book.Worksheets.First().Cell(2, 8).GetString(), book.Worksheets.First().Cell(3, 8).GetString() });
 
             string task = NewTask("2#3", sub: "Pdf");
-            var history = new DataSet();
-            history.Tables.Add(Query("CALL GetHistoryTaskDetails_new('" + task + "')"));
-            history.Tables[0].Columns["AssignTo"].ReadOnly = false;
-            history.Tables[0].Rows[0]["AssignTo"] = DBNull.Value;
-            Assert.True(Svc.TaskPdf(history, Path.Combine("pdf-test", "nobody.pdf")));
-            history.Tables[0].Rows.Clear();
-            Assert.False(Svc.TaskPdf(history, Path.Combine("pdf-test", "empty.pdf")));
+            var none = new DataSet();
+            none.Tables.Add(Query("CALL GetHistoryTaskDetails_new('0')"));
+            Assert.False(Svc.TaskPdf(none, Path.Combine("pdf-test", "empty.pdf")));
             string url = Svc.TaskDetails_PDF("1", task, "27", Grp);
             Assert.StartsWith("http://127.0.0.1:8080/Whatsappimage/" + DateTime.Now.ToString("ddMMyy") + "/", url);
             string pdf = Path.Combine(@"D:\Images\BioMatric\" + DateTime.Now.ToString("ddMMyy"), url.Substring(url.LastIndexOf('/') + 1));

@@ -26,7 +26,7 @@ namespace TaskSvr
     {
 
         #region H2Img
-        private void imgacll_Notify(object htmlTextObj)
+        private void HtmlToImage_Notify(object htmlTextObj)
         {
             write_info_logfile1("F3");
             string htmlText = htmlTextObj as string;
@@ -46,16 +46,14 @@ namespace TaskSvr
         public static void webBrowser_DocumentCompleted_Notify(Object sender, System.Windows.Forms.WebBrowserDocumentCompletedEventArgs e)
         {
             write_info_logfile1("F4");
-            sender.ToString();
             System.Windows.Forms.WebBrowser webBrowser1 = (System.Windows.Forms.WebBrowser)sender;
             string[] txtfilename = webBrowser1.DocumentTitle.Split('_');
-            write_info_logfile1("F5" + txtfilename[0].ToString());
+            write_info_logfile1("F5" + txtfilename[0]);
             string filename = txtfilename[0] ?? "";
             
 
             string curdate = DateTime.Now.ToString("ddMMyy");
             string directory = @"D:\Images\BioMatric\" + curdate + "";
-            StringBuilder curTime = new StringBuilder();
             if (!Directory.Exists(directory))
             {
                 Directory.CreateDirectory(directory);
@@ -170,10 +168,8 @@ namespace TaskSvr
 
         public bool TaskPdf(DataSet Dss, string filename)
         {
-            int i = 0, x = 9;
-            Document doc;
-
-            doc = new Document(PageSize.A4, 5, 10, 10, 10);
+            int i = 0, columns = 9;
+            Document doc = new Document(PageSize.A4, 5, 10, 10, 10);
             try
             {
                 if (!Directory.Exists(Path.GetDirectoryName(filename)))
@@ -195,34 +191,32 @@ namespace TaskSvr
                 if (Dss.Tables[0].Rows.Count > 0)
                 {
 
-                    PdfPTable table = new PdfPTable(x);
+                    PdfPTable table = new PdfPTable(columns);
                     table.TotalWidth = 500f;
                     table.LockedWidth = true;
 
                     float[] widths = new float[] { 50f, 50f, 50f, 30f, 30f,
                 80f, 80f, 50f, 50f };
                     table.SetWidths(widths);
-                    iTextSharp.text.Font fnt_Bold = FontFactory.GetFont("Courier-Bold", "", false, 8);
-                    iTextSharp.text.Font fnt_Normal = iTextSharp.text.FontFactory.GetFont("Times-Roman", "", false, 8);
 
-                    string hrd_hed = "" + "Task Details" + "";
-                    CommanHeading(table, doc, widths, 500f, hrd_hed, "", "", x);
+                    string hrd_hed = "Task Details";
+                    CommonHeading(table, doc, widths, 500f, hrd_hed, "", "", columns);
                     if (Dss.Tables[0].Rows.Count > 0)
                     {
-                        table = new PdfPTable(9);
+                        table = new PdfPTable(columns);
 
                         table.TotalWidth = 500f;
                         table.LockedWidth = true;
                         table.SetWidths(widths);
                         Font HeaderFont = FontFactory.GetFont("Calibri", 9, Font.BOLD, BaseColor.Black);
                         PdfPCell cell;
-                        cell = new PdfPCell(new Phrase("TaskTitle", HeaderFont)) { HorizontalAlignment = 0, BackgroundColor = new BaseColor(Color.FromArgb(136, 231, 136)) };
+                        cell = new PdfPCell(new Phrase("TaskTitle", HeaderFont)) { HorizontalAlignment = Element.ALIGN_LEFT, BackgroundColor = new BaseColor(Color.FromArgb(136, 231, 136)) };
                         table.AddCell(cell);
-                        cell = new PdfPCell(new Phrase(Dss.Tables[0].Rows[0]["TaskNo"].ToString() + " " + Dss.Tables[0].Rows[0]["TaskSub"].ToString(), HeaderFont)) { HorizontalAlignment = 0, Colspan = 5, BackgroundColor = new BaseColor(Color.FromArgb(255, 255, 255)) };
+                        cell = new PdfPCell(new Phrase(Dss.Tables[0].Rows[0]["TaskNo"] + " " + Dss.Tables[0].Rows[0]["TaskSub"], HeaderFont)) { HorizontalAlignment = Element.ALIGN_LEFT, Colspan = 5, BackgroundColor = new BaseColor(Color.FromArgb(255, 255, 255)) };
                         table.AddCell(cell);
-                        cell = new PdfPCell(new Phrase("AssignBy", HeaderFont)) { HorizontalAlignment = 0, BackgroundColor = new BaseColor(Color.FromArgb(136, 231, 136)) };
+                        cell = new PdfPCell(new Phrase("AssignBy", HeaderFont)) { HorizontalAlignment = Element.ALIGN_LEFT, BackgroundColor = new BaseColor(Color.FromArgb(136, 231, 136)) };
                         table.AddCell(cell);
-                        cell = new PdfPCell(new Phrase(Dss.Tables[0].Rows[0]["AssignBy"].ToString(), HeaderFont)) { HorizontalAlignment = 0, Colspan = 2, BackgroundColor = new BaseColor(Color.FromArgb(255, 255, 255)) };
+                        cell = new PdfPCell(new Phrase(Dss.Tables[0].Rows[0]["AssignBy"].ToString(), HeaderFont)) { HorizontalAlignment = Element.ALIGN_LEFT, Colspan = 2, BackgroundColor = new BaseColor(Color.FromArgb(255, 255, 255)) };
                         table.AddCell(cell);
                         doc.Add(table);
 
@@ -237,62 +231,61 @@ namespace TaskSvr
                             string Assign_To = DRD["AssignTo"].ToString();
                             string Task = DRD["Task"].ToString();
 
-                            table = new PdfPTable(9);
+                            table = new PdfPTable(columns);
                             table.TotalWidth = 500f;
                             table.LockedWidth = true;
                             table.SetWidths(widths);
-                            Font HeaderFonts = FontFactory.GetFont("Calibri", 9, Font.BOLD, BaseColor.Black);
 
                             if (tkr == 0)
                             {
-                                cell1 = new PdfPCell(new Phrase("Remarks", HeaderFonts)) { HorizontalAlignment = 0, BackgroundColor = new BaseColor(Color.FromArgb(136, 231, 136)) };
+                                cell1 = new PdfPCell(new Phrase("Remarks", HeaderFont)) { HorizontalAlignment = Element.ALIGN_LEFT, BackgroundColor = new BaseColor(Color.FromArgb(136, 231, 136)) };
                                 table.AddCell(cell1);
                             }
                             else
                             {
-                                cell1 = new PdfPCell(new Phrase("", HeaderFonts)) { HorizontalAlignment = 0, BackgroundColor = new BaseColor(Color.FromArgb(255, 255, 255)) };
+                                cell1 = new PdfPCell(new Phrase("", HeaderFont)) { HorizontalAlignment = Element.ALIGN_LEFT, BackgroundColor = new BaseColor(Color.FromArgb(255, 255, 255)) };
                                 table.AddCell(cell1);
                             }
                             tkr++;
-                            cell1 = new PdfPCell(new Phrase(Task, HeaderFonts)) { HorizontalAlignment = 0, Colspan = 5, BackgroundColor = new BaseColor(Color.FromArgb(255, 255, 255)) };
+                            cell1 = new PdfPCell(new Phrase(Task, HeaderFont)) { HorizontalAlignment = Element.ALIGN_LEFT, Colspan = 5, BackgroundColor = new BaseColor(Color.FromArgb(255, 255, 255)) };
                             table.AddCell(cell1);
-                            cell1 = new PdfPCell(new Phrase("AssignTo", HeaderFonts)) { HorizontalAlignment = 0, BackgroundColor = new BaseColor(Color.FromArgb(136, 231, 136)) };
+                            cell1 = new PdfPCell(new Phrase("AssignTo", HeaderFont)) { HorizontalAlignment = Element.ALIGN_LEFT, BackgroundColor = new BaseColor(Color.FromArgb(136, 231, 136)) };
                             table.AddCell(cell1);
-                            cell1 = new PdfPCell(new Phrase(Assign_To, HeaderFonts)) { HorizontalAlignment = 0, Colspan = 2, BackgroundColor = new BaseColor(Color.FromArgb(255, 255, 255)) };
+                            cell1 = new PdfPCell(new Phrase(Assign_To, HeaderFont)) { HorizontalAlignment = Element.ALIGN_LEFT, Colspan = 2, BackgroundColor = new BaseColor(Color.FromArgb(255, 255, 255)) };
                             table.AddCell(cell1);
                             doc.Add(table);
                         }
-                        table = new PdfPTable(9);
+                        table = new PdfPTable(columns);
 
                         table.TotalWidth = 500f;
                         table.LockedWidth = true;
                         table.SetWidths(widths);
-                        cell1 = new PdfPCell(new Phrase("", HeaderFont)) { HorizontalAlignment = 0, BackgroundColor = new BaseColor(Color.FromArgb(255, 255, 255)) };
+                        cell1 = new PdfPCell(new Phrase("", HeaderFont)) { HorizontalAlignment = Element.ALIGN_LEFT, BackgroundColor = new BaseColor(Color.FromArgb(255, 255, 255)) };
                         table.AddCell(cell1);
-                        cell2 = new PdfPCell(new Phrase("", HeaderFont)) { HorizontalAlignment = 1, Colspan = 5, BackgroundColor = new BaseColor(Color.FromArgb(255, 255, 255)) };
+                        cell2 = new PdfPCell(new Phrase("", HeaderFont)) { HorizontalAlignment = Element.ALIGN_CENTER, Colspan = 5, BackgroundColor = new BaseColor(Color.FromArgb(255, 255, 255)) };
                         table.AddCell(cell2);
-                        cell2 = new PdfPCell(new Phrase("", HeaderFont)) { HorizontalAlignment = 1, BackgroundColor = new BaseColor(Color.FromArgb(255, 255, 255)) };
+                        cell2 = new PdfPCell(new Phrase("", HeaderFont)) { HorizontalAlignment = Element.ALIGN_CENTER, BackgroundColor = new BaseColor(Color.FromArgb(255, 255, 255)) };
                         table.AddCell(cell2);
-                        cell2 = new PdfPCell(new Phrase(".", HeaderFont)) { HorizontalAlignment = 0, Colspan = 2, BackgroundColor = new BaseColor(Color.FromArgb(255, 255, 255)) };
+                        cell2 = new PdfPCell(new Phrase(".", HeaderFont)) { HorizontalAlignment = Element.ALIGN_LEFT, Colspan = 2, BackgroundColor = new BaseColor(Color.FromArgb(255, 255, 255)) };
                         table.AddCell(cell2);
                         doc.Add(table);
 
-                        table = new PdfPTable(9);
+                        table = new PdfPTable(columns);
 
                         table.TotalWidth = 500f;
                         table.LockedWidth = true;
                         table.SetWidths(widths);
-                        cell3 = new PdfPCell(new Phrase("", HeaderFont)) { HorizontalAlignment = 0, BackgroundColor = new BaseColor(Color.FromArgb(255, 197, 152)) };
+                        cell3 = new PdfPCell(new Phrase("", HeaderFont)) { HorizontalAlignment = Element.ALIGN_LEFT, BackgroundColor = new BaseColor(Color.FromArgb(255, 197, 152)) };
                         table.AddCell(cell3);
-                        cell3 = new PdfPCell(new Phrase("DATE ", HeaderFont)) { HorizontalAlignment = 1, Colspan = 2, BackgroundColor = new BaseColor(Color.FromArgb(255, 197, 152)) };
+                        cell3 = new PdfPCell(new Phrase("DATE ", HeaderFont)) { HorizontalAlignment = Element.ALIGN_CENTER, Colspan = 2, BackgroundColor = new BaseColor(Color.FromArgb(255, 197, 152)) };
                         table.AddCell(cell3);
-                        cell3 = new PdfPCell(new Phrase("NOD", HeaderFont)) { HorizontalAlignment = 1, Colspan = 2, BackgroundColor = new BaseColor(Color.FromArgb(255, 197, 152)) };
+                        cell3 = new PdfPCell(new Phrase("NOD", HeaderFont)) { HorizontalAlignment = Element.ALIGN_CENTER, Colspan = 2, BackgroundColor = new BaseColor(Color.FromArgb(255, 197, 152)) };
                         table.AddCell(cell3);
-                        cell3 = new PdfPCell(new Phrase("", HeaderFont)) { HorizontalAlignment = 0, BackgroundColor = new BaseColor(Color.FromArgb(255, 197, 152)) };
+                        cell3 = new PdfPCell(new Phrase("", HeaderFont)) { HorizontalAlignment = Element.ALIGN_LEFT, BackgroundColor = new BaseColor(Color.FromArgb(255, 197, 152)) };
                         table.AddCell(cell3);
-                        cell3 = new PdfPCell(new Phrase("Assign(A)", HeaderFont)) { HorizontalAlignment = 0, BackgroundColor = new BaseColor(Color.FromArgb(255, 197, 152)) };
+                        cell3 = new PdfPCell(new Phrase("Assign(A)", HeaderFont)) { HorizontalAlignment = Element.ALIGN_LEFT, BackgroundColor = new BaseColor(Color.FromArgb(255, 197, 152)) };
                         table.AddCell(cell3);
-                        cell3 = new PdfPCell(new Phrase(Dss.Tables[0].Rows[0]["AssignDate"].ToString(), HeaderFont)) { HorizontalAlignment = 0, Colspan = 2, BackgroundColor = new BaseColor(Color.FromArgb(255, 255, 255)) };
+                        cell3 = new PdfPCell(new Phrase(Dss.Tables[0].Rows[0]["AssignDate"].ToString(), HeaderFont)) { HorizontalAlignment = Element.ALIGN_LEFT, Colspan = 2, BackgroundColor = new BaseColor(Color.FromArgb(255, 255, 255)) };
                         table.AddCell(cell3);
                         doc.Add(table);
 
@@ -300,26 +293,26 @@ namespace TaskSvr
                         foreach (DataRow DRd in Dist.Rows)
                         {
 
-                            table = new PdfPTable(9);
+                            table = new PdfPTable(columns);
 
                             table.TotalWidth = 500f;
                             table.LockedWidth = true;
                             table.SetWidths(widths);
-                            cell4 = new PdfPCell(new Phrase("Sno", HeaderFont)) { HorizontalAlignment = 0, BackgroundColor = new BaseColor(Color.FromArgb(136, 231, 136)) };
+                            cell4 = new PdfPCell(new Phrase("Sno", HeaderFont)) { HorizontalAlignment = Element.ALIGN_LEFT, BackgroundColor = new BaseColor(Color.FromArgb(136, 231, 136)) };
                             table.AddCell(cell4);
-                            cell4 = new PdfPCell(new Phrase("Target(B) ", HeaderFont)) { HorizontalAlignment = 0, BackgroundColor = new BaseColor(Color.FromArgb(136, 231, 136)) };
+                            cell4 = new PdfPCell(new Phrase("Target(B) ", HeaderFont)) { HorizontalAlignment = Element.ALIGN_LEFT, BackgroundColor = new BaseColor(Color.FromArgb(136, 231, 136)) };
                             table.AddCell(cell4);
-                            cell4 = new PdfPCell(new Phrase("Update('C)", HeaderFont)) { HorizontalAlignment = 0, BackgroundColor = new BaseColor(Color.FromArgb(136, 231, 136)) };
+                            cell4 = new PdfPCell(new Phrase("Update('C)", HeaderFont)) { HorizontalAlignment = Element.ALIGN_LEFT, BackgroundColor = new BaseColor(Color.FromArgb(136, 231, 136)) };
                             table.AddCell(cell4);
-                            cell4 = new PdfPCell(new Phrase("B - A", HeaderFont)) { HorizontalAlignment = 2, BackgroundColor = new BaseColor(Color.FromArgb(136, 231, 136)) };
+                            cell4 = new PdfPCell(new Phrase("B - A", HeaderFont)) { HorizontalAlignment = Element.ALIGN_RIGHT, BackgroundColor = new BaseColor(Color.FromArgb(136, 231, 136)) };
                             table.AddCell(cell4);
-                            cell4 = new PdfPCell(new Phrase("C - A", HeaderFont)) { HorizontalAlignment = 2, BackgroundColor = new BaseColor(Color.FromArgb(136, 231, 136)) };
+                            cell4 = new PdfPCell(new Phrase("C - A", HeaderFont)) { HorizontalAlignment = Element.ALIGN_RIGHT, BackgroundColor = new BaseColor(Color.FromArgb(136, 231, 136)) };
                             table.AddCell(cell4);
-                            cell4 = new PdfPCell(new Phrase("Remarks", HeaderFont)) { HorizontalAlignment = 0, Colspan = 2, BackgroundColor = new BaseColor(Color.FromArgb(136, 231, 136)) };
+                            cell4 = new PdfPCell(new Phrase("Remarks", HeaderFont)) { HorizontalAlignment = Element.ALIGN_LEFT, Colspan = 2, BackgroundColor = new BaseColor(Color.FromArgb(136, 231, 136)) };
                             table.AddCell(cell4);
-                            cell4 = new PdfPCell(new Phrase("Status", HeaderFont)) { HorizontalAlignment = 0, BackgroundColor = new BaseColor(Color.FromArgb(136, 231, 136)) };
+                            cell4 = new PdfPCell(new Phrase("Status", HeaderFont)) { HorizontalAlignment = Element.ALIGN_LEFT, BackgroundColor = new BaseColor(Color.FromArgb(136, 231, 136)) };
                             table.AddCell(cell4);
-                            cell4 = new PdfPCell(new Phrase("LstUptBy", HeaderFont)) { HorizontalAlignment = 0, BackgroundColor = new BaseColor(Color.FromArgb(136, 231, 136)) };
+                            cell4 = new PdfPCell(new Phrase("LstUptBy", HeaderFont)) { HorizontalAlignment = Element.ALIGN_LEFT, BackgroundColor = new BaseColor(Color.FromArgb(136, 231, 136)) };
                             table.AddCell(cell4);
                             doc.Add(table);
                             ds1.Merge(Dss.Tables[0].Select("ISNULL(AssignTo, '')='" + DRd["AssignTo"].ToString().Replace("'", "''") + "'"));
@@ -327,39 +320,39 @@ namespace TaskSvr
                             {
                                 foreach (DataRow DRtd in dt.Rows)
                                 {
-                                    table = new PdfPTable(9);
+                                    table = new PdfPTable(columns);
 
                                     table.TotalWidth = 500f;
                                     table.LockedWidth = true;
                                     table.SetWidths(widths);
-                                    cell4 = new PdfPCell(new Phrase(DRtd["Sno"].ToString(), HeaderFont)) { HorizontalAlignment = 2, BackgroundColor = new BaseColor(Color.FromArgb(255, 255, 255)) };
+                                    cell4 = new PdfPCell(new Phrase(DRtd["Sno"].ToString(), HeaderFont)) { HorizontalAlignment = Element.ALIGN_RIGHT, BackgroundColor = new BaseColor(Color.FromArgb(255, 255, 255)) };
                                     table.AddCell(cell4);
-                                    cell4 = new PdfPCell(new Phrase(DRtd["TargetDate"].ToString(), HeaderFont)) { HorizontalAlignment = 0, BackgroundColor = new BaseColor(Color.FromArgb(255, 255, 255)) };
+                                    cell4 = new PdfPCell(new Phrase(DRtd["TargetDate"].ToString(), HeaderFont)) { HorizontalAlignment = Element.ALIGN_LEFT, BackgroundColor = new BaseColor(Color.FromArgb(255, 255, 255)) };
                                     table.AddCell(cell4);
-                                    cell4 = new PdfPCell(new Phrase(DRtd["LastUpdatedDate"].ToString(), HeaderFont)) { HorizontalAlignment = 0, BackgroundColor = new BaseColor(Color.FromArgb(255, 255, 255)) };
+                                    cell4 = new PdfPCell(new Phrase(DRtd["LastUpdatedDate"].ToString(), HeaderFont)) { HorizontalAlignment = Element.ALIGN_LEFT, BackgroundColor = new BaseColor(Color.FromArgb(255, 255, 255)) };
                                     table.AddCell(cell4);
-                                    cell4 = new PdfPCell(new Phrase(DRtd["NOD1"].ToString(), HeaderFont)) { HorizontalAlignment = 2, BackgroundColor = new BaseColor(Color.FromArgb(255, 255, 255)) };
+                                    cell4 = new PdfPCell(new Phrase(DRtd["NOD1"].ToString(), HeaderFont)) { HorizontalAlignment = Element.ALIGN_RIGHT, BackgroundColor = new BaseColor(Color.FromArgb(255, 255, 255)) };
                                     table.AddCell(cell4);
-                                    cell4 = new PdfPCell(new Phrase(DRtd["NOD2"].ToString(), HeaderFont)) { HorizontalAlignment = 2, BackgroundColor = new BaseColor(Color.FromArgb(255, 255, 255)) };
+                                    cell4 = new PdfPCell(new Phrase(DRtd["NOD2"].ToString(), HeaderFont)) { HorizontalAlignment = Element.ALIGN_RIGHT, BackgroundColor = new BaseColor(Color.FromArgb(255, 255, 255)) };
                                     table.AddCell(cell4);
-                                    cell4 = new PdfPCell(new Phrase(DRtd["Remarks"].ToString(), HeaderFont)) { HorizontalAlignment = 0, Colspan = 2, BackgroundColor = new BaseColor(Color.FromArgb(255, 255, 255)) };
+                                    cell4 = new PdfPCell(new Phrase(DRtd["Remarks"].ToString(), HeaderFont)) { HorizontalAlignment = Element.ALIGN_LEFT, Colspan = 2, BackgroundColor = new BaseColor(Color.FromArgb(255, 255, 255)) };
                                     table.AddCell(cell4);
-                                    cell4 = new PdfPCell(new Phrase(DRtd["Status"].ToString(), HeaderFont)) { HorizontalAlignment = 0, BackgroundColor = new BaseColor(Color.FromArgb(255, 255, 255)) };
+                                    cell4 = new PdfPCell(new Phrase(DRtd["Status"].ToString(), HeaderFont)) { HorizontalAlignment = Element.ALIGN_LEFT, BackgroundColor = new BaseColor(Color.FromArgb(255, 255, 255)) };
                                     table.AddCell(cell4);
-                                    cell4 = new PdfPCell(new Phrase(DRtd["LastUpdatedUser"].ToString(), HeaderFont)) { HorizontalAlignment = 0, BackgroundColor = new BaseColor(Color.FromArgb(255, 255, 255)) };
+                                    cell4 = new PdfPCell(new Phrase(DRtd["LastUpdatedUser"].ToString(), HeaderFont)) { HorizontalAlignment = Element.ALIGN_LEFT, BackgroundColor = new BaseColor(Color.FromArgb(255, 255, 255)) };
                                     table.AddCell(cell4);
                                     doc.Add(table);
                                 }
                             }
 
-                            table = new PdfPTable(9);
+                            table = new PdfPTable(columns);
 
                             table.TotalWidth = 500f;
                             table.LockedWidth = true;
                             table.SetWidths(widths);
-                            cell4 = new PdfPCell(new Phrase("", HeaderFont)) { HorizontalAlignment = 0, Colspan = 8, BackgroundColor = new BaseColor(Color.FromArgb(255, 255, 255)) };
+                            cell4 = new PdfPCell(new Phrase("", HeaderFont)) { HorizontalAlignment = Element.ALIGN_LEFT, Colspan = 8, BackgroundColor = new BaseColor(Color.FromArgb(255, 255, 255)) };
                             table.AddCell(cell4);
-                            cell4 = new PdfPCell(new Phrase(".", HeaderFont)) { HorizontalAlignment = 0, BackgroundColor = new BaseColor(Color.FromArgb(255, 255, 255)) };
+                            cell4 = new PdfPCell(new Phrase(".", HeaderFont)) { HorizontalAlignment = Element.ALIGN_LEFT, BackgroundColor = new BaseColor(Color.FromArgb(255, 255, 255)) };
                             table.AddCell(cell4);
                             doc.Add(table);
                             ds1.Tables[0].Clear();
@@ -373,7 +366,7 @@ namespace TaskSvr
             }
             catch (Exception Ex)
             {
-                write_info_logfile("TaskPdf Error: " + Ex.Message.ToString());
+                write_info_logfile("TaskPdf Error: " + Ex.Message);
                 return false;
             }
             finally

@@ -21,18 +21,13 @@ namespace TaskSvr
     {
         public void GenerateExcel_Sir(string mailID, DataSet dsresult, string strsheetname, string Subject, string Filenamesn, string Mailflg, string GrpCode)
         {
-            DataSet dsexecutiveWithisnew = new DataSet();
-            string strHow = "";
-            System.Data.DataSet dtb = new System.Data.DataSet();
-            dtb = dsresult;
-            string strSuccess = "";
+            DataSet dtb = dsresult;
             using (var workbook = new ClosedXML.Excel.XLWorkbook())
             {
 
                 string[] strsheet = strsheetname.Split(',');
                 for (int a = 0; a <= dtb.Tables.Count - 1; a++)
                 {
-                    var worksheet = new ClosedXML.Excel.XLWorkbook();
 
                     string sheetname = strsheet[a];
                     
@@ -123,18 +118,18 @@ namespace TaskSvr
                                 int start = 2 + x;
                                 for (int y = 0; y <= 9; y++)
                                 {
-                                    string fa = alpha[y].ToString() + start.ToString();
+                                    string fa = alpha[y] + start.ToString();
                                     string fa_return = dtb.Tables[a].Rows[x][y].ToString();
                                     if (dtb.Tables[a].Rows[x]["Status"].ToString().ToLower() == "tout")
                                     {
-                                        ws.Cell(fa).Value = dtb.Tables[a].Rows[x][y].ToString().Trim().ToString();
+                                        ws.Cell(fa).Value = dtb.Tables[a].Rows[x][y].ToString().Trim();
                                         string rsc = "A" + start.ToString() + ":" + fa;
                                         ws.Range(rsc).Style.Font.FontColor = XLColor.PaleVioletRed;
 
                                     }
                                     else
                                     {
-                                        ws.Cell(fa).Value = dtb.Tables[a].Rows[x][y].ToString().Trim().ToString();
+                                        ws.Cell(fa).Value = dtb.Tables[a].Rows[x][y].ToString().Trim();
                                     }
                                 }
                             }
@@ -168,18 +163,17 @@ namespace TaskSvr
                 workbook.SaveAs(Filenamesn);
                 workbook.Dispose();
 
-                strHow = GenerateAutoMail(mailID, Subject, Filenamesn, GrpCode);
+                string strHow = GenerateAutoMail(mailID, Subject, Filenamesn, GrpCode);
                 if (strHow != "Sucess")
                 {
-                    write_info_logfile(strHow.ToString());
+                    write_info_logfile(strHow);
                 }
             }
         }
 
-        public static StringBuilder Sendfunction(DataTable dtb, int flgvalue, string Subtitle)
+        public static StringBuilder LeaveTableHtml(DataTable dtb, int flgvalue, string Subtitle)
         {
             StringBuilder stringBuilder = new StringBuilder();
-            string strSuccess = "";
 
             stringBuilder.Append("<table style='font-family:Trebuchet MS; font-size:16px; border:1px solid black; border-collapse:collapse;' cellspacing='0' cellpadding='10'>");
             stringBuilder.Append("<tr bgcolor=\"#F7EBEB\">");
@@ -221,7 +215,6 @@ namespace TaskSvr
             {
                 for (int k = 0; k < dtb.Rows.Count; k++)
                 {
-                    strSuccess = strSuccess + dtb.Rows[k]["Sno"].ToString() + ",";
                     string strinf = dtb.Rows[k]["MailSendInfo"].ToString();
                     stringBuilder.Append("<tr>");
                     if (strinf == "1")
@@ -244,19 +237,19 @@ namespace TaskSvr
                         stringBuilder.Append("<td style='font-size:12px;border:1px solid black;color:black;border-collapse:collapse;'>");
                     }
 
-                    stringBuilder.Append(Convert.ToString(dtb.Rows[k]["FNames"].ToString()));
+                    stringBuilder.Append(dtb.Rows[k]["FNames"].ToString());
                     stringBuilder.Append("</td>");
                     stringBuilder.Append("<td style='font-size:12px;border:1px solid black;color:black;border-collapse:collapse;'>");
-                    stringBuilder.Append(Convert.ToString(dtb.Rows[k]["JobMail"].ToString().Replace("Work From Home", "Work_From_Home")));
+                    stringBuilder.Append(dtb.Rows[k]["JobMail"].ToString().Replace("Work From Home", "Work_From_Home"));
                     stringBuilder.Append("</td>");
                     stringBuilder.Append("<td width='150px' style='font-size:12px;border:1px solid black;color:black;border-collapse:collapse;'>");
-                    stringBuilder.Append(Convert.ToString(dtb.Rows[k]["Shifttype"].ToString()));
+                    stringBuilder.Append(dtb.Rows[k]["Shifttype"].ToString());
                     stringBuilder.Append("</td>");
                     stringBuilder.Append("<td style='font-size:12px;border:1px solid black;color:black;border-collapse:collapse;'>");
-                    stringBuilder.Append(Convert.ToString(dtb.Rows[k]["Reason"].ToString()));
+                    stringBuilder.Append(dtb.Rows[k]["Reason"].ToString());
                     stringBuilder.Append("</td>");
                     stringBuilder.Append("<td width='100px' style='font-size:12px;border:1px solid black;color:black;border-collapse:collapse;'>");
-                    stringBuilder.Append(Convert.ToString(dtb.Rows[k]["nodnew"].ToString()));
+                    stringBuilder.Append(dtb.Rows[k]["nodnew"].ToString());
 
                     stringBuilder.Append("</td>");
                     stringBuilder.Append("<td bgcolor='white' width='6px' style='padding:0;border:0'></td>");
@@ -264,7 +257,7 @@ namespace TaskSvr
                     {
                         stringBuilder.Append("<td bgcolor='#FFFFE0' style='font-size:12px;Font-Weight:900;border:1px solid black;color:black;border-collapse:collapse;'>");
                         stringBuilder.Append("<span style='color:black;'>");
-                        stringBuilder.Append(dtb.Rows[k]["Effdate"].ToString() + " @ " + dtb.Rows[k]["JSTime"].ToString() + " To " + dtb.Rows[k]["JCTime"].ToString());
+                        stringBuilder.Append(dtb.Rows[k]["Effdate"] + " @ " + dtb.Rows[k]["JSTime"] + " To " + dtb.Rows[k]["JCTime"]);
                         stringBuilder.Append("</span></td>");
                     }
                     else
@@ -277,37 +270,37 @@ namespace TaskSvr
                         }
                         else
                         {
-                            stringBuilder.Append(dtb.Rows[k]["JSTime"].ToString() + " To " + dtb.Rows[k]["JCTime"].ToString());
+                            stringBuilder.Append(dtb.Rows[k]["JSTime"] + " To " + dtb.Rows[k]["JCTime"]);
                         }
                         stringBuilder.Append("</span></td>");
                     }
 
                     stringBuilder.Append("<td style='font-size:12px;border:1px solid black;color:black;border-collapse:collapse;'>");
-                    stringBuilder.Append(Convert.ToString(dtb.Rows[k]["DAY"].ToString()));
+                    stringBuilder.Append(dtb.Rows[k]["DAY"].ToString());
                     stringBuilder.Append("</td>");
                     stringBuilder.Append("<td bgcolor='white' width='6px' style='padding:0;border:0'></td>");
                     if (dtb.Rows[k]["DiffHrEF"].ToString().Substring(0, 3) == "0 D")
                     {
                         stringBuilder.Append("<td width='140px' bgcolor='#FFFFE0' style='font-size:12px;border:1px solid black;border-collapse:collapse;'><span style='color:red;'>");
-                        stringBuilder.Append(Convert.ToString(dtb.Rows[k]["DiffHrEF"].ToString().Replace("0 D", "").Replace(" 0 Hr", "").Replace(" 0 Min", "")));
+                        stringBuilder.Append(dtb.Rows[k]["DiffHrEF"].ToString().Replace("0 D", "").Replace(" 0 Hr", "").Replace(" 0 Min", ""));
                         stringBuilder.Append("</span></td>");
                     }
                     else
                     {
                         stringBuilder.Append("<td width='140px' style='font-size:12px;border:1px solid black;border-collapse:collapse;'>");
-                        stringBuilder.Append(Convert.ToString(dtb.Rows[k]["DiffHrEF"].ToString().Replace("0 D", "").Replace(" 0 Hr", "").Replace(" 0 Min", "")));
+                        stringBuilder.Append(dtb.Rows[k]["DiffHrEF"].ToString().Replace("0 D", "").Replace(" 0 Hr", "").Replace(" 0 Min", ""));
                         stringBuilder.Append("</td>");
                     }
                     if (dtb.Rows[k]["EF1"].ToString() == "1")
                     {
                         stringBuilder.Append("<td width='140px' style='font-size:12px;border:1px solid black;border-collapse:collapse;'><span style='color:red;'>");
-                        stringBuilder.Append(Convert.ToString(dtb.Rows[k]["DiffHr"].ToString().Replace("0 D", "").Replace(" 0 Hr", "").Replace(" 0 Min", "")));
+                        stringBuilder.Append(dtb.Rows[k]["DiffHr"].ToString().Replace("0 D", "").Replace(" 0 Hr", "").Replace(" 0 Min", ""));
                         stringBuilder.Append("</span></td>");
                     }
                     else
                     {
                         stringBuilder.Append("<td width='140px' style='font-size:12px;border:1px solid black;border-collapse:collapse;'>");
-                        stringBuilder.Append(Convert.ToString(dtb.Rows[k]["DiffHr"].ToString().Replace("0 D", "").Replace(" 0 Hr", "").Replace(" 0 Min", "")));
+                        stringBuilder.Append(dtb.Rows[k]["DiffHr"].ToString().Replace("0 D", "").Replace(" 0 Hr", "").Replace(" 0 Min", ""));
 
                         stringBuilder.Append("</td>");
                     }
@@ -323,11 +316,10 @@ namespace TaskSvr
                     stringBuilder.Append(dtb.Rows[k]["InfDatenew"].ToString());
                     stringBuilder.Append("</td>");
                     stringBuilder.Append("<td width='120px' style='font-size:12px;border:1px solid black;color:black;border-collapse:collapse;'>");
-                    stringBuilder.Append(Convert.ToString(dtb.Rows[k]["EnterDatenew"].ToString()));
+                    stringBuilder.Append(dtb.Rows[k]["EnterDatenew"].ToString());
                     stringBuilder.Append("</td>");
                     stringBuilder.Append("</tr>");
                 }
-                strSuccess = strSuccess + "0";
             }
             stringBuilder.Append("</table>");
             stringBuilder.Append("<br /><br />");
@@ -343,7 +335,7 @@ namespace TaskSvr
             }
             catch (Exception ex)
             {
-                throw new System.ServiceModel.FaultException(ex.Message.ToString());
+                throw new System.ServiceModel.FaultException(ex.Message);
             }
         }
 
@@ -370,7 +362,7 @@ namespace TaskSvr
             }
             catch (Exception ex)
             {
-                throw new System.ServiceModel.FaultException(ex.Message.ToString());
+                throw new System.ServiceModel.FaultException(ex.Message);
             }
         }
         public int Update_NotificationMsgIDNew(string UserID, int USno, string MsgID, string Sts, string Delverydate, string GrpCode)
@@ -401,8 +393,8 @@ namespace TaskSvr
             }
             catch (Exception ex)
             {
-                write_info_logfile("Error : " + ex.Message.ToString());
-                throw new System.ServiceModel.FaultException(ex.Message.ToString());
+                write_info_logfile("Error : " + ex.Message);
+                throw new System.ServiceModel.FaultException(ex.Message);
             }
         }
         public int Update_MsgNotify_ID_WithDevice(string UserID, int USno, string MNID, string DviceID, string ostype, string GrpCode)
@@ -410,7 +402,7 @@ namespace TaskSvr
             try
             {
 
-                if (Convert.ToString(Task1.App_Codes.DB_Access.ExecuteScalar("select Sno  from users where  sno=" + USno + " and (MobDeviceId='" + MySqlHelper.EscapeString(DviceID ?? "") + "' or MobDeviceId1='" + MySqlHelper.EscapeString(DviceID ?? "") + "') ", GrpCode)).ToString().Trim().Length > 0)
+                if (Convert.ToString(Task1.App_Codes.DB_Access.ExecuteScalar("select Sno  from users where  sno=" + USno + " and (MobDeviceId='" + MySqlHelper.EscapeString(DviceID ?? "") + "' or MobDeviceId1='" + MySqlHelper.EscapeString(DviceID ?? "") + "') ", GrpCode)).Trim().Length > 0)
                 {
                     return Task1.App_Codes.DB_Access.ExecuteNonQuery("Update users Set MuserOS='" + MySqlHelper.EscapeString(ostype ?? "") + "',LoginStatus=1,LastLogin=Now() where  sno=" + USno + "" +
                                                                "; Update users Set MNID='" + MySqlHelper.EscapeString(MNID ?? "") + "' Where MobDeviceId='" + MySqlHelper.EscapeString(DviceID ?? "") + "' and  Sno=" + USno + " " +
@@ -425,7 +417,7 @@ namespace TaskSvr
             }
             catch (Exception ex)
             {
-                throw new System.ServiceModel.FaultException(ex.Message.ToString());
+                throw new System.ServiceModel.FaultException(ex.Message);
             }
         }
        
@@ -458,12 +450,11 @@ namespace TaskSvr
                 mailclient.DeliveryMethod = SmtpDeliveryMethod.Network;
                 mailclient.Credentials = new System.Net.NetworkCredential("taskalerts@mail.example", "SMTP_PASSWORD_PLACEHOLDER");
                 mailclient.Send(msg);
-                return "Sucess"; ;
+                return "Sucess";
             }
             catch (Exception ex)
             {
-                ex.Message.ToString();
-                return (Convert.ToString(ex.Message.ToString()));
+                return ex.Message;
             }
 
 

@@ -9,17 +9,10 @@ namespace TaskSvr
 {
     public partial class Task : ITask
     {
-        public void CommanHeading(iTextSharp.text.pdf.PdfPTable pdfTable, iTextSharp.text.Document document, float[] widths, float StrSize, string StrRpt, string FrDate, string ToDate, int NOC)
+        public void CommonHeading(iTextSharp.text.pdf.PdfPTable pdfTable, iTextSharp.text.Document document, float[] widths, float StrSize, string StrRpt, string FrDate, string ToDate, int NOC)
         {
-            var fontHeading = iTextSharp.text.FontFactory.GetFont("Calibri", 14, 1, iTextSharp.text.BaseColor.White);
-            var fontTableHeading = iTextSharp.text.FontFactory.GetFont("Calibri", 9, 1, iTextSharp.text.BaseColor.Black);
-            var fontSubHeading = iTextSharp.text.FontFactory.GetFont("Calibri", 15, 1, iTextSharp.text.BaseColor.White);
-            var fontBlueHeading = iTextSharp.text.FontFactory.GetFont("Calibri", 12, 1, iTextSharp.text.BaseColor.White);
+            var fontTableHeading = iTextSharp.text.FontFactory.GetFont("Calibri", 9, iTextSharp.text.Font.BOLD, iTextSharp.text.BaseColor.Black);
 
-            pdfTable = new iTextSharp.text.pdf.PdfPTable(NOC);
-            pdfTable.TotalWidth = StrSize;
-            pdfTable.LockedWidth = true;
-            pdfTable.SetWidths(widths);
             pdfTable = new iTextSharp.text.pdf.PdfPTable(NOC);
             pdfTable.TotalWidth = StrSize;
             pdfTable.LockedWidth = true;
@@ -29,10 +22,10 @@ namespace TaskSvr
             if (string.IsNullOrWhiteSpace(ToDate))
             {
                 var DateHeadingCell = new
-              iTextSharp.text.pdf.PdfPCell(new iTextSharp.text.Phrase(StrRpt + " ON " + Convert.ToDateTime(DateTime.Now).ToString("dd/MM/yy"), fontTableHeading))
+              iTextSharp.text.pdf.PdfPCell(new iTextSharp.text.Phrase(StrRpt + " ON " + DateTime.Now.ToString("dd/MM/yy"), fontTableHeading))
                 {
                     Colspan = NOC,
-                    HorizontalAlignment = 1 //0=Left, 1=Centre, 2=Right
+                    HorizontalAlignment = iTextSharp.text.Element.ALIGN_CENTER
                 };
                 DateHeadingCell.BackgroundColor = new iTextSharp.text.BaseColor(System.Drawing.Color.FromArgb(255, 255, 150));
                 pdfTable.AddCell(DateHeadingCell);
@@ -56,8 +49,7 @@ namespace TaskSvr
                     return "";
                 }
 
-                DataSet ds = new DataSet();
-                ds = Task1.App_Codes.DB_Access.ExecuteDataSet(@" select x.Sno , x.TaskNo , x.`Assigned By`,  case when x.TaskType='Single' and x.`Assigned By`=x.`Assigned To` then ifnull(x.Names,'Self') else x.`Assigned To` end `Assigned To`,x.TaskType, x.TaskSub,x.Task,x.TargetDate ,x.Remarks, x.Status , x.Mobile, x.assigndate , x.Assigned, x.TUserSno, x.Email , x.FEmail, x.TaskDate from (  SELECT u.Names Assigned, Subuser.Names , 0 Sno , m.TaskNo,u1.names `Assigned By`,  ((SELECT GROUP_CONCAT(DISTINCT CONCAT(u.names,' (',CASE WHEN td.Status='C' THEN 'CompleteDt:' WHEN td.Status='H' THEN 'HoldDt:' WHEN td.Status='L' THEN 'ListoutDt:' ELSE 'TargetDt:' END,DATE_FORMAT(td.TargetDate,'%d/%m'),')') ORDER BY u.names SEPARATOR ', ') FROM task_details td INNER JOIN users u ON td.tusersno=u.sno WHERE td.MasterSno=m.sno)   ) `Assigned To`, CASE WHEN (SELECT COUNT(1) FROM task_details WHERE MasterSno = m.sno) = 1 THEN 'Single' ELSE 'Group' END AS TaskType,   m.tasksub TaskSub , m.Task, DATE_FORMAT(d.TargetDate,'%d/%m/%y') TargetDate, d.Remarks,CASE WHEN d.status='P' THEN IF(DATEDIFF(DATE_FORMAT(d.TargetDate,'%Y/%m/%d'),DATE_FORMAT(NOW(),'%Y/%m/%d'))<0,'TIME OUT',IF(IFNULL(d.TargetDate,0)>0,'PENDING','NT'))  WHEN d.status='O' THEN IF(DATEDIFF(DATE_FORMAT(TargetDate,'%Y/%m/%d'),DATE_FORMAT(NOW(),'%Y/%m/%d'))<0,'TIME OUT',IF(IFNULL(TargetDate,0)>0,'POSTPONED','NT'))  WHEN d.status='C' THEN 'COMPLETED'  WHEN d.status='H' THEN 'HOLD' WHEN d.status='L' THEN 'LIST OUT' WHEN d.status='N' THEN 'CANCEL'   ELSE 'UNKNOWN' END AS Status, GROUP_CONCAT(DISTINCT u.Email SEPARATOR ', ') Email,  ifnull(u1.Email,0) FEmail,GROUP_CONCAT(DISTINCT d.TUserSno SEPARATOR ', ') TUserSno, GROUP_CONCAT(DISTINCT u.Mobile SEPARATOR ', ') Mobile, m.assigndate,DATE_FORMAT(m.taskdate,'%d/%m/%y') TaskDate  FROM  task_details d INNER JOIN  task_master m ON m.sno = d.MasterSno  INNER JOIN  users u ON u.sno = d.TUserSno INNER JOIN users u1 ON u1.sno = m.UserSno  LEFT JOIN sub_users Subuser ON Subuser.sno = m.Sub_Usersno  WHERE (d.Status='C' OR d.Status='L' or d.Status='H') AND d.Sno =" + Dno + " and d.tusersno=" + UserSno + " and  DATE(d.TargetDate) = CURDATE()  GROUP BY m.TaskNo) as x  order by x.`Assigned By`, x.assigndate, x.taskno ;", GrpCode);
+                DataSet ds = Task1.App_Codes.DB_Access.ExecuteDataSet(@" select x.Sno , x.TaskNo , x.`Assigned By`,  case when x.TaskType='Single' and x.`Assigned By`=x.`Assigned To` then ifnull(x.Names,'Self') else x.`Assigned To` end `Assigned To`,x.TaskType, x.TaskSub,x.Task,x.TargetDate ,x.Remarks, x.Status , x.Mobile, x.assigndate , x.Assigned, x.TUserSno, x.Email , x.FEmail, x.TaskDate from (  SELECT u.Names Assigned, Subuser.Names , 0 Sno , m.TaskNo,u1.names `Assigned By`,  ((SELECT GROUP_CONCAT(DISTINCT CONCAT(u.names,' (',CASE WHEN td.Status='C' THEN 'CompleteDt:' WHEN td.Status='H' THEN 'HoldDt:' WHEN td.Status='L' THEN 'ListoutDt:' ELSE 'TargetDt:' END,DATE_FORMAT(td.TargetDate,'%d/%m'),')') ORDER BY u.names SEPARATOR ', ') FROM task_details td INNER JOIN users u ON td.tusersno=u.sno WHERE td.MasterSno=m.sno)   ) `Assigned To`, CASE WHEN (SELECT COUNT(1) FROM task_details WHERE MasterSno = m.sno) = 1 THEN 'Single' ELSE 'Group' END AS TaskType,   m.tasksub TaskSub , m.Task, DATE_FORMAT(d.TargetDate,'%d/%m/%y') TargetDate, d.Remarks,CASE WHEN d.status='P' THEN IF(DATEDIFF(DATE_FORMAT(d.TargetDate,'%Y/%m/%d'),DATE_FORMAT(NOW(),'%Y/%m/%d'))<0,'TIME OUT',IF(IFNULL(d.TargetDate,0)>0,'PENDING','NT'))  WHEN d.status='O' THEN IF(DATEDIFF(DATE_FORMAT(TargetDate,'%Y/%m/%d'),DATE_FORMAT(NOW(),'%Y/%m/%d'))<0,'TIME OUT',IF(IFNULL(TargetDate,0)>0,'POSTPONED','NT'))  WHEN d.status='C' THEN 'COMPLETED'  WHEN d.status='H' THEN 'HOLD' WHEN d.status='L' THEN 'LIST OUT' WHEN d.status='N' THEN 'CANCEL'   ELSE 'UNKNOWN' END AS Status, GROUP_CONCAT(DISTINCT u.Email SEPARATOR ', ') Email,  ifnull(u1.Email,0) FEmail,GROUP_CONCAT(DISTINCT d.TUserSno SEPARATOR ', ') TUserSno, GROUP_CONCAT(DISTINCT u.Mobile SEPARATOR ', ') Mobile, m.assigndate,DATE_FORMAT(m.taskdate,'%d/%m/%y') TaskDate  FROM  task_details d INNER JOIN  task_master m ON m.sno = d.MasterSno  INNER JOIN  users u ON u.sno = d.TUserSno INNER JOIN users u1 ON u1.sno = m.UserSno  LEFT JOIN sub_users Subuser ON Subuser.sno = m.Sub_Usersno  WHERE (d.Status='C' OR d.Status='L' or d.Status='H') AND d.Sno =" + Dno + " and d.tusersno=" + UserSno + " and  DATE(d.TargetDate) = CURDATE()  GROUP BY m.TaskNo) as x  order by x.`Assigned By`, x.assigndate, x.taskno ;", GrpCode);
                 string emailIdSend = "";
                 if (ds != null && ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0)
                 {
@@ -133,12 +125,11 @@ namespace TaskSvr
                     }
 
                     string query = " select * from  Emailurl ";
-                    DataTable MTask = new DataTable();
-                    MTask = Task1.App_Codes.DB_Access.ExecuteDataTable(query, GrpCode);
+                    DataTable MTask = Task1.App_Codes.DB_Access.ExecuteDataTable(query, GrpCode);
                     var htmlBody = BuildTodayTaskHtmlFromDataTableCompleted(DateTime.Now, ds.Tables[0], msub);
                     if (emailIdSend != "")
                     {
-                        SendHTMLMail(MTask.Rows[0]["SendEmailID"].ToString(), MTask.Rows[0]["SendEmailPWD"].ToString(), MTask.Rows[0]["Type"].ToString(), msub + " - #" + ds.Tables[0].Rows[0]["TaskNo"].ToString(), htmlBody, emailIdSend);
+                        SendHTMLMail(MTask.Rows[0]["SendEmailID"].ToString(), MTask.Rows[0]["SendEmailPWD"].ToString(), MTask.Rows[0]["Type"].ToString(), msub + " - #" + ds.Tables[0].Rows[0]["TaskNo"], htmlBody, emailIdSend);
                     }
                 }
 
@@ -446,8 +437,7 @@ namespace TaskSvr
                     return "";
                 }
 
-                DataSet ds = new DataSet();
-                ds = Task1.App_Codes.DB_Access.ExecuteDataSet(@" select x.Sno , x.TaskNo , x.`Assigned By`,  case when x.TaskType='Single' and x.`Assigned By`=x.`Assigned To` then ifnull(x.Names,'Self') else x.`Assigned To` end `Assigned To`,x.TaskType, x.TaskSub,x.Task,x.TargetDate ,x.Remarks, x.Status , x.Mobile, x.assigndate , x.Assigned, x.TUserSno, x.Email , x.FEmail, x.TaskDate from (  SELECT u.Names Assigned, Subuser.Names , 0 Sno , m.TaskNo,u1.names `Assigned By`,  (SELECT GROUP_CONCAT(CONCAT(u.names, '  (TargetDt:', DATE_FORMAT(TargetDate,'%d/%m'),')')ORDER BY u.names SEPARATOR ', ') FROM task_details td inner join users u on td.tusersno=u.sno WHERE MasterSno in (m.sno)) `Assigned To`, CASE WHEN (SELECT COUNT(1) FROM task_details WHERE MasterSno = m.sno) = 1 THEN 'Single' ELSE 'Group' END AS TaskType,   m.tasksub TaskSub , m.Task, DATE_FORMAT(d.TargetDate,'%d/%m/%y') TargetDate, d.Remarks,CASE WHEN d.status='P' THEN IF(DATEDIFF(DATE_FORMAT(d.TargetDate,'%Y/%m/%d'),DATE_FORMAT(NOW(),'%Y/%m/%d'))<0,'TIME OUT',IF(IFNULL(d.TargetDate,0)>0,'PENDING','NT'))  WHEN d.status='O' THEN IF(DATEDIFF(DATE_FORMAT(TargetDate,'%Y/%m/%d'),DATE_FORMAT(NOW(),'%Y/%m/%d'))<0,'TIME OUT',IF(IFNULL(TargetDate,0)>0,'POSTPONED','NT'))  WHEN d.status='C' THEN 'COMPLETED'  WHEN d.status='H' THEN 'HOLD' WHEN d.status='L' THEN 'LIST OUT' WHEN d.status='N' THEN 'CANCEL'   ELSE 'UNKNOWN' END AS Status, GROUP_CONCAT(DISTINCT u.Email SEPARATOR ', ') Email,  ifnull(u1.Email,0) FEmail,GROUP_CONCAT(DISTINCT d.TUserSno SEPARATOR ', ') TUserSno, GROUP_CONCAT(DISTINCT u.Mobile SEPARATOR ', ') Mobile, m.assigndate,DATE_FORMAT(m.taskdate,'%d/%m/%y') TaskDate  FROM  task_details d INNER JOIN  task_master m ON m.sno = d.MasterSno  INNER JOIN  users u ON u.sno = d.TUserSno INNER JOIN users u1 ON u1.sno = m.UserSno  LEFT JOIN sub_users Subuser ON Subuser.sno = m.Sub_Usersno  WHERE (d.Status='P' OR d.Status='O') AND m.TaskNo =" + TaskNo + "  GROUP BY m.TaskNo) as x  order by x.`Assigned By`, x.assigndate, x.taskno ;", GrpCode);
+                DataSet ds = Task1.App_Codes.DB_Access.ExecuteDataSet(@" select x.Sno , x.TaskNo , x.`Assigned By`,  case when x.TaskType='Single' and x.`Assigned By`=x.`Assigned To` then ifnull(x.Names,'Self') else x.`Assigned To` end `Assigned To`,x.TaskType, x.TaskSub,x.Task,x.TargetDate ,x.Remarks, x.Status , x.Mobile, x.assigndate , x.Assigned, x.TUserSno, x.Email , x.FEmail, x.TaskDate from (  SELECT u.Names Assigned, Subuser.Names , 0 Sno , m.TaskNo,u1.names `Assigned By`,  (SELECT GROUP_CONCAT(CONCAT(u.names, '  (TargetDt:', DATE_FORMAT(TargetDate,'%d/%m'),')')ORDER BY u.names SEPARATOR ', ') FROM task_details td inner join users u on td.tusersno=u.sno WHERE MasterSno in (m.sno)) `Assigned To`, CASE WHEN (SELECT COUNT(1) FROM task_details WHERE MasterSno = m.sno) = 1 THEN 'Single' ELSE 'Group' END AS TaskType,   m.tasksub TaskSub , m.Task, DATE_FORMAT(d.TargetDate,'%d/%m/%y') TargetDate, d.Remarks,CASE WHEN d.status='P' THEN IF(DATEDIFF(DATE_FORMAT(d.TargetDate,'%Y/%m/%d'),DATE_FORMAT(NOW(),'%Y/%m/%d'))<0,'TIME OUT',IF(IFNULL(d.TargetDate,0)>0,'PENDING','NT'))  WHEN d.status='O' THEN IF(DATEDIFF(DATE_FORMAT(TargetDate,'%Y/%m/%d'),DATE_FORMAT(NOW(),'%Y/%m/%d'))<0,'TIME OUT',IF(IFNULL(TargetDate,0)>0,'POSTPONED','NT'))  WHEN d.status='C' THEN 'COMPLETED'  WHEN d.status='H' THEN 'HOLD' WHEN d.status='L' THEN 'LIST OUT' WHEN d.status='N' THEN 'CANCEL'   ELSE 'UNKNOWN' END AS Status, GROUP_CONCAT(DISTINCT u.Email SEPARATOR ', ') Email,  ifnull(u1.Email,0) FEmail,GROUP_CONCAT(DISTINCT d.TUserSno SEPARATOR ', ') TUserSno, GROUP_CONCAT(DISTINCT u.Mobile SEPARATOR ', ') Mobile, m.assigndate,DATE_FORMAT(m.taskdate,'%d/%m/%y') TaskDate  FROM  task_details d INNER JOIN  task_master m ON m.sno = d.MasterSno  INNER JOIN  users u ON u.sno = d.TUserSno INNER JOIN users u1 ON u1.sno = m.UserSno  LEFT JOIN sub_users Subuser ON Subuser.sno = m.Sub_Usersno  WHERE (d.Status='P' OR d.Status='O') AND m.TaskNo =" + TaskNo + "  GROUP BY m.TaskNo) as x  order by x.`Assigned By`, x.assigndate, x.taskno ;", GrpCode);
                 string emailIdSend = "";
                 if (ds != null && ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0)
                 {
@@ -508,8 +498,7 @@ namespace TaskSvr
                     }
 
                     string query = " select * from  Emailurl ";
-                    DataTable MTask = new DataTable();
-                    MTask = Task1.App_Codes.DB_Access.ExecuteDataTable(query, GrpCode);
+                    DataTable MTask = Task1.App_Codes.DB_Access.ExecuteDataTable(query, GrpCode);
                     var htmlBody = BuildTodayTaskHtmlFromDataTable(DateTime.Now, ds.Tables[0]);
                     if (emailIdSend != "")
                     {

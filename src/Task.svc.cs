@@ -265,24 +265,24 @@ namespace TaskSvr
 
                 if (dtb.Rows.Count > 0)
                 {
-                    builder.Append(Sendfunction(dtb, 1, "Previous Leave/Permission Details"));
+                    builder.Append(LeaveTableHtml(dtb, 1, "Previous Leave/Permission Details"));
                     builder.Append("<br />");
                 }
 
                 if (dtc.Rows.Count > 0)
                 {
-                    builder.Append(Sendfunction(dtc, 2, "Current Leave/Permission Details"));
+                    builder.Append(LeaveTableHtml(dtc, 2, "Current Leave/Permission Details"));
                     builder.Append("<br />");
                 }
 
                 if (dta.Rows.Count > 0)
                 {
-                    builder.Append(Sendfunction(dta, 3, "Advance Leave/Permission Details"));
+                    builder.Append(LeaveTableHtml(dta, 3, "Advance Leave/Permission Details"));
                     builder.Append("<br />");
                 }
                 if (dtwrk.Rows.Count > 0)
                 {
-                    builder.Append(Sendfunction(dtwrk, 4, "Work From Home Details"));
+                    builder.Append(LeaveTableHtml(dtwrk, 4, "Work From Home Details"));
                     builder.Append("<br />");
                 }
 

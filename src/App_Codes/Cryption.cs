@@ -217,7 +217,7 @@ namespace Task1.App_Codes
         //Urlpost Method
         public static bool SendOTP_FPWD_URL(string CID, string PH_MNo, string UOTP, string Flag, string key = "NO", string Urlpost = "")
         {
-            var Strmsg = "";
+            string Strmsg;
             Urlpost = Urlpost.Replace("@number@", PH_MNo);
             if (Flag == "R")
             {
@@ -243,7 +243,7 @@ namespace Task1.App_Codes
 
         public static bool SendOTP_FPWD(string CID, string PH_MNo, string UOTP, string Flag, string url)
         {
-            var Strmsg = "";
+            string Strmsg;
 
             if (Flag == "R")
             {
@@ -259,7 +259,7 @@ namespace Task1.App_Codes
             url = "http://203.0.113.10/api/v3/sendsms/plain?user={0}&password={1}&sender={2}&SMSText={3}&GSM={4}&type=longsms";
             url = string.Format(url, "<SMS_USER>", "<SMS_PASSWORD>", "<SMS_SENDER>", " " + Strmsg + " ", "@number@");
 
-            using WebResponse response = WebRequest.Create(string.Format(url).Replace("@number@", number.ToString())).GetResponse();
+            using WebResponse response = WebRequest.Create(string.Format(url).Replace("@number@", number)).GetResponse();
 
             return true;
 
@@ -272,7 +272,7 @@ namespace Task1.App_Codes
 
             string number = "91" + name;
             string response;
-            using (WebResponse webResponse = WebRequest.Create(string.Format("http://gateway.web2sms.co.in/api/push?user=<SMS_USER>&pwd=<SMS_PASSWORD>&route=Transactional&sender=<SENDER_ID>&mobileno=" + number + "&text=" + msg).Replace("@number@", number.ToString())).GetResponse())
+            using (WebResponse webResponse = WebRequest.Create(string.Format("http://gateway.web2sms.co.in/api/push?user=<SMS_USER>&pwd=<SMS_PASSWORD>&route=Transactional&sender=<SENDER_ID>&mobileno=" + number + "&text=" + msg).Replace("@number@", number)).GetResponse())
             using (StreamReader reader = new StreamReader(webResponse.GetResponseStream()))
             {
                 response = reader.ReadToEnd();
@@ -296,12 +296,12 @@ namespace Task1.App_Codes
                 var url = "http://203.0.113.10/api/v3/sendsms/plain?user={0}&password={1}&sender={2}&SMSText={3}&GSM={4}&type=longsms";
                 url = String.Format(url, "<SMS_USER>", "<SMS_PASSWORD>", "<SMS_SENDER>", " " + msg + " ", "@number@");
 
-                using WebResponse webResponse = WebRequest.Create(string.Format(url).Replace("@number@", number.ToString())).GetResponse();
+                using WebResponse webResponse = WebRequest.Create(string.Format(url).Replace("@number@", number)).GetResponse();
                 return "Token Successfully Send To This Number: " + MobNO + " ...";
             }
             catch (Exception ex)
             {
-                return ex.Message.ToString();
+                return ex.Message;
             }
         }
        

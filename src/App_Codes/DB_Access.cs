@@ -53,50 +53,6 @@ namespace Task1.App_Codes
         }
         #endregion
 
-        #region ExecuteNonQueryExecuteNonQuery
-
-        public static int ExecuteNonQueryExecuteNonQuery(string Qry, string DB_Name)
-        {
-
-            MySqlConnection conn = new MySqlConnection(GetCon("Gtask_" + DB_Name));
-            using (conn)
-            {
-                conn.Open();
-                MySqlTransaction tran = conn.BeginTransaction();
-
-                int rowsAffected = -1;
-
-                if (conn == null)
-                    throw new ArgumentNullException("Connection Problem By Fabrikam");
-
-                try
-                {
-                    MySqlCommand cmdUpdate = new MySqlCommand(Qry, conn);
-                    cmdUpdate.CommandType = CommandType.Text;
-                    cmdUpdate.Transaction = tran;
-                    cmdUpdate.CommandTimeout = 0;
-                    rowsAffected = cmdUpdate.ExecuteNonQuery();
-
-                    tran.Commit();
-                }
-                catch (Exception ex)
-                {
-                    tran.Rollback();
-                    return -1;
-                }
-                finally
-                {
-                    if (conn.State == ConnectionState.Open)
-                    {
-                        conn.Close();
-                    }
-                }
-
-                return rowsAffected;
-            }
-        }
-        #endregion
-
         #region ExecuteDataTable
         public static DataTable ExecuteDataTable(string Qry, string DB_Name)
         {
@@ -124,7 +80,7 @@ namespace Task1.App_Codes
                 catch (Exception ex)
                 {
                     tran.Rollback();
-                    throw new Exception(ex.Message.ToString());
+                    throw new Exception(ex.Message);
                 }
                 finally
                 {
@@ -144,7 +100,7 @@ namespace Task1.App_Codes
         {
             DataTable DTable = new DataTable();
 
-            MySqlDataAdapter cmd = new MySqlDataAdapter();
+            MySqlDataAdapter cmd;
             MySqlConnection conn = new MySqlConnection(GetCon("Gtask_" + DB_Name));
             using (conn)
             {
@@ -170,7 +126,7 @@ namespace Task1.App_Codes
                 catch (Exception ex)
                 {
                     tran.Rollback();
-                    throw new Exception(ex.Message.ToString());
+                    throw new Exception(ex.Message);
                 }
                 finally
                 {
@@ -213,7 +169,7 @@ namespace Task1.App_Codes
                 catch (Exception ex)
                 {
                     tran.Rollback();
-                    throw new Exception(ex.Message.ToString());
+                    throw new Exception(ex.Message);
                 }
                 finally
                 {
@@ -233,7 +189,7 @@ namespace Task1.App_Codes
         {
             DataSet DTable = new DataSet();
 
-            MySqlDataAdapter cmd = new MySqlDataAdapter();
+            MySqlDataAdapter cmd;
 
             MySqlConnection conn = new MySqlConnection(GetCon("Gtask_" + DB_Name));
             using (conn)
@@ -262,7 +218,7 @@ namespace Task1.App_Codes
                 catch (Exception ex)
                 {
                     tran.Rollback();
-                    throw new Exception(ex.Message.ToString());
+                    throw new Exception(ex.Message);
                 }
                 finally
                 {
@@ -304,7 +260,7 @@ namespace Task1.App_Codes
                 catch (Exception ex)
                 {
                     tran.Rollback();
-                    throw new Exception(ex.Message.ToString());
+                    throw new Exception(ex.Message);
                 }
                 finally
                 {
@@ -322,7 +278,7 @@ namespace Task1.App_Codes
 
 
 
-        #region ExecuteScalar
+        #region ExecuteScalar_str
         public static string ExecuteScalar_str(string Qry, string DB_Name)
         {
 
@@ -368,7 +324,7 @@ namespace Task1.App_Codes
 
         public static string GetCon(string DB_Name)
         {
-            return "Initial Catalog =" + DB_Name.ToString().Trim().ToUpper() + ";" + "Data Source=" + ConfigurationManager.AppSettings["Server"] + ";user ID=MyUser; pwd = <DB_PASSWORD>; Port=" + ConfigurationManager.AppSettings["Port"] + "; Allow User Variables=True;pooling=false;";
+            return "Initial Catalog =" + DB_Name.Trim().ToUpper() + ";" + "Data Source=" + ConfigurationManager.AppSettings["Server"] + ";user ID=MyUser; pwd = <DB_PASSWORD>; Port=" + ConfigurationManager.AppSettings["Port"] + "; Allow User Variables=True;pooling=false;";
         }
 
     }

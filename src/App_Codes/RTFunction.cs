@@ -20,7 +20,7 @@ namespace Task1.App_Codes
 
         public string GetDB(DateTime DDate, int Item) 
         {
-            string dbname = "";
+            string dbname;
             if (Item == 1)
             {
                 dbname = "MRELOT_" + DDate.ToString("ddMMyy");

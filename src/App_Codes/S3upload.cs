@@ -24,7 +24,6 @@ namespace TaskSvr.App_Codes
                     string secretKey = Convert.ToString(DB_Access.ExecuteScalar("select Value  from gms_noc where FrmName='S3' AND ClmName='SecretKey'", GrpCode));
                     string bucketName = Convert.ToString(DB_Access.ExecuteScalar("select Value  from gms_noc where FrmName='S3' AND ClmName='BucketName'", GrpCode));
                     RegionEndpoint bucketRegion = RegionEndpoint.APSouth1;
-                    IAmazonS3 s3Client = new AmazonS3Client(accessKey, secretKey, bucketRegion);
 
                     var awsCredentials = new BasicAWSCredentials(accessKey, secretKey);
                     AmazonS3Config s3Config = new AmazonS3Config
@@ -52,17 +51,17 @@ namespace TaskSvr.App_Codes
                 }
                 catch (AmazonS3Exception e)
                 {
-                    write_info_logfile(e.Message.ToString());
+                    write_info_logfile(e.Message);
                     return -1;
                 }
                 catch (AmazonServiceException ex)
                 {
-                    write_info_logfile(ex.Message.ToString());
+                    write_info_logfile(ex.Message);
                     return -1;
                 }
                 catch (Exception e)
                 {
-                    write_info_logfile(e.Message.ToString());
+                    write_info_logfile(e.Message);
                     return -1;
                 }
             }
@@ -81,7 +80,6 @@ namespace TaskSvr.App_Codes
                     string secretKey = Convert.ToString(DB_Access.ExecuteScalar("select Value  from gms_noc where FrmName='S3' AND ClmName='SecretKey'", GrpCode));
                     string bucketName = Convert.ToString(DB_Access.ExecuteScalar("select Value  from gms_noc where FrmName='S3' AND ClmName='BucketName'", GrpCode));
                     RegionEndpoint bucketRegion = RegionEndpoint.APSouth1;
-                    IAmazonS3 s3Client = new AmazonS3Client(accessKey, secretKey, bucketRegion);
                     var awsCredentials = new BasicAWSCredentials(accessKey, secretKey);
                     AmazonS3Config s3Config = new AmazonS3Config
                     {
@@ -121,10 +119,8 @@ namespace TaskSvr.App_Codes
                     string secretKey = Convert.ToString(DB_Access.ExecuteScalar("select Value  from gms_noc where FrmName='S3' AND ClmName='SecretKey'", GrpCode));
                     string bucketName = Convert.ToString(DB_Access.ExecuteScalar("select Value  from gms_noc where FrmName='S3' AND ClmName='BucketName'", GrpCode));
                     RegionEndpoint bucketRegion = RegionEndpoint.APSouth1;
-                    IAmazonS3 client = new AmazonS3Client(accessKey, secretKey, bucketRegion);
 
-                    string deleteFromBucket = imagePath;
-                    var deleteObjectRequest = new DeleteObjectRequest { BucketName = bucketName, Key = deleteFromBucket };
+                    var deleteObjectRequest = new DeleteObjectRequest { BucketName = bucketName, Key = imagePath };
 
                     var awsCredentials = new BasicAWSCredentials(accessKey, secretKey);
                     AmazonS3Config s3Config = new AmazonS3Config
@@ -139,7 +135,6 @@ namespace TaskSvr.App_Codes
                     var s3Client = new AmazonS3Client(awsCredentials, s3Config);
 
                     var response = s3Client.DeleteObjectAsync(deleteObjectRequest).Result;
-                    var statusCode = response.HttpStatusCode;
                     return 1;
                 }
                 catch (Exception)
@@ -157,7 +152,6 @@ namespace TaskSvr.App_Codes
                     string secretKey = Convert.ToString(DB_Access.ExecuteScalar("select Value  from gms_noc where FrmName='S3' AND ClmName='SecretKey'", GrpCode));
                     string bucketName = Convert.ToString(DB_Access.ExecuteScalar("select Value  from gms_noc where FrmName='S3' AND ClmName='BucketName'", GrpCode));
                     RegionEndpoint bucketRegion = RegionEndpoint.APSouth1;
-                    IAmazonS3 s3Client = new AmazonS3Client(accessKey, secretKey, bucketRegion);
 
                     var awsCredentials = new BasicAWSCredentials(accessKey, secretKey);
                     AmazonS3Config s3Config = new AmazonS3Config

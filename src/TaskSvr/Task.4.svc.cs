@@ -67,7 +67,7 @@ namespace TaskSvr
                 "<div>Remark: " + WebUtility.HtmlEncode(Remark) + "</div></div></body></html>";
 
             // Mono's WebBrowser has no HTML engine (its Document stays null): the image is not made there, and that must not end the process.
-            var staThread = new Thread(() => { try { imgacll_Notify(htmlText); } catch (NullReferenceException) { } });
+            var staThread = new Thread(() => { try { HtmlToImage_Notify(htmlText); } catch (NullReferenceException) { } });
             staThread.IsBackground = true;
             staThread.SetApartmentState(ApartmentState.STA);
             staThread.Start();

@@ -150,14 +150,13 @@ namespace TaskSvr
 
 
 
-                System.Data.DataTable dt = new System.Data.DataTable();
-                dt = DB_Access.ExecuteDataTable(ChildQuery.ToString(), GrpCode);
+                System.Data.DataTable dt = DB_Access.ExecuteDataTable(ChildQuery.ToString(), GrpCode);
 
                 return Cr.DtCompress(dt);
             }
             catch (Exception Ex)
             {
-                throw new FaultException(Ex.Message.ToString());
+                throw new FaultException(Ex.Message);
             }
 
         }
@@ -211,14 +210,13 @@ namespace TaskSvr
 
 
 
-                System.Data.DataTable dt = new System.Data.DataTable();
-                dt = DB_Access.ExecuteDataTable(ChildQuery.ToString(), GrpCode);
+                System.Data.DataTable dt = DB_Access.ExecuteDataTable(ChildQuery.ToString(), GrpCode);
 
                 return Cr.DtCompress(dt);
             }
             catch (Exception Ex)
             {
-                throw new FaultException(Ex.Message.ToString());
+                throw new FaultException(Ex.Message);
             }
 
         }
@@ -250,8 +248,7 @@ namespace TaskSvr
                 ChildQuery.AppendLine("SELECT DISTINCT TaskNo,Users,UsersName,TaskSub,TaskSubFul,TaskName,'HO' Status,USno,TargetDate,LastUpdatedRemarks,Tsno,FromUSno,UserSnoLst,LEFT(FromUser, 3) FromUser FROM T11 WHERE  Status = 'HO'  group by TaskNo; DROP TEMPORARY TABLE T11; ");
 
 
-                System.Data.DataTable dt = new System.Data.DataTable();
-                dt = DB_Access.ExecuteDataTable(ChildQuery.ToString(), GrpCode);
+                System.Data.DataTable dt = DB_Access.ExecuteDataTable(ChildQuery.ToString(), GrpCode);
                 var result = new List<ViewTaskTodayJsonModel>(dt.Rows.Count);
                 foreach (DataRow row in dt.Rows)
                 {
@@ -281,7 +278,7 @@ namespace TaskSvr
             }
             catch (Exception Ex)
             {
-                throw new FaultException(Ex.Message.ToString());
+                throw new FaultException(Ex.Message);
             }
         }
     }

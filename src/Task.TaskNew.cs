@@ -19,8 +19,8 @@ namespace TaskSvr
             string[] UsNO;
             string[] ArrayTargetDate = null;
             string[] ArrayDRemarks = null;
-            string e = "";
-            string g = "";
+            string userSnos = "";
+            string assigneeSnos = "";
             string TaskNonew = Convert.ToString(DB_Access.ExecuteScalar("Select ifnull(max(TaskNo),0) +1 TaskNo from task_master limit 1", GrpCode));
 
             DataTable DT_Result = new DataTable();
@@ -32,24 +32,20 @@ namespace TaskSvr
                 string addRty = "";
                 string addrt = "";
 
-                if (MReminderType.ToString().Trim().Length > 0)
+                if (MReminderType.Trim().Length > 0)
                 {
                     addRty = ",`ReminderType`,ReminderDate";
                     addrt = ",'" + SqlEsc(MReminderType) + "'," + (MReminderDate.Trim().Length > 0 ? "'" + SqlEsc(MReminderDate) + "'" : "NULL");
 
-                    if (MReminderType.ToString().ToLower() == "weekly")
+                    if (MReminderType.ToLower() == "weekly")
                     {
-                        addRty = "";
-                        addrt = "";
                         addRty =
                         ",`ReminderType`,ReminderDate";
                         addrt =
                         ",'" + SqlEsc(MReminderType) + "' , NOW() + INTERVAL 7 DAY";
                     }
-                    else if (MReminderType.ToString().ToLower() == "daily")
+                    else if (MReminderType.ToLower() == "daily")
                     {
-                        addRty = "";
-                        addrt = "";
                         addRty =
                         ",`ReminderType`,ReminderDate";
                         addrt =
@@ -88,7 +84,7 @@ namespace TaskSvr
                     + "'" + remark + "',"
                     + "'P','" + SqlEsc(MUSno) + "');";
 
-                    e = e + "," + ArrayUserSno[c];
+                    userSnos = userSnos + "," + ArrayUserSno[c];
 
                 }
 
@@ -108,14 +104,14 @@ namespace TaskSvr
                 }
                 else
                 {
-                    g = e.ToString().Substring(1);
-                    e = MUSno + e;
+                    assigneeSnos = userSnos.Substring(1);
+                    userSnos = MUSno + userSnos;
 
                     DT_Result.Rows.Add(TaskNonew);
 
                     StrAssigned = Convert.ToString(DB_Access.ExecuteScalar("Select concat ('', ifnull(SName,'')) Assignedby From Users Where sno='" + SqlEsc(MUSno) + "' ", GrpCode));
 
-                    UsNO = g.Split(',');
+                    UsNO = assigneeSnos.Split(',');
 
                     bool found = UsNO.Contains(MUSno);
                     System.Threading.Tasks.Task.Run(() =>
@@ -129,7 +125,7 @@ namespace TaskSvr
                                 int padWidth = 9;
 
                                 string TaskDes = 
-                                "Assign".PadRight(padWidth) + ": " + StrTasked.ToString().Trim() + " <-- " + StrAssigned + "\n";
+                                "Assign".PadRight(padWidth) + ": " + StrTasked.Trim() + " <-- " + StrAssigned + "\n";
                                 TaskDes = TaskDes + 
                                 "Status".PadRight(padWidth) + string.Format(": PEN - Dt: {0:dd-MM-yy}\n", Convert.ToDateTime(ArrayTargetDate[CntUsers]));
                                 TaskDes = TaskDes + 
@@ -137,7 +133,7 @@ namespace TaskSvr
 
                                 string MTaskimage = "";
                                 string FullPath = "";
-                                if (GrpCode.ToString().ToLower() == "kk")
+                                if (GrpCode.ToLower() == "kk")
                                 {
                                     string assignedBy = StrAssigned?.Trim() ?? "";
                                     string taskName = MTask?.Trim() ?? "";
@@ -172,7 +168,7 @@ namespace TaskSvr
                                 if (!found)
                                 {
                                     write_info_logfile("TaskVersion2: " + TaskVersion);
-                                    if (GrpCode.ToString().ToLower() != "kk")
+                                    if (GrpCode.ToLower() != "kk")
                                     {
                                         string ApkVer = Convert.ToString(DB_Access.ExecuteScalar("Select ApkVer from Users where sno=" + MUSno, GrpCode));
                                         NotificationcallSendEmptyimage( MUSno, TaskNonew + " - " + MTaskSub, TaskDes, "", MTaskimage, FullPath, TaskNonew, ApkVer, MUSno, GrpCode);
@@ -215,8 +211,8 @@ namespace TaskSvr
             }
             catch (Exception ex)
             {
-                write_info_logfile("Error taks OK3: " + ex.Message.ToString());
-                throw new FaultException(ex.Message.ToString());
+                write_info_logfile("Error taks OK3: " + ex.Message);
+                throw new FaultException(ex.Message);
             }
         }
 
@@ -270,16 +266,14 @@ namespace TaskSvr
             }
             catch (Exception ex)
             {
-                write_info_logfile("TaskUpdateNew error: " + ex.Message.ToString());
-                throw new FaultException(ex.Message.ToString());
+                write_info_logfile("TaskUpdateNew error: " + ex.Message);
+                throw new FaultException(ex.Message);
             }
         }
 
         public byte[] UpdateTaskNew_V(string TaskNo, string MUSno, string MAssignDate, string MTaskDate, string MTaskSub, string MTask, string MReminderType, string MReminderDate, byte[] Updatedata, byte[] bytes, string USubSno, string TaskVersion, string GrpCode)
         {
 
-            DataTable DT_Response = new DataTable("UserDT");
-            DataTable DT_Recipient = new DataTable("NotifyDT");
             DataTable DT_Result = new DataTable("ResultDT");
             string taskno_joined = "";
             DT_Result.Columns.Add("UserSno", typeof(string));
@@ -305,16 +299,15 @@ namespace TaskSvr
             Fsql = Fsql + " left join `Gtask_" + SqlName(GrpCode) + "_doc`.task_images gi on gi.TaskNo=m.TaskNo ";
             Fsql = Fsql + " where 1=1 and m.TaskNo='" + SqlEsc(TaskNo) + "' order by d.TargetDate asc ";
 
-            if (Convert.ToString(DB_Access.ExecuteScalar("Select TaskNo from task_master_h where TaskNo='" + SqlEsc(TaskNo) + "'", GrpCode)).ToString().Trim() == "")
+            if (Convert.ToString(DB_Access.ExecuteScalar("Select TaskNo from task_master_h where TaskNo='" + SqlEsc(TaskNo) + "'", GrpCode)).Trim() == "")
             {
                 taskno_joined = taskno_joined + " insert into task_master_h (Sno,UserSno,Dtstamp,Laction,TaskNo,AssignDate,TaskDate,TaskSub,Task,ReminderType,ReminderDate,Hstatus) SELECT Sno,UserSno,now(),Laction,TaskNo,AssignDate,TaskDate,TaskSub,Task,ReminderType,ReminderDate,'L' FROM task_master where TaskNo='" + SqlEsc(TaskNo) + "'; ";
 
             }
 
-            DT_Response = DB_Access.ExecuteDataTable(Fsql, GrpCode);
+            DataTable DT_Response = DB_Access.ExecuteDataTable(Fsql, GrpCode);
             string UpdSQL = "";
-            DataTable DT_Updatedata = new DataTable();
-            DT_Updatedata = DtDeCompress(Updatedata);
+            DataTable DT_Updatedata = DtDeCompress(Updatedata);
 
             DataTable DT_Result2 = new DataTable();
             DT_Result2.TableName = "InsertTask";
@@ -339,10 +332,10 @@ namespace TaskSvr
 
                         string remindertype = "";
 
-                        if (MReminderType.ToString().Trim().Length > 0)
+                        if (MReminderType.Trim().Length > 0)
                         {
                             remindertype = ",`ReminderType`='" + SqlEsc(MReminderType) + "'";
-                            if (MReminderType.ToString().ToLower() == "date")
+                            if (MReminderType.ToLower() == "date")
                             {
                                 remindertype = "";
                                 remindertype =
@@ -428,7 +421,7 @@ namespace TaskSvr
                             }
                             catch (Exception ex)
                             {
-                                write_info_logfile(ex.Message.ToString());
+                                write_info_logfile(ex.Message);
                             }
                         }
 
@@ -487,8 +480,8 @@ namespace TaskSvr
             }
             catch (Exception ex)
             {
-                write_info_logfile("TaskUpdateNew error: " + ex.Message.ToString());
-                throw new FaultException(ex.Message.ToString());
+                write_info_logfile("TaskUpdateNew error: " + ex.Message);
+                throw new FaultException(ex.Message);
             }
         }
 
@@ -496,8 +489,6 @@ namespace TaskSvr
         {
             try
             {
-                DataTable DT_Response = new DataTable();
-
                 string Fsql = "";
                 string addTask = "";
                 string limit = "";
@@ -521,13 +512,13 @@ namespace TaskSvr
                     + addTask + "  order by d.Dtstamp Desc  " + limit + " ; ";
 
                 write_info_logfile(Fsql);
-                DT_Response = DB_Access.ExecuteDataTable(Fsql, GrpCode);
+                DataTable DT_Response = DB_Access.ExecuteDataTable(Fsql, GrpCode);
 
                 return Cr.DtCompress(DT_Response);
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.Message.ToString());
+                throw new FaultException(ex.Message);
             }
         }
 

@@ -151,9 +151,7 @@ namespace TaskSvr
                  " group by s.TaskNo,s.sno  " +
                  " order by TaskNo desc " + Limtsql + " ";
 
-                DataTable dt = new DataTable();
-
-                dt = Task1.App_Codes.DB_Access.ExecuteDataTable(strQry, GrpCode);
+                DataTable dt = Task1.App_Codes.DB_Access.ExecuteDataTable(strQry, GrpCode);
 
                 string rs_chk_existing_log_tbl = "0";
                 string ins_qry = "";
@@ -181,19 +179,16 @@ namespace TaskSvr
                 }
 
               
-                DataTable dts = new DataTable();
-                dts = Task1.App_Codes.DB_Access.ExecuteDataTable(qry, GrpCode);
+                DataTable dts = Task1.App_Codes.DB_Access.ExecuteDataTable(qry, GrpCode);
               
 
                 // Create a new DataTable to hold the restructured data
-                DataTable resultTable = new DataTable();
-
-                resultTable = dts.Clone();
+                DataTable resultTable = dts.Clone();
 
 
                 // Get distinct TaskNos
                 DataView view = new DataView(dts);
-                DataTable distinctTasks = view.ToTable(true, new string[] { "TaskNo" }); // ✅ Pass the column name explicitly
+                DataTable distinctTasks = view.ToTable(true, new string[] { "TaskNo" });
 
                 foreach (DataRow taskRow in distinctTasks.Rows)
                 {
@@ -324,7 +319,7 @@ namespace TaskSvr
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.Message.ToString());
+                throw new FaultException(ex.Message);
             }
         }
 
@@ -407,8 +402,8 @@ namespace TaskSvr
 
             catch (Exception ex)
             {
-                write_info_logfile("TaskUpdateNew error: " + ex.Message.ToString());
-                throw new FaultException(ex.Message.ToString());
+                write_info_logfile("TaskUpdateNew error: " + ex.Message);
+                throw new FaultException(ex.Message);
             }
         }
 
@@ -468,7 +463,7 @@ namespace TaskSvr
                     Directory.CreateDirectory(dirPath);
                 }
 
-                string filename = fname.ToString().Replace(" ", "_") + ".png";
+                string filename = fname.Replace(" ", "_") + ".png";
                 string outputpathnew = Path.Combine(dirPath, filename);
                 string ImgIp = System.Configuration.ConfigurationManager.AppSettings["Imgip"];
 
@@ -585,10 +580,9 @@ Union All
 Select 6 as Sno,'Cancel' Status
 ; ";
 
-            if (Where.ToString().Trim() == "")
+            if (Where.Trim() == "")
             {
 
-                mqry = "";
                 mqry = @" Select Sno,Names FName, Names Names,Mobile,EMail,DeviceID,ifnull(AllowSMS,0) as AllowSMS,ifnull(AllowMail,0) as AllowMail
 ,ifnull(AllowWhatsapp,0) as AllowWhatsapp,IFNULL(TaskUserType,0) TaskUserType
 from users where Status='Y' and UType in(3,4) group by Names order by Names asc;
@@ -614,7 +608,6 @@ Select 6 as Sno,'Cancel' Status
                     Where = "";
                 }
 
-                mqry = "";
                 mqry = @" Select Sno,Names FName, SName Names,Mobile,EMail,DeviceID,ifnull(AllowSMS,0) as AllowSMS,ifnull(AllowMail,0) as AllowMail
 ,ifnull(AllowWhatsapp,0) as AllowWhatsapp,IFNULL(TaskUserType,0) TaskUserType
 from users where Status='Y' " + Where + @" group by Names order by Names asc;
@@ -635,9 +628,8 @@ Select 6 as Sno,'Cancel' Status
             }
 
             write_info_logfile(mqry);
-            DataSet ds = new DataSet();
             string historyDays = System.Configuration.ConfigurationManager.AppSettings["historydays"].ToString();
-            ds = Task1.App_Codes.DB_Access.ExecuteDataSet(mqry,GrpCode);
+            DataSet ds = Task1.App_Codes.DB_Access.ExecuteDataSet(mqry,GrpCode);
             return Cr.DsCompress(ds);
            
         }
@@ -650,7 +642,7 @@ Select 6 as Sno,'Cancel' Status
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.Message.ToString());
+                throw new FaultException(ex.Message);
             }
         }
 

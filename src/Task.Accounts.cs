@@ -20,8 +20,7 @@ namespace TaskSvr
             try
             {
                 string strSql = " Select u.Sno,Codes,Names,PWD,UType,Status,Mobile,EMail,Date_Format(LastLogin,'%d/%m/%y %h:%i %p') LastLogin,s.sip,ifnull(u.notes,'') as notes,IFNULL(u.TaskUserType,0) TaskUserType,  IFNULL(ud.T_UserType,0) T_UserType , IFNULL(ud.T_MailSno,0) T_MailSno, IFNULL(ud.T_LeaveSno,0) T_LeaveSno,ifnull(ApkVer,'') ApkVer,ifnull(NewVersion,'') NewVersion,ifnull(VerLock,'') VerLock,ifnull(ExeDownloadIP,'') ExeDownloadIP,ifnull(Resetflg,0) Resetflg ,ifnull(AdPermission,0) AdPermission,ifnull(lockversion,0) lockversion    from users u  left join sip as s on s.sno = s.sno left join userdetails ud on u.sno=ud.mastersno  Where u.Codes='" + SqlText(UID) + "' ";
-                DataTable dtLogin = new DataTable();
-                dtLogin = DB_Access.ExecuteDataTable(strSql, GrpCode);
+                DataTable dtLogin = DB_Access.ExecuteDataTable(strSql, GrpCode);
                 // the user is answered only with the password, typed or in its stored form
                 if (dtLogin.Rows.Count > 0 && PWD != dtLogin.Rows[0]["PWD"].ToString() && PWD != UnScramble(dtLogin.Rows[0]["PWD"].ToString()))
                 {
@@ -35,8 +34,8 @@ namespace TaskSvr
             }
             catch (Exception ex)
             {
-                write_info_logfile(ex.Message.ToString());
-                throw new FaultException(ex.Message.ToString());
+                write_info_logfile(ex.Message);
+                throw new FaultException(ex.Message);
             }
         }
 
@@ -45,8 +44,7 @@ namespace TaskSvr
             try
             {
                 string strSql = " Select u.Sno,Codes,Names,PWD,UType,Status,Mobile,EMail,Date_Format(LastLogin,'%d/%m/%y %h:%i %p') LastLogin,s.sip,ifnull(u.notes,'') as notes,IFNULL(u.TaskUserType,0) TaskUserType,  IFNULL(ud.T_UserType,0) T_UserType , IFNULL(ud.T_MailSno,0) T_MailSno, IFNULL(ud.T_LeaveSno,0) T_LeaveSno,ifnull(ApkVer,'') ApkVer,ifnull(NewVersion,'') NewVersion,ifnull(VerLock,'') VerLock,ifnull(ExeDownloadIP,'') ExeDownloadIP,ifnull(Resetflg,0) Resetflg ,ifnull(AdPermission,0) AdPermission,ifnull(lockversion,0) lockversion    from users u  left join sip as s on s.sno = s.sno left join userdetails ud on u.sno=ud.mastersno  Where u.Codes='" + SqlText(UID) + "' ";
-                DataTable dtLogin = new DataTable();
-                dtLogin = DB_Access.ExecuteDataTable(strSql, GrpCode);
+                DataTable dtLogin = DB_Access.ExecuteDataTable(strSql, GrpCode);
                 if (!string.IsNullOrEmpty(ApkVersion))
                 {
                     DB_Access.ExecuteNonQuery(" UPDATE Users SET ApkVer='" + SqlText(ApkVersion) + "' ,VerLock=0  WHERE Codes='" + SqlText(UID) + "' ", GrpCode);
@@ -55,8 +53,8 @@ namespace TaskSvr
             }
             catch (Exception ex)
             {
-                write_info_logfile(ex.Message.ToString());
-                throw new FaultException(ex.Message.ToString());
+                write_info_logfile(ex.Message);
+                throw new FaultException(ex.Message);
             }
         }
 
@@ -65,14 +63,13 @@ namespace TaskSvr
             try
             {
                 string strQry = "select  c.Code,c.Names,u.Mobile,c.UserMode ,ifnull(c.OptionsNoNeed,'')  OptionsNoNeed FROM  mob_users u inner join company c on u.CompanySno =c.sno  where Mobile='" + SqlText(MobNO) + "' group by u.CompanySno  ";
-                DataTable dtLogin = new DataTable();
-                dtLogin = DB_Access.ExecuteDataTable(strQry, "main");
+                DataTable dtLogin = DB_Access.ExecuteDataTable(strQry, "main");
                 return Cr.DtCompress(dtLogin);
             }
             catch (Exception ex)
             {
-                write_info_logfile(ex.Message.ToString());
-                throw new FaultException(ex.Message.ToString());
+                write_info_logfile(ex.Message);
+                throw new FaultException(ex.Message);
             }
         }
 
@@ -81,13 +78,12 @@ namespace TaskSvr
             try
             {
                 string strSql = " Select Sno,Codes,Names,PWD,UType,Status,Mobile,EMail,Date_Format(LastLogin,'%d/%m/%y %h:%i %p') LastLogin from users Where DeviceID='" + SqlText(DeviceID) + "' and LoginStatus=1; ";
-                DataTable dtLogin = new DataTable();
-                dtLogin = DB_Access.ExecuteDataTable(strSql, GrpCode);
+                DataTable dtLogin = DB_Access.ExecuteDataTable(strSql, GrpCode);
                 return Cr.DtCompress(dtLogin);
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.Message.ToString());
+                throw new FaultException(ex.Message);
             }
         }
 
@@ -106,8 +102,7 @@ namespace TaskSvr
                 }
                 else
                 {
-                    DataTable dtLoginCheck = new DataTable();
-                    dtLoginCheck = DB_Access.ExecuteDataTable(" Select Sno,Codes,Names from users Where Codes='" + SqlText(UserID) + "'  and Mobile='" + SqlText(Mobileno) + "'  ; ", GrpCode);
+                    DataTable dtLoginCheck = DB_Access.ExecuteDataTable(" Select Sno,Codes,Names from users Where Codes='" + SqlText(UserID) + "'  and Mobile='" + SqlText(Mobileno) + "'  ; ", GrpCode);
                     if (dtLoginCheck.Rows.Count > 0)
                     {
                         dt.Rows.Add(new object[] { "1", "Register Sucessfully.." });
@@ -121,7 +116,7 @@ namespace TaskSvr
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.Message.ToString());
+                throw new FaultException(ex.Message);
             }
         }
 
@@ -183,17 +178,15 @@ namespace TaskSvr
         public byte[] GetDeviceID(string StrDeviceID, string GrpCode)
         {
             string strSql = " Select Sno,DeviceID,Codes from users where Status='Y' And DeviceID='" + SqlText(StrDeviceID) + "' ";
-            DataTable dtMinilist = new DataTable();
-            dtMinilist = DB_Access.ExecuteDataTable(strSql, GrpCode);
+            DataTable dtMinilist = DB_Access.ExecuteDataTable(strSql, GrpCode);
             return Cr.DtCompress(dtMinilist);
         }
 
         public byte[] GetData(string Where, string GrpCode)
         {
             string strSql = " Select Sno,Names FName, SName Names,Mobile,EMail,DeviceID,ifnull(AllowSMS,0) as AllowSMS,ifnull(AllowMail,0) as AllowMail,ifnull(AllowWhatsapp,0) as AllowWhatsapp ,IFNULL(TaskUserType,0) TaskUserType from users where Status='Y' group by Names order by Names asc; Select Sno,Names from taskcategory order by Names asc; Select ifnull(max(TaskNo),0) +1 TaskNo from task_master limit 1;  Select 1 as Sno,'Pending' Status Union All Select 2 as Sno,'Post pone' Status Union All Select 3 as Sno,'Complete' Status Union All Select 4 as Sno,'Hold' Union All Select 5 as Sno,'Live' Status Union All Select 6 as Sno,'Cancel' Status; ";
-            if (Where.ToString().Trim() == "")
+            if (Where.Trim() == "")
             {
-                strSql = "";
                 strSql = " Select Sno,Names FName, Names Names,Mobile,EMail,DeviceID,ifnull(AllowSMS,0) as AllowSMS,ifnull(AllowMail,0) as AllowMail,ifnull(AllowWhatsapp,0) as AllowWhatsapp,IFNULL(TaskUserType,0) TaskUserType from users where Status='Y' and UType in(3,4) group by Names order by Names asc; Select Sno,Names from taskcategory order by Names asc; Select ifnull(max(TaskNo),0) +1 TaskNo from task_master limit 1;  Select 1 as Sno,'Pending' Status Union All Select 2 as Sno,'Post pone' Status Union All Select 3 as Sno,'Complete' Status Union All Select 4 as Sno,'Hold' Union All Select 5 as Sno,'Live' Status Union All Select 6 as Sno,'Cancel' Status; ";
             }
             else
@@ -202,13 +195,11 @@ namespace TaskSvr
                 {
                     Where = "";
                 }
-                strSql = "";
                 strSql = " Select Sno,Names FName, SName Names,Mobile,EMail,DeviceID,ifnull(AllowSMS,0) as AllowSMS,ifnull(AllowMail,0) as AllowMail,ifnull(AllowWhatsapp,0) as AllowWhatsapp,IFNULL(TaskUserType,0) TaskUserType from users where Status='Y' " + Where + " group by Names order by Names asc; Select Sno,Names from taskcategory order by Names asc; Select ifnull(max(TaskNo),0) +1 TaskNo from task_master limit 1;  Select 1 as Sno,'Pending' Status Union All Select 2 as Sno,'Post pone' Status Union All Select 3 as Sno,'Complete' Status Union All Select 4 as Sno,'Hold' Union All Select 5 as Sno,'Live' Status Union All Select 6 as Sno,'Cancel' Status; ";
             }
             write_info_logfile(strSql);
-            DataSet dsMinilist = new DataSet();
             string historydays = ConfigurationManager.AppSettings["historydays"].ToString();
-            dsMinilist = DB_Access.ExecuteDataSet(strSql, GrpCode);
+            DataSet dsMinilist = DB_Access.ExecuteDataSet(strSql, GrpCode);
             return Cr.DsCompress(dsMinilist);
         }
 
@@ -217,7 +208,7 @@ namespace TaskSvr
             try
             {
                 string strSql = "";
-                if (Where.ToString().Trim() != "")
+                if (Where.Trim() != "")
                 {
                     strSql = Where;
                 }
@@ -225,13 +216,12 @@ namespace TaskSvr
                 {
                     strSql = " Select Sno,Names FName, SName Names,Mobile,EMail,DeviceID,ifnull(AllowSMS,0) as AllowSMS,ifnull(AllowMail,0) as AllowMail,ifnull(AllowWhatsapp,0) as AllowWhatsapp ,IFNULL(TaskUserType,0) TaskUserType, IFNULL(MNID,'' ) MNID from users where Status='Y' and length(IFNULL(MNID,'' ))>0 group by Names order by Names asc;  ";
                 }
-                DataSet dsMinilist = new DataSet();
-                dsMinilist = DB_Access.ExecuteDataSet(strSql, GrpCode);
+                DataSet dsMinilist = DB_Access.ExecuteDataSet(strSql, GrpCode);
                 return Cr.DsCompress(dsMinilist);
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.Message.ToString());
+                throw new FaultException(ex.Message);
             }
         }
 
@@ -242,13 +232,12 @@ namespace TaskSvr
                 string strSql = "";
                 strSql = " select Taskno,ifnull (td.Remarks,'') Remarks,  date_format( td.Dtstamp,'%d/%m/%Y') Dtstamp,DATEDIFF(td.Dtstamp,m.TaskDate ) NOD from task_master m inner join task_details_h td on m.sno=td.MasterSno where m.Taskno=" + SqlIdList(Tasksno) + "  and td.TUserSno in(" + SqlIdList(Usersno) + ") ; ";
                 strSql = strSql + " select Date_Format(th.Dtstamp,'%d/%m') as trandate,u.Names,  th.Remarks,CASE WHEN th.Status = 'P' THEN 'PE'   WHEN th.Status =  'O'  THEN 'PO'   WHEN th.Status =  'C'  THEN 'CO'  WHEN th.Status =  'L'  THEN 'LI'  WHEN th.Status =  'D'  THEN 'DE' ELSE th.Status     END AS Status , Date_Format(th.TargetDate,'%d/%m') TargetDate,DATEDIFF(now(),th.TargetDate) Nod from task_master m inner join task_details_h th on  m.sno=th.MasterSno  inner join users u on u.sno=th.TUserSno where  m.Taskno=" + SqlIdList(Tasksno) + "  and th.TUserSno in(" + SqlIdList(Usersno) + ") order by  DATEDIFF(now(),th.TargetDate) ASC,Date_Format(th.TargetDate,'%d/%m/%Y %h:%i') ,Date_Format(th.Dtstamp,'%d/%m/%Y %h:%i');";
-                DataSet dsMinilist = new DataSet();
-                dsMinilist = DB_Access.ExecuteDataSet(strSql, GrpCode);
+                DataSet dsMinilist = DB_Access.ExecuteDataSet(strSql, GrpCode);
                 return Cr.DsCompress(dsMinilist);
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.Message.ToString());
+                throw new FaultException(ex.Message);
             }
         }
         public byte[] GetHistoryRemarksV1(string Usersno, string Tasksno, string GrpCode)
@@ -318,8 +307,7 @@ namespace TaskSvr
             try
             {
                 string sqlLogin = "Select * from Users where Sno=" + SqlIdList(USno) + " and Pwd='" + SqlText(OldEncryptedPwd) + "'";
-                DataTable dtUserCheck = new DataTable();
-                dtUserCheck = DB_Access.ExecuteDataTable(sqlLogin, GrpCode);
+                DataTable dtUserCheck = DB_Access.ExecuteDataTable(sqlLogin, GrpCode);
                 if (dtUserCheck.Rows.Count > 0)
                 {
                     int retVal = DB_Access.ExecuteNonQuery(" Update Users Set pwd='" + SqlText(NewEncryptedPwd) + "' Where Sno=" + SqlIdList(USno) + " and Pwd='" + SqlText(OldEncryptedPwd) + "' ", GrpCode);
@@ -340,7 +328,7 @@ namespace TaskSvr
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.Message.ToString());
+                throw new FaultException(ex.Message);
             }
         }
 
@@ -364,7 +352,7 @@ namespace TaskSvr
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.Message.ToString());
+                throw new FaultException(ex.Message);
             }
         }
 
@@ -388,7 +376,7 @@ namespace TaskSvr
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.Message.ToString());
+                throw new FaultException(ex.Message);
             }
         }
 
@@ -434,7 +422,7 @@ namespace TaskSvr
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.Message.ToString());
+                throw new FaultException(ex.Message);
             }
         }
 
@@ -442,8 +430,7 @@ namespace TaskSvr
         {
             try
             {
-                DataTable dt = new DataTable();
-                dt = DB_Access.ExecuteDataTable("Select * from users where Codes = '" + SqlText(UID) + "' and OTP = '" + OTP.ToString() + "' and OTPTries < 3 and date_format(OTPDatetime,'%Y/%m/%d')=date_format(now(),'%Y/%m/%d');", GrpCode);
+                DataTable dt = DB_Access.ExecuteDataTable("Select * from users where Codes = '" + SqlText(UID) + "' and OTP = '" + OTP.ToString() + "' and OTPTries < 3 and date_format(OTPDatetime,'%Y/%m/%d')=date_format(now(),'%Y/%m/%d');", GrpCode);
                 if (dt.Rows.Count > 0)
                 {
                     string Pwd = dt.Rows[0]["PWD"].ToString();
@@ -459,13 +446,12 @@ namespace TaskSvr
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.Message.ToString());
+                throw new FaultException(ex.Message);
             }
         }
 
         public byte[] SendtaskReminder(string valueleaveDS, string Username, string opt_Type, string GrpCode)
         {
-            DataSet ds = new DataSet();
             try
             {
                 string StrWhatsappTable = "WS_" + (DateTime.Now.ToString("ddMMyy"));
@@ -499,7 +485,7 @@ namespace TaskSvr
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.Message.ToString());
+                throw new FaultException(ex.Message);
             }
         }
 

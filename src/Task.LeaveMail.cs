@@ -18,7 +18,6 @@ namespace TaskSvr
     {
         public byte[] SendMailleave(string valueleaveDS, string Username, string opt_Type,String GrpCode)
         {
-            DataSet valueleave = new DataSet();
 
             if (opt_Type == null)
                 opt_Type = "T";
@@ -61,7 +60,7 @@ namespace TaskSvr
                     string jobType = Convert.ToString(row["Jobold"]).Trim();
                     string NodType = Convert.ToString(row["nod"]).Trim();
 
-                    // ✅ SAFE: if not Full Day, keep as-is (don’t assume which phrase)
+                    // if not Full Day, keep as-is
                     if (!jobType.Equals("Full Day", StringComparison.OrdinalIgnoreCase) || NodType == "1 Day")
                     {
                         finalDt.ImportRow(row);
@@ -84,7 +83,7 @@ namespace TaskSvr
                                 formats, ci, styles,
                                 out dtInfParsed))
                         {
-                            currentYear = dtInfParsed.Year;   // ✅ master current year
+                            currentYear = dtInfParsed.Year;   // master current year
                         }
                     }
                     string jsStr = Convert.ToString(row["JSTime"]).Trim();
@@ -100,7 +99,7 @@ namespace TaskSvr
                         ? DateTime.TryParseExact(jcStr + "-" + currentYear.ToString(), "dd-MMM-yyyy", ci, styles, out end)
                         : DateTime.TryParseExact(jcStr + "/" + currentYear.ToString(), "dd/MM/yyyy", ci, styles, out end);
 
-                    // ✅ start/end only when parse OK, else import and continue
+                    // start/end only when parse OK, else import and continue
                     if (!okStart || !okEnd || end.Date < start.Date)
                     {
                         finalDt.ImportRow(row);
@@ -131,18 +130,18 @@ namespace TaskSvr
                         finalDt.Rows.Add(newRow);
                     };
 
-                    // ✅ Fully past: no split (single probe row)
+                    // Fully past: no split (single probe row)
                     if (end < today)
                     {
                         finalDt.ImportRow(row);
                         continue;
                     }
 
-                    // ✅ Overlaps today: T for dates <= today
+                    // Overlaps today: T for dates <= today
                     if (start <= today && today <= end)
                         AddSplitSegment(1, "T", today, today, today);
 
-                    // ✅ Future part starts tomorrow
+                    // Future part starts tomorrow
                     if (end > today)
                     {
                         DateTime futStart = (start > today) ? start : today.AddDays(1);
@@ -196,7 +195,7 @@ namespace TaskSvr
                                 dtadv.ImportRow(row);
                         }
                     }
-                    if (SendMail(ids, dtprev, dtcur, dtadv, dtw, Username, "", opt_Type,GrpCode).Split('#')[0].Trim().ToString() == "Sucess")
+                    if (SendMail(ids, dtprev, dtcur, dtadv, dtw, Username, "", opt_Type,GrpCode).Split('#')[0].Trim() == "Sucess")
                     {
 
                         string sent = string.Join(",", dtprev.AsEnumerable().Concat(dtcur.AsEnumerable()).Concat(dtadv.AsEnumerable()).Concat(dtw.AsEnumerable()).Select(r => Convert.ToInt64(r["Sno"])).Concat(new long[] { 0 }));
@@ -211,7 +210,7 @@ namespace TaskSvr
 
                 return Cr.DtCompress(dtSendMail);
             }
-            catch (Exception ex) { throw new FaultException(ex.Message.ToString()); }
+            catch (Exception ex) { throw new FaultException(ex.Message); }
 
         }
 
@@ -249,15 +248,15 @@ namespace TaskSvr
 
                 builder.Append("<body style='margin:0;padding:0;background:#f3f4f6;font-family:Segoe UI,Arial;'>");
 
-                // ✅ OUTER CENTERING
+                // OUTER CENTERING
                 builder.Append("<table role='presentation' width='100%' cellspacing='0' cellpadding='0' border='0' style='border-collapse:collapse;background:#f3f4f6;'>");
                 builder.Append("<tr><td align='center' style='padding:18px;'>");
 
-                // ✅ CARD (center fixed width)
+                // CARD (center fixed width)
                 builder.Append("<table role='presentation' width='980' cellspacing='0' cellpadding='0' border='0' ");
                 builder.Append("style='border-collapse:separate;border-spacing:0;background:#ffffff;border:2px solid #111827;border-radius:14px;overflow:hidden;'>");
 
-                // ✅ PADDING BOX
+                // PADDING BOX
                 builder.Append("<tr><td style='padding:16px;'>");
 
                 builder.Append("<b style='font-family:Trebuchet MS; font-size:18px; color:Black'>Dear All,</b>");
@@ -286,7 +285,7 @@ namespace TaskSvr
                     builder.Append("<br />");
                 }
 
-                var imagebodydata = builder.ToString().Trim().Replace("<b style='font-family:Trebuchet MS; font-size:18px; color:Black'>Dear All,</b>", "").ToString().Trim().Replace("cellpadding=\"10\"", "cellpadding=\"5\"");
+                var imagebodydata = builder.ToString().Trim().Replace("<b style='font-family:Trebuchet MS; font-size:18px; color:Black'>Dear All,</b>", "").Trim().Replace("cellpadding=\"10\"", "cellpadding=\"5\"");
 
                 // FOOTER ROW
                 builder.Append("<div style='padding:14px 0 8px 0;border-top:1px solid #CBD5E1;");
@@ -335,23 +334,23 @@ namespace TaskSvr
             }
             catch (Exception ex)
             {
-                return Convert.ToString(ex.Message.ToString());
+                return ex.Message;
             }
         }
 
         public static void StartBrowser(string htmlText,string GrpCode,string Username)
         {
-            var staThread = new Thread((ThreadStart)(() =>
+            var staThread = new Thread(() =>
             {
-                imgacll(htmlText,GrpCode,Username);
-            }));
+                HtmlToImage(htmlText,GrpCode,Username);
+            });
 
             staThread.IsBackground = true;
             staThread.SetApartmentState(ApartmentState.STA);
             staThread.Start();
         }
 
-        private static void imgacll(string htmlText,string GrpCode,string Username)
+        private static void HtmlToImage(string htmlText,string GrpCode,string Username)
         {
             var webBrowser = new WebBrowser
             {
@@ -361,7 +360,7 @@ namespace TaskSvr
             };
 
             webBrowser.DocumentCompleted += (sender, e) => webBrowser_DocumentCompleted(sender, e, GrpCode, Username);
-            webBrowser.DocumentText = htmlText.ToString();
+            webBrowser.DocumentText = htmlText;
 
             Application.Run();
         }
@@ -393,7 +392,7 @@ namespace TaskSvr
             {
                 webBrowser.DrawToBitmap(bitmap, new Rectangle(0, 0, bitmap.Width, bitmap.Height));
 
-                string filename = fileName.ToString().Replace(" ", "_") + ".png";
+                string filename = fileName.Replace(" ", "_") + ".png";
                 string filePath = Path.Combine(path1, filename);
 
                 // Save original (optional)
@@ -416,8 +415,7 @@ namespace TaskSvr
                 string sql_wa =
                     "select  GROUP_CONCAT(mobile) mobile from users where UType in (3,4) and Status='Y' and ifnull(mobile,'')<>'';";
 
-                DataSet ds_wa = new DataSet();
-                ds_wa = DB_Access.ExecuteDataSet(sql_wa,GrpCode);
+                DataSet ds_wa = DB_Access.ExecuteDataSet(sql_wa,GrpCode);
 
                 if (ds_wa.Tables[0].Rows.Count > 0)
                 {

@@ -35,20 +35,18 @@ namespace TaskSvr
             DataSet dsGetCutOff = new DataSet();
             try
             {
-                DataSet dsMailRoleCods = new DataSet();
-                DataSet ds = new DataSet();
                 string ItemTable = null;
                 string ItemWise = null;
                 string Qry = "";
                 string Clause = "";
                 int value = 0;
-                if (typeval.ToString().ToUpper() == "SELCAT")
+                if (typeval.ToUpper() == "SELCAT")
                 {
                     Clause = " Selcted Category";
                     Qry = " set  @a:=0;Select  @a:=@a+1 Sno,s.Type,s.TaskNo,s.AssignDate, s.Task,cstatus, s.TargetDate, s.Names, s.Status,LastAction from( select tc.names as Type,Task,Date_Format(TargetDate,'%d/%m/%Y') as TargetDate,u.Names,t.TaskNo,Date_Format(t.AssignDate,'%d/%m/%Y') AssignDate, t.Description cstatus, t.Dtstamp lastaction,  CASE WHEN t.Status = 'P' THEN if(datediff(Date_Format(TargetDate,'%Y/%m/%d'),Date_Format(now(),'%Y/%m/%d')) < 0,'TOUT',if(ifnull(TargetDate,0) >0,'PEN','NT')) WHEN t.Status = 'O' THEN if(datediff(Date_Format(TargetDate,'%Y/%m/%d'),Date_Format(now(),'%Y/%m/%d')) < 0,'TOUT',if(ifnull(TargetDate,0) >0,'POST','NT')) WHEN t.Status = 'C' THEN 'COM' WHEN t.Status = 'H' THEN 'HOLD' WHEN t.Status = 'L' THEN 'LIST OUT' END AS Status,IFNULL(TargetDate, '31/12/3090') odrtdate  From taskassign t inner join users u on u.sno=t.TUsersno inner join Taskcategory tc on t.type=tc.Sno where 1=1 and t.Status <> 'N' order by u.Names,t.TargetDate asc ) s  where  S.Status in (" + SqlInList(Whereclasetask) + ") order by FIELD(Status,'PEN','COM','HOLD','NT','TOUT'),YEAR(odrtdate) desc, month(odrtdate) asc, date(odrtdate) asc; ";
                     ItemWise = "Details Report";
                 }
-                else if (typeval.ToString().ToUpper() == "POSREQ")
+                else if (typeval.ToUpper() == "POSREQ")
                 {
                     Clause = " Pos.Req";
                     Qry = " set  @a:=0;Select  @a:=@a+1 Sno, s.* from (Select t.TaskNo, u.Names, t.Task, t.Description, t.PospandingReason, date_format(ifnull(t.FTargetDate, ADDDATE(t.Assigndate, 5)), '%d/%m') as 'First Date',  date_format(t.TargetDate, '%d/%m') TargetDate, date_format(t.PospandingDate, '%d/%m') PospandingDate,datediff(t.PospandingDate, t.TargetDate) as PREQNO,  datediff(t.PospandingDate, ifnull(t.FTargetDate, ADDDATE(t.Assigndate, 5))) 'Total NOD', t.PospandCnt 'NOF Time',  tc.Names Type, if(t.Status='O','POST',t.Status) Status, date_format(t.Dtstamp,'%d/%m/%Y %H:%i:%s') 'Last Update' from taskassign t inner join users u on u.sno = t.TUserSno  inner join taskcategory tc on tc.sno = t.Type where PospandCnt > 0 and t.Status='O') s order by Names ";
@@ -56,12 +54,12 @@ namespace TaskSvr
                 }
                 else
                 {
-                    if (typeval.ToString().ToUpper() == "USERS")
+                    if (typeval.ToUpper() == "USERS")
                     {
                         ItemTable = " s.Names";
                         Clause = " User Wise";
                     }
-                    else if (typeval.ToString().ToUpper() == "CAT")
+                    else if (typeval.ToUpper() == "CAT")
                     {
                         ItemTable = " S.Type";
                         Clause = " Category Wise";
@@ -75,12 +73,12 @@ namespace TaskSvr
                         for (value = 0; value < dsGetCutOff.Tables[0].Rows.Count; value++)
                         {
                             Qry = Qry + " set  @a:=0;Select  @a:=@a+1 Sno,s.Type,s.TaskNo,s.AssignDate, s.Task,cstatus, s.TargetDate, s.Names, s.Status,LastAction from( select tc.names as Type,Task,Date_Format(TargetDate,'%d/%m/%Y') as TargetDate,u.Names,t.TaskNo,Date_Format(t.AssignDate,'%d/%m/%Y') AssignDate, t.Description cstatus, t.Dtstamp lastaction,  CASE WHEN t.Status = 'P' THEN if(datediff(Date_Format(TargetDate,'%Y/%m/%d'),Date_Format(now(),'%Y/%m/%d')) < 0,'TOUT',if(ifnull(TargetDate,0) >0,'PEN','NT')) WHEN t.Status = 'O' THEN if(datediff(Date_Format(TargetDate,'%Y/%m/%d'),Date_Format(now(),'%Y/%m/%d')) < 0,'TOUT',if(ifnull(TargetDate,0) >0,'POST','NT')) WHEN t.Status = 'C' THEN 'COM' WHEN t.Status = 'H' THEN 'HOLD' WHEN t.Status = 'L' THEN 'LIST OUT' END AS Status,IFNULL(TargetDate, '31/12/3090') odrtdate  From taskassign t inner join users u on u.sno=t.TUsersno inner join Taskcategory tc on t.type=tc.Sno where 1=1 and t.Status <> 'N' " + Whereclasetask + " order by  IFNULL(TargetDate, '31/12/3090') ) s  where " + ItemTable + "='" + MySqlHelper.EscapeString(dsGetCutOff.Tables[0].Rows[value][0].ToString()) + "' order by YEAR(odrtdate) desc, month(odrtdate) asc, date(odrtdate) asc; ";
-                            ItemWise = ItemWise + dsGetCutOff.Tables[0].Rows[value][0].ToString() + ",";
+                            ItemWise = ItemWise + dsGetCutOff.Tables[0].Rows[value][0] + ",";
                         }
                     }
                 }
 
-                ds = Qry == "" ? new DataSet() : DB_Access.ExecuteDataSet(Qry, GrpCode);
+                DataSet ds = Qry == "" ? new DataSet() : DB_Access.ExecuteDataSet(Qry, GrpCode);
                 var worksheet = new DataTable();
                 worksheet.TableName = "InsertTask";
                 worksheet.Columns.Add("Result");
@@ -93,7 +91,7 @@ namespace TaskSvr
 
                     string filename = System.Configuration.ConfigurationManager.AppSettings["TaskSendID"].ToString();
 
-                    if (typeval.ToString().ToUpper() == "POSREQ")
+                    if (typeval.ToUpper() == "POSREQ")
                     {
                         fileNMs = "C:\\Export\\ " + Clause + "_Task_PosReq" + "" + System.DateTime.Now.ToString("ddMMyyyyHHmm") + ".xlsx";
                         GenerateExcel_PosReq(filename, ds, ItemWise, Clause, fileNMs, "", GrpCode);
@@ -120,8 +118,8 @@ namespace TaskSvr
             }
             catch (Exception Ex)
             {
-                write_info_logfile(Ex.Message.ToString());
-                throw new FaultException(Ex.Message.ToString());
+                write_info_logfile(Ex.Message);
+                throw new FaultException(Ex.Message);
             }
             finally
             {
@@ -132,11 +130,7 @@ namespace TaskSvr
 
         public static string GetCon(string DB_Name)
         {
-            string sConn;
-
-            sConn = "Initial Catalog =" + DB_Name.ToString().Trim().ToUpper() + ";Data Source=" + ConfigurationManager.AppSettings["Server"] + ";user ID=MyUser; pwd = YOUR_PASSWORD; Port=" + ConfigurationManager.AppSettings["Port"] + "; Allow User Variables=True;pooling=false;";
-
-            return sConn;
+            return "Initial Catalog =" + DB_Name.Trim().ToUpper() + ";Data Source=" + ConfigurationManager.AppSettings["Server"] + ";user ID=MyUser; pwd = YOUR_PASSWORD; Port=" + ConfigurationManager.AppSettings["Port"] + "; Allow User Variables=True;pooling=false;";
         }
 
         public byte[] Compress(System.Data.DataSet DsCom)
@@ -156,7 +150,6 @@ namespace TaskSvr
 
         public int ExecuteNonQuery(string StrQry, string Grpcode)
         {
-            MySqlCommand cmd = new MySqlCommand();
             MySqlTransaction tran;
             using (MySqlConnection conn = new MySqlConnection(DB_Access.GetCon("Gtask_" + Grpcode)))
             {
@@ -203,7 +196,6 @@ namespace TaskSvr
         public byte[] ExecuteDataSet(string StrQry, string Grpcode)
         {
             DataSet oDs = new DataSet();
-            MySqlDataAdapter da = new MySqlDataAdapter();
             MySqlTransaction tran;
             using (MySqlConnection conn = new MySqlConnection(DB_Access.GetCon("Gtask_" + Grpcode)))
             {
@@ -216,10 +208,10 @@ namespace TaskSvr
                 }
                 try
                 {
-                    var da11 = new MySqlDataAdapter(StrQry, conn);
-                    da11.SelectCommand.CommandTimeout = 0;
-                    da11.SelectCommand.CommandType = CommandType.Text;
-                    da11.Fill(oDs);
+                    var da = new MySqlDataAdapter(StrQry, conn);
+                    da.SelectCommand.CommandTimeout = 0;
+                    da.SelectCommand.CommandType = CommandType.Text;
+                    da.Fill(oDs);
                     tran.Commit();
 
                 }
@@ -227,7 +219,7 @@ namespace TaskSvr
                 {
 
                     tran.Rollback();
-                    throw new Exception(ex.Message.ToString());
+                    throw new Exception(ex.Message);
                 }
                 finally
                 {
@@ -245,7 +237,6 @@ namespace TaskSvr
         public byte[] ExecuteDataTable(string StrQry, string Grpcode)
         {
             DataSet oDs = new DataSet();
-            MySqlDataAdapter da = new MySqlDataAdapter();
             MySqlTransaction tran;
             using (MySqlConnection conn = new MySqlConnection(DB_Access.GetCon("Gtask_" + Grpcode)))
             {
@@ -258,10 +249,10 @@ namespace TaskSvr
                 }
                 try
                 {
-                    var da11 = new MySqlDataAdapter(StrQry, conn);
-                    da11.SelectCommand.CommandTimeout = 0;
-                    da11.SelectCommand.CommandType = CommandType.Text;
-                    da11.Fill(oDs);
+                    var da = new MySqlDataAdapter(StrQry, conn);
+                    da.SelectCommand.CommandTimeout = 0;
+                    da.SelectCommand.CommandType = CommandType.Text;
+                    da.Fill(oDs);
                     tran.Commit();
 
                 }
@@ -269,7 +260,7 @@ namespace TaskSvr
                 {
 
                     tran.Rollback();
-                    throw new Exception(ex.Message.ToString());
+                    throw new Exception(ex.Message);
                 }
                 finally
                 {
@@ -287,7 +278,6 @@ namespace TaskSvr
         #endregion
         public string ExecuteScalar(string StrQry, string Grpcode)
         {
-            MySqlCommand cmd = new MySqlCommand();
             string result = "";
             MySqlTransaction tran;
             using (MySqlConnection conn = new MySqlConnection(DB_Access.GetCon("Gtask_" + Grpcode)))
@@ -379,7 +369,7 @@ namespace TaskSvr
                     }
                     catch (Exception ex)
                     {
-                        write_info_logfile("Error UserProfile 1: " + ex.Message.ToString());
+                        write_info_logfile("Error UserProfile 1: " + ex.Message);
                         tran.Rollback();
                         dtgetOver.Rows.Add("-1");
                     }
@@ -398,8 +388,8 @@ namespace TaskSvr
             catch (Exception Ex)
             {
                 dtgetOver.Rows.Add("-1");
-                write_info_logfile("Error UserProfile 2: " + Ex.Message.ToString());
-                throw new FaultException(Ex.Message.ToString());
+                write_info_logfile("Error UserProfile 2: " + Ex.Message);
+                throw new FaultException(Ex.Message);
             }
         }
         #endregion
@@ -427,12 +417,12 @@ namespace TaskSvr
             }
             catch (Exception Ex)
             {
-                write_info_logfile("Error view UserProfile 1: " + Ex.Message.ToString());
-                throw new FaultException(Ex.Message.ToString());
+                write_info_logfile("Error view UserProfile 1: " + Ex.Message);
+                throw new FaultException(Ex.Message);
             }
         }
         #endregion
-        #region ViewUserProfile
+        #region GetDefaultProfileImage
         private byte[] GetDefaultProfileImage()
         {
             return new byte[0];
@@ -444,20 +434,14 @@ namespace TaskSvr
             string Fpath = "";
             try
             {
-
-
-                string CT = System.DateTime.Now.ToString("ddMMyyyyHHmmss");
-
-                string pngpath = "http://" + serverIP + "/Whatsappimage/" + System.DateTime.Now.ToString("ddMMyy") + "/" + CT + "Task.png";
-
                 Fpath = Create_Pdf_new(TaskNo, GrpCode);
 
                 return Fpath;
             }
             catch (Exception Ex)
             {
-                write_info_logfile("Error view UserProfile 1: " + Ex.Message.ToString());
-                throw new FaultException(Ex.Message.ToString());
+                write_info_logfile("Error view UserProfile 1: " + Ex.Message);
+                throw new FaultException(Ex.Message);
             }
         }
         #endregion
@@ -465,15 +449,13 @@ namespace TaskSvr
         public string GetNotifyMeaage(string StrDeviceID, string GrpCode)
         {
             string strSql = "   Select Message from tasknotify where ViewCount='1' And DeviceID='" + MySqlHelper.EscapeString(StrDeviceID ?? "") + "' ";
-            DataTable getdept1 = new DataTable();
-            getdept1 = DB_Access.ExecuteDataTable(strSql, GrpCode);
+            DataTable notifyRows = DB_Access.ExecuteDataTable(strSql, GrpCode);
             string updatedoc = "Update tasknotify set ViewCount=0 where  DeviceID='" + MySqlHelper.EscapeString(StrDeviceID ?? "") + "' and ViewCount='1'; ";
-            DataTable value = new DataTable();
             DB_Access.ExecuteNonQuery(updatedoc, GrpCode);
             string PathFiles = "";
-            if (getdept1.Rows.Count > 0)
+            if (notifyRows.Rows.Count > 0)
             {
-                PathFiles = getdept1.Rows[0][0].ToString();
+                PathFiles = notifyRows.Rows[0][0].ToString();
             }
             else
             {
@@ -488,14 +470,13 @@ namespace TaskSvr
         {
             try
             {
-                DataSet getdept = new DataSet();
-                getdept = DB_Access.ExecuteDataSet(" Select MobileNo,WhatsappUrl from taskmobno ;", GrpCode);
+                DataSet mobileNos = DB_Access.ExecuteDataSet(" Select MobileNo,WhatsappUrl from taskmobno ;", GrpCode);
 
-                return Cr.DsCompress(getdept);
+                return Cr.DsCompress(mobileNos);
             }
             catch (Exception Ex)
             {
-                throw new FaultException(Ex.Message.ToString());
+                throw new FaultException(Ex.Message);
             }
         }
         #endregion
@@ -547,7 +528,7 @@ namespace TaskSvr
             {
                 Directory.CreateDirectory(folderPath);
             }
-            string path = folderPath + "\\LogFile" + Convert.ToDateTime(System.DateTime.Now).ToString("dd-MM-yyyy") + ".Txt";
+            string path = folderPath + "\\LogFile" + System.DateTime.Now.ToString("dd-MM-yyyy") + ".Txt";
             FileStream fst;
             StreamWriter sw;
             if (!System.IO.File.Exists(path))
@@ -562,7 +543,7 @@ namespace TaskSvr
             }
             System.DateTime datetime = DateTime.Now;
             var strDateLine = datetime.ToString("dd-MM-yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
-            sw.WriteLine("DateTime : " + strDateLine + " - " + strSQL.ToString());
+            sw.WriteLine("DateTime : " + strDateLine + " - " + strSQL);
             sw.Close();
             fst.Close();
             return;
@@ -580,15 +561,15 @@ namespace TaskSvr
             return;
         }
         #endregion
-        #region write_info_logfile120
-        private void write_info_logfile120(string strSQL)
+        #region write_info_logfile_Otp
+        private void write_info_logfile_Otp(string strSQL)
         {
             string folderPath = "C:" + "\\Error";
             if (!System.IO.File.Exists(folderPath))
             {
                 Directory.CreateDirectory(folderPath);
             }
-            string path = folderPath + "\\LogFileotp" + Convert.ToDateTime(System.DateTime.Now).ToString("dd-MM-yyyy") + ".Txt";
+            string path = folderPath + "\\LogFileotp" + System.DateTime.Now.ToString("dd-MM-yyyy") + ".Txt";
             FileStream fst;
             StreamWriter sw;
             if (!System.IO.File.Exists(path))
@@ -603,7 +584,7 @@ namespace TaskSvr
             }
             System.DateTime datetime = DateTime.Now;
             var strDateLine = datetime.ToString("dd-MM-yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
-            sw.WriteLine("DateTime : " + strDateLine + " - " + strSQL.ToString());
+            sw.WriteLine("DateTime : " + strDateLine + " - " + strSQL);
             sw.Close();
             fst.Close();
             return;

@@ -26,8 +26,6 @@ namespace TaskSvr
         /// <returns>byte[]</returns>
         public byte[] CurrentTaskReminderPushNotification(string valueleaveDS, string Username, string opt_Type, string GrpCode)
         {
-
-            DataSet dsWorkStatus = new DataSet();
             try
             {
                 DataTable ResultDT = new DataTable();
@@ -50,7 +48,7 @@ namespace TaskSvr
                 {
                     for (int i = 0; i <= ds.Tables[0].Rows.Count - 1; i++)
                     {
-                        DataRow[] cds = ds.Tables[1].Select("Mobile='" + ds.Tables[0].Rows[i]["Mobile"].ToString() + "'");
+                        DataRow[] cds = ds.Tables[1].Select("Mobile='" + ds.Tables[0].Rows[i]["Mobile"] + "'");
                         if (ds.Tables[0].Rows[i]["Mobile"].ToString().Length > 9)
                         {
                             string Whatsappnuber = "";
@@ -65,17 +63,16 @@ namespace TaskSvr
                                 Greeting = Convert.ToString(H["TargetDate"]);
                                 Whatsappnuber = Convert.ToString(H["TaskNo"]);
                                 string query5 = "  select  d.TUserSno, (select names from users where sno= d.userSno) StrAssigned,m.Tasksub,m.Task, (select names from users where sno= d.TUserSno) StrAssignedto,DATE_FORMAT(d.TargetDate, '%d/%m/%y') TargetDate,  CASE WHEN d.status = 'P' THEN IF(DATEDIFF(DATE_FORMAT(TargetDate, '%Y/%m/%d'), DATE_FORMAT(NOW(), '%Y/%m/%d')) < 0, 'TO',  IF(IFNULL(TargetDate, 0) > 0, 'PE', 'NT')) WHEN d.status = 'O' THEN IF(DATEDIFF(DATE_FORMAT(TargetDate, '%Y/%m/%d'), DATE_FORMAT(NOW(), '%Y/%m/%d')) < 0, 'TO',   IF(IFNULL(TargetDate, 0) > 0, 'PO', 'NT')) ELSE d.status     END AS Status  from  task_details d  inner join task_master m on m.sno=d.MasterSno where m.TaskNo = " + TaskNo + " and d.TUserSno = " + TUserSno + " ";
-                                DataSet dsWorkStatus1 = new DataSet();
-                                dsWorkStatus1 = DB_Access.ExecuteDataSet(query5, GrpCode);                               
+                                DataSet dsWorkStatus1 = DB_Access.ExecuteDataSet(query5, GrpCode);                               
                                 for (int j = 0; j <= dsWorkStatus1.Tables[0].Rows.Count - 1; j++)
                                 {
                                     string JpegImages = "", penidng = "";
                                     var uniqueName = DateTime.Now.ToString("ddMMyyyyHHmmss") + Guid.NewGuid().ToString("N");
 
-                                    penidng = "Assign: " + dsWorkStatus1.Tables[0].Rows[j]["StrAssigned"].ToString().Trim() + " --> " + dsWorkStatus1.Tables[0].Rows[j]["StrAssignedto"].ToString() + "\n";
+                                    penidng = "Assign: " + dsWorkStatus1.Tables[0].Rows[j]["StrAssigned"].ToString().Trim() + " --> " + dsWorkStatus1.Tables[0].Rows[j]["StrAssignedto"] + "\n";
                                     penidng += $"Status: {dsWorkStatus1.Tables[0].Rows[j]["Status"].ToString().Trim()} - Dt: {Greeting}\n";
-                                    penidng = penidng + "Remark : " + dsWorkStatus1.Tables[0].Rows[j]["Tasksub"].ToString();
-                                    CreatePushNotificationImage(uniqueName, TaskNo + " - " + dsWorkStatus1.Tables[0].Rows[j]["Tasksub"].ToString(), dsWorkStatus1.Tables[0].Rows[j]["StrAssigned"].ToString().Trim(), dsWorkStatus1.Tables[0].Rows[j]["StrAssignedto"].ToString(), dsWorkStatus1.Tables[0].Rows[j]["Status"].ToString().Trim(), Greeting, dsWorkStatus1.Tables[0].Rows[j]["Tasksub"].ToString());
+                                    penidng = penidng + "Remark : " + dsWorkStatus1.Tables[0].Rows[j]["Tasksub"];
+                                    CreatePushNotificationImage(uniqueName, TaskNo + " - " + dsWorkStatus1.Tables[0].Rows[j]["Tasksub"], dsWorkStatus1.Tables[0].Rows[j]["StrAssigned"].ToString().Trim(), dsWorkStatus1.Tables[0].Rows[j]["StrAssignedto"].ToString(), dsWorkStatus1.Tables[0].Rows[j]["Status"].ToString().Trim(), Greeting, dsWorkStatus1.Tables[0].Rows[j]["Tasksub"].ToString());
                                     JpegImages = "http://" + serverIP + "/Whatsappimage/" + DateTime.Now.ToString("ddMMyy") + "/" + uniqueName + "Task.png";
                                     var pdfname = Create_Pdf_new(TaskNo, GrpCode);
                                     write_info_logfile("NofifyMessge " + penidng);
@@ -91,7 +88,7 @@ namespace TaskSvr
             }
             catch (Exception ex)
             {
-                throw new System.ServiceModel.FaultException(ex.Message.ToString());
+                throw new System.ServiceModel.FaultException(ex.Message);
             }
          
         }
@@ -104,7 +101,7 @@ namespace TaskSvr
             #region TaskReminder
             if (value == "Hourly")
             {
-                DataSet dsWorkStatus = new DataSet();
+                DataSet dsWorkStatus;
                 try
                 {
                     int i;
@@ -133,7 +130,6 @@ namespace TaskSvr
                     }
 
                     DataTable ResultDT1 = new DataTable();
-                    DataSet ds1 = new DataSet();
                     ResultDT1.Columns.Add("Result");
                     ResultDT1.TableName = "InsertCurrentTask";
                     ResultDT1.Rows.Add("1");
@@ -141,7 +137,7 @@ namespace TaskSvr
                 }
                 catch (Exception ex)
                 {
-                    throw new System.ServiceModel.FaultException(ex.Message.ToString());
+                    throw new System.ServiceModel.FaultException(ex.Message);
 
                 }
             }
@@ -150,7 +146,7 @@ namespace TaskSvr
                 #region Servercheking
             {
 
-                DataSet dsWorkStatus = new DataSet();
+                DataSet dsWorkStatus;
                 try
                 {
 
@@ -175,7 +171,6 @@ namespace TaskSvr
                     }
 
                     DataTable ResultDT1 = new DataTable();
-                    DataSet ds1 = new DataSet();
                     ResultDT1.Columns.Add("Result");
                     ResultDT1.TableName = "InsertCurrentTask";
                     ResultDT1.Rows.Add("1");
@@ -183,7 +178,7 @@ namespace TaskSvr
                 }
                 catch (Exception ex)
                 {
-                    throw new System.ServiceModel.FaultException(ex.Message.ToString());
+                    throw new System.ServiceModel.FaultException(ex.Message);
 
                 }
             }

@@ -15,11 +15,11 @@ namespace TaskSvr
     {
         private static string BuildTodayTaskHtmlFromDataTable(DateTime date, DataTable table)
         {
-            string GetStr(DataRow ce, string col)
+            string GetStr(DataRow r, string col)
             {
-                if (table == null || ce == null) return "";
+                if (table == null || r == null) return "";
                 if (!table.Columns.Contains(col)) return "";
-                object v = ce[col];
+                object v = r[col];
                 if (v == null || v == DBNull.Value) return "";
                 return Convert.ToString(v)?.Trim() ?? "";
             }
@@ -276,21 +276,18 @@ namespace TaskSvr
             return sb.ToString();
         }
 
-        public static string UpdateTask(string Dno, string UserSno, string GrpCode)
+        public static string WhatsappUpdatedTask(string Dno, string UserSno, string GrpCode)
         {
             try
             {
-                DataSet obj = new DataSet();
-                DataSet data = new DataSet();
-
-                data = Task1.App_Codes.DB_Access.ExecuteDataSet("select * from company where code='" + SqlText(GrpCode) + "' and Whatsappflag='Y'", "main");
+                DataSet data = Task1.App_Codes.DB_Access.ExecuteDataSet("select * from company where code='" + SqlText(GrpCode) + "' and Whatsappflag='Y'", "main");
                 if (data != null && data.Tables.Count > 0 && data.Tables[0].Rows.Count > 0)
                 {
                     if (!long.TryParse(Dno, out _) || !long.TryParse(UserSno, out _))
                     {
                         return "";
                     }
-                    obj = Task1.App_Codes.DB_Access.ExecuteDataSet(" select x.Sno , x.TaskNo , x.`Assigned By`,  case when x.TaskType='Single' and x.`Assigned By`=x.`Assigned To` then ifnull(x.Names,'Self') else x.`Assigned To` end `Assigned To`,x.TaskType, x.TaskSub,x.Task,x.TargetDate ,x.Remarks, x.Status , x.Mobile, x.assigndate , x.Assigned, x.TUserSno, x.M1 , x.M2, x.TaskDate from (  SELECT u.Names Assigned, Subuser.Names , 0 Sno , m.TaskNo,u1.names `Assigned By`,  ((SELECT GROUP_CONCAT(DISTINCT CONCAT(u.names,' (',CASE WHEN td.Status='C' THEN 'CompleteDt:' WHEN td.Status='H' THEN 'HoldDt:' WHEN td.Status='L' THEN 'ListoutDt:' ELSE 'TargetDt:' END,DATE_FORMAT(td.TargetDate,'%d/%m'),')') ORDER BY u.names SEPARATOR ', ') FROM task_details td INNER JOIN users u ON td.tusersno=u.sno WHERE td.MasterSno=m.sno)   ) `Assigned To`, CASE WHEN (SELECT COUNT(1) FROM task_details WHERE MasterSno = m.sno) = 1 THEN 'Single' ELSE 'Group' END AS TaskType,   m.tasksub TaskSub , m.Task, DATE_FORMAT(d.TargetDate,'%d/%m/%y') TargetDate, d.Remarks,CASE WHEN d.status='P' THEN IF(DATEDIFF(DATE_FORMAT(d.TargetDate,'%Y/%m/%d'),DATE_FORMAT(NOW(),'%Y/%m/%d'))<0,'TIME OUT',IF(IFNULL(d.TargetDate,0)>0,'PENDING','NT'))  WHEN d.status='O' THEN IF(DATEDIFF(DATE_FORMAT(TargetDate,'%Y/%m/%d'),DATE_FORMAT(NOW(),'%Y/%m/%d'))<0,'TIME OUT',IF(IFNULL(TargetDate,0)>0,'POSTPONED','NT'))  WHEN d.status='C' THEN 'COMPLETED'  WHEN d.status='H' THEN 'HOLD' WHEN d.status='L' THEN 'LIST OUT' WHEN d.status='N' THEN 'CANCEL'   ELSE 'UNKNOWN' END AS Status, GROUP_CONCAT(DISTINCT u.mobile SEPARATOR ', ') M1,  ifnull(u1.mobile,0) M2,GROUP_CONCAT(DISTINCT d.TUserSno SEPARATOR ', ') TUserSno, GROUP_CONCAT(DISTINCT u.Mobile SEPARATOR ', ') Mobile, m.assigndate,DATE_FORMAT(m.taskdate,'%d/%m/%y') TaskDate  FROM  task_details d INNER JOIN  task_master m ON m.sno = d.MasterSno  INNER JOIN  users u ON u.sno = d.TUserSno INNER JOIN users u1 ON u1.sno = m.UserSno  LEFT JOIN sub_users Subuser ON Subuser.sno = m.Sub_Usersno  WHERE (d.Status='C' OR d.Status='L' or d.Status='H') AND d.Sno =" + Dno + " and d.tusersno=" + UserSno + " and  DATE(d.TargetDate) = CURDATE()  GROUP BY m.TaskNo) as x  order by x.`Assigned By`, x.assigndate, x.taskno ;", GrpCode);
+                    DataSet obj = Task1.App_Codes.DB_Access.ExecuteDataSet(" select x.Sno , x.TaskNo , x.`Assigned By`,  case when x.TaskType='Single' and x.`Assigned By`=x.`Assigned To` then ifnull(x.Names,'Self') else x.`Assigned To` end `Assigned To`,x.TaskType, x.TaskSub,x.Task,x.TargetDate ,x.Remarks, x.Status , x.Mobile, x.assigndate , x.Assigned, x.TUserSno, x.M1 , x.M2, x.TaskDate from (  SELECT u.Names Assigned, Subuser.Names , 0 Sno , m.TaskNo,u1.names `Assigned By`,  ((SELECT GROUP_CONCAT(DISTINCT CONCAT(u.names,' (',CASE WHEN td.Status='C' THEN 'CompleteDt:' WHEN td.Status='H' THEN 'HoldDt:' WHEN td.Status='L' THEN 'ListoutDt:' ELSE 'TargetDt:' END,DATE_FORMAT(td.TargetDate,'%d/%m'),')') ORDER BY u.names SEPARATOR ', ') FROM task_details td INNER JOIN users u ON td.tusersno=u.sno WHERE td.MasterSno=m.sno)   ) `Assigned To`, CASE WHEN (SELECT COUNT(1) FROM task_details WHERE MasterSno = m.sno) = 1 THEN 'Single' ELSE 'Group' END AS TaskType,   m.tasksub TaskSub , m.Task, DATE_FORMAT(d.TargetDate,'%d/%m/%y') TargetDate, d.Remarks,CASE WHEN d.status='P' THEN IF(DATEDIFF(DATE_FORMAT(d.TargetDate,'%Y/%m/%d'),DATE_FORMAT(NOW(),'%Y/%m/%d'))<0,'TIME OUT',IF(IFNULL(d.TargetDate,0)>0,'PENDING','NT'))  WHEN d.status='O' THEN IF(DATEDIFF(DATE_FORMAT(TargetDate,'%Y/%m/%d'),DATE_FORMAT(NOW(),'%Y/%m/%d'))<0,'TIME OUT',IF(IFNULL(TargetDate,0)>0,'POSTPONED','NT'))  WHEN d.status='C' THEN 'COMPLETED'  WHEN d.status='H' THEN 'HOLD' WHEN d.status='L' THEN 'LIST OUT' WHEN d.status='N' THEN 'CANCEL'   ELSE 'UNKNOWN' END AS Status, GROUP_CONCAT(DISTINCT u.mobile SEPARATOR ', ') M1,  ifnull(u1.mobile,0) M2,GROUP_CONCAT(DISTINCT d.TUserSno SEPARATOR ', ') TUserSno, GROUP_CONCAT(DISTINCT u.Mobile SEPARATOR ', ') Mobile, m.assigndate,DATE_FORMAT(m.taskdate,'%d/%m/%y') TaskDate  FROM  task_details d INNER JOIN  task_master m ON m.sno = d.MasterSno  INNER JOIN  users u ON u.sno = d.TUserSno INNER JOIN users u1 ON u1.sno = m.UserSno  LEFT JOIN sub_users Subuser ON Subuser.sno = m.Sub_Usersno  WHERE (d.Status='C' OR d.Status='L' or d.Status='H') AND d.Sno =" + Dno + " and d.tusersno=" + UserSno + " and  DATE(d.TargetDate) = CURDATE()  GROUP BY m.TaskNo) as x  order by x.`Assigned By`, x.assigndate, x.taskno ;", GrpCode);
                     if (obj != null && obj.Tables.Count > 0 && obj.Tables[0].Rows.Count > 0)
                     {
                         string headerText = "";
@@ -357,21 +354,18 @@ namespace TaskSvr
                 return "";
             }
         }
-        public static string Newtask(string TaskNo, string GrpCode)
+        public static string WhatsappNewTask(string TaskNo, string GrpCode)
         {
             try
             {
-                DataSet obj = new DataSet();
-                DataSet data = new DataSet();
-
-                data = Task1.App_Codes.DB_Access.ExecuteDataSet("select * from company where code='" + SqlText(GrpCode) + "' and Whatsappflag='Y'", "main");
+                DataSet data = Task1.App_Codes.DB_Access.ExecuteDataSet("select * from company where code='" + SqlText(GrpCode) + "' and Whatsappflag='Y'", "main");
                 if (data != null && data.Tables.Count > 0 && data.Tables[0].Rows.Count > 0)
                 {
                     if (!long.TryParse(TaskNo, out _))
                     {
                         return "";
                     }
-                    obj = Task1.App_Codes.DB_Access.ExecuteDataSet(" select x.Sno , x.TaskNo , x.`Assigned By`,  case when x.TaskType='Single' and x.`Assigned By`=x.`Assigned To` then ifnull(x.Names,'Self') else x.`Assigned To` end `Assigned To`,x.TaskType, x.TaskSub,x.Task,x.TargetDate ,x.Remarks, x.Status , x.Mobile, x.assigndate , x.Assigned, x.TUserSno, x.M1 , x.M2, x.TaskDate from (  SELECT u.Names Assigned, Subuser.Names , 0 Sno , m.TaskNo,u1.names `Assigned By`,  (SELECT GROUP_CONCAT(CONCAT(u.names, '  (TargetDt:', DATE_FORMAT(TargetDate,'%d/%m'),')')ORDER BY u.names SEPARATOR ', ') FROM task_details td inner join users u on td.tusersno=u.sno WHERE MasterSno in (m.sno)) `Assigned To`, CASE WHEN (SELECT COUNT(1) FROM task_details WHERE MasterSno = m.sno) = 1 THEN 'Single' ELSE 'Group' END AS TaskType,   m.tasksub TaskSub , m.Task, DATE_FORMAT(d.TargetDate,'%d/%m/%y') TargetDate, d.Remarks,CASE WHEN d.status='P' THEN IF(DATEDIFF(DATE_FORMAT(d.TargetDate,'%Y/%m/%d'),DATE_FORMAT(NOW(),'%Y/%m/%d'))<0,'TIME OUT',IF(IFNULL(d.TargetDate,0)>0,'PENDING','NT'))  WHEN d.status='O' THEN IF(DATEDIFF(DATE_FORMAT(TargetDate,'%Y/%m/%d'),DATE_FORMAT(NOW(),'%Y/%m/%d'))<0,'TIME OUT',IF(IFNULL(TargetDate,0)>0,'POSTPONED','NT'))  WHEN d.status='C' THEN 'COMPLETED'  WHEN d.status='H' THEN 'HOLD' WHEN d.status='L' THEN 'LIST OUT' WHEN d.status='N' THEN 'CANCEL'   ELSE 'UNKNOWN' END AS Status, GROUP_CONCAT(DISTINCT u.mobile SEPARATOR ', ') M1,  ifnull(u1.Mobile,0) M2,GROUP_CONCAT(DISTINCT d.TUserSno SEPARATOR ', ') TUserSno, GROUP_CONCAT(DISTINCT u.Mobile SEPARATOR ', ') Mobile, m.assigndate,DATE_FORMAT(m.taskdate,'%d/%m/%y') TaskDate  FROM  task_details d INNER JOIN  task_master m ON m.sno = d.MasterSno  INNER JOIN  users u ON u.sno = d.TUserSno INNER JOIN users u1 ON u1.sno = m.UserSno  LEFT JOIN sub_users Subuser ON Subuser.sno = m.Sub_Usersno  WHERE (d.Status='P' OR d.Status='O') AND m.TaskNo =" + TaskNo + "  GROUP BY m.TaskNo) as x  order by x.`Assigned By`, x.assigndate, x.taskno ;", GrpCode);                    if (obj != null && obj.Tables.Count > 0 && obj.Tables[0].Rows.Count > 0)
+                    DataSet obj = Task1.App_Codes.DB_Access.ExecuteDataSet(" select x.Sno , x.TaskNo , x.`Assigned By`,  case when x.TaskType='Single' and x.`Assigned By`=x.`Assigned To` then ifnull(x.Names,'Self') else x.`Assigned To` end `Assigned To`,x.TaskType, x.TaskSub,x.Task,x.TargetDate ,x.Remarks, x.Status , x.Mobile, x.assigndate , x.Assigned, x.TUserSno, x.M1 , x.M2, x.TaskDate from (  SELECT u.Names Assigned, Subuser.Names , 0 Sno , m.TaskNo,u1.names `Assigned By`,  (SELECT GROUP_CONCAT(CONCAT(u.names, '  (TargetDt:', DATE_FORMAT(TargetDate,'%d/%m'),')')ORDER BY u.names SEPARATOR ', ') FROM task_details td inner join users u on td.tusersno=u.sno WHERE MasterSno in (m.sno)) `Assigned To`, CASE WHEN (SELECT COUNT(1) FROM task_details WHERE MasterSno = m.sno) = 1 THEN 'Single' ELSE 'Group' END AS TaskType,   m.tasksub TaskSub , m.Task, DATE_FORMAT(d.TargetDate,'%d/%m/%y') TargetDate, d.Remarks,CASE WHEN d.status='P' THEN IF(DATEDIFF(DATE_FORMAT(d.TargetDate,'%Y/%m/%d'),DATE_FORMAT(NOW(),'%Y/%m/%d'))<0,'TIME OUT',IF(IFNULL(d.TargetDate,0)>0,'PENDING','NT'))  WHEN d.status='O' THEN IF(DATEDIFF(DATE_FORMAT(TargetDate,'%Y/%m/%d'),DATE_FORMAT(NOW(),'%Y/%m/%d'))<0,'TIME OUT',IF(IFNULL(TargetDate,0)>0,'POSTPONED','NT'))  WHEN d.status='C' THEN 'COMPLETED'  WHEN d.status='H' THEN 'HOLD' WHEN d.status='L' THEN 'LIST OUT' WHEN d.status='N' THEN 'CANCEL'   ELSE 'UNKNOWN' END AS Status, GROUP_CONCAT(DISTINCT u.mobile SEPARATOR ', ') M1,  ifnull(u1.Mobile,0) M2,GROUP_CONCAT(DISTINCT d.TUserSno SEPARATOR ', ') TUserSno, GROUP_CONCAT(DISTINCT u.Mobile SEPARATOR ', ') Mobile, m.assigndate,DATE_FORMAT(m.taskdate,'%d/%m/%y') TaskDate  FROM  task_details d INNER JOIN  task_master m ON m.sno = d.MasterSno  INNER JOIN  users u ON u.sno = d.TUserSno INNER JOIN users u1 ON u1.sno = m.UserSno  LEFT JOIN sub_users Subuser ON Subuser.sno = m.Sub_Usersno  WHERE (d.Status='P' OR d.Status='O') AND m.TaskNo =" + TaskNo + "  GROUP BY m.TaskNo) as x  order by x.`Assigned By`, x.assigndate, x.taskno ;", GrpCode);                    if (obj != null && obj.Tables.Count > 0 && obj.Tables[0].Rows.Count > 0)
                     {
 
 

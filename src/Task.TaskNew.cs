@@ -198,7 +198,7 @@ namespace TaskSvr
 
                     try
                     {
-                        Newtask(TaskNonew, GrpCode);
+                        WhatsappNewTask(TaskNonew, GrpCode);
 
 
                     }
@@ -460,7 +460,7 @@ namespace TaskSvr
 
                                 foreach (DataRow dr in distTable.Rows)
                                 {
-                                    UpdateTask(dr["DSno"].ToString(), MUSno, GrpCode);
+                                    WhatsappUpdatedTask(dr["DSno"].ToString(), MUSno, GrpCode);
                                 }
 
 

@@ -447,7 +447,7 @@ namespace TaskSvr
                 }
 
                 strSql = "INSERT INTO otp_compelte_task (UserSno,Dtstamp,Laction,TaskNo,FrmUserSno,TOUserSno,OTPSendMobileNo,OTP,Status) VALUES ('" + TaskUpdatedSno.Replace("'", "''") + "', now(), 'A', '" + TaskNo.Replace("'", "''") + "', '" + TaskFrmUSno.Replace("'", "''") + "', '" + TaskToUSno.Replace("'", "''") + "', '" + Mobile.Replace("'", "''") + "', '" + OTP.ToString() + "', 'P')";
-                write_info_logfile120("3-" + strSql.Replace("'" + OTP.ToString() + "', 'P')", "'****', 'P')"));
+                write_info_logfile_Otp("3-" + strSql.Replace("'" + OTP.ToString() + "', 'P')", "'****', 'P')"));
                 if (Task1.App_Codes.DB_Access.ExecuteNonQuery(strSql,GrpCode) == -1)
                 {
                     dtout.Rows.Add(new object[] { "-1", "Unable to create OTP" });

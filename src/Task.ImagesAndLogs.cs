@@ -49,7 +49,7 @@ namespace TaskSvr
                     }
                     catch (Exception ex)
                     {
-                        write_info_logfile("Error task_images 1: " + ex.Message.ToString());
+                        write_info_logfile("Error task_images 1: " + ex.Message);
                         myTrans.Rollback();
                         Dt.Rows.Add("-1");
                     }
@@ -63,8 +63,8 @@ namespace TaskSvr
             catch (Exception ex)
             {
                 Dt.Rows.Add("-1");
-                write_info_logfile("Error task_images 2: " + ex.Message.ToString());
-                throw new FaultException(ex.Message.ToString());
+                write_info_logfile("Error task_images 2: " + ex.Message);
+                throw new FaultException(ex.Message);
             }
         }
 
@@ -78,7 +78,7 @@ namespace TaskSvr
             {
                 string strSno = Convert.ToString(DB_Access.ExecuteScalar("Select sno from task_master WHERE TaskNo ='" + SqlText(TaskNo) + "'", GrpCode));
 
-                if (strSno.ToString().Trim() != "")
+                if (strSno.Trim() != "")
                 {
 
                     string strQry = ""; strQry = strQry + " insert into task_details_h (Sno,UserSno,Dtstamp,Laction,MasterSno,TUserSno," + "TargetDate,Remarks,Status,HStatus,LUpdateUsersno) SELECT Sno,'" + SqlText(StrUsersno) + "',now(),Laction,MasterSno,TUserSno,TargetDate,Remarks,Status,'D',LUpdateUsersno" + " FROM task_details where MasterSno=" + strSno + "; ";
@@ -100,7 +100,7 @@ namespace TaskSvr
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.Message.ToString());
+                throw new FaultException(ex.Message);
             }
         }
 
@@ -125,8 +125,8 @@ namespace TaskSvr
             }
             catch (Exception ex)
             {
-                write_info_logfile("TaskUpdateNew error: " + ex.Message.ToString());
-                throw new FaultException(ex.Message.ToString());
+                write_info_logfile("TaskUpdateNew error: " + ex.Message);
+                throw new FaultException(ex.Message);
             }
         }
 
@@ -166,13 +166,12 @@ namespace TaskSvr
                 {
                     Qry = "Set @a = 0; Select   @a:= @a + 1 as Sno,A.* from ( Select Sno MSno,Names,MUsno from sub_users Where MUsno='" + SqlText(MUSno) + "' ) A";
                 }
-                DataTable Dt = new DataTable();
-                Dt = DB_Access.ExecuteDataTable(Qry, GrpCode);
+                DataTable Dt = DB_Access.ExecuteDataTable(Qry, GrpCode);
                 return Cr.DtCompress(Dt);
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.Message.ToString());
+                throw new FaultException(ex.Message);
             }
         }
 
@@ -328,8 +327,8 @@ namespace TaskSvr
             }
             catch (Exception ex)
             {
-                write_info_logfile("Error taks OK3: " + ex.Message.ToString());
-                throw new FaultException(ex.Message.ToString());
+                write_info_logfile("Error taks OK3: " + ex.Message);
+                throw new FaultException(ex.Message);
             }
         }
 
@@ -343,13 +342,13 @@ namespace TaskSvr
             }
             catch (Exception ex)
             {
-                write_info_logfile("Task_NotificationLog error: " + ex.Message.ToString());
+                write_info_logfile("Task_NotificationLog error: " + ex.Message);
             }
         }
 
         public byte[] GetSummary(string Where, string TaskVersion, string GrpCode)
         {
-            string strwhr = ""; if (Where.ToString().Trim() == "") { strwhr = ""; } else { strwhr = " and d.TUserSno='" + SqlText(Where) + "' "; }
+            string strwhr = ""; if (Where.Trim() == "") { strwhr = ""; } else { strwhr = " and d.TUserSno='" + SqlText(Where) + "' "; }
             string Qry = " SELECT "
                     + "	COUNT(CASE WHEN Status = 'PE' THEN 1 END) as PE_Count,"
                     + "	COUNT(CASE WHEN Status = 'PO' THEN 1 END) as PO_Count,"
@@ -371,10 +370,8 @@ namespace TaskSvr
                     + " WHERE 1 = 1 " + strwhr + " GROUP BY D.SNO "
                     + " ) AS derived "
                     + " WHERE Status IN('PE', 'PO', 'TO'); ";
-            DataSet Ds = new DataSet();
-
             write_info_logfile(Qry);
-            Ds = DB_Access.ExecuteDataSet(Qry, GrpCode);
+            DataSet Ds = DB_Access.ExecuteDataSet(Qry, GrpCode);
             return Cr.DsCompress(Ds);
         }
 
@@ -391,7 +388,7 @@ namespace TaskSvr
             }
             catch (Exception ex)
             {
-                write_info_logfile("Task_NotificationLog error: " + ex.Message.ToString());
+                write_info_logfile("Task_NotificationLog error: " + ex.Message);
             }
         }
 
@@ -433,7 +430,7 @@ namespace TaskSvr
                     }
                     catch (Exception ex)
                     {
-                        write_info_logfile("Error task_images 1: " + ex.Message.ToString());
+                        write_info_logfile("Error task_images 1: " + ex.Message);
                         myTrans.Rollback();
                         Dt.Rows.Add("-1");
                     }
@@ -447,8 +444,8 @@ namespace TaskSvr
             catch (Exception ex)
             {
                 Dt.Rows.Add("-1");
-                write_info_logfile("Error task_images 2: " + ex.Message.ToString());
-                throw new FaultException(ex.Message.ToString());
+                write_info_logfile("Error task_images 2: " + ex.Message);
+                throw new FaultException(ex.Message);
             }
         }
 
@@ -471,7 +468,7 @@ namespace TaskSvr
                 {
                     for (int k = 0; k <= Ds1.Tables[0].Rows.Count - 1; k++)
                     {
-                        DataRow[] dr = Ds1.Tables[1].Select("Mobile='" + Ds1.Tables[0].Rows[k]["Mobile"].ToString() + "'");
+                        DataRow[] dr = Ds1.Tables[1].Select("Mobile='" + Ds1.Tables[0].Rows[k]["Mobile"] + "'");
 
                         if (Ds1.Tables[0].Rows[k]["Mobile"].ToString().Length > 9)
                         {
@@ -495,22 +492,21 @@ namespace TaskSvr
                                                " IF(IFNULL(TargetDate, 0) > 0, 'PE', 'NT')) WHEN d.status = 'O' THEN IF(DATEDIFF(DATE_FORMAT(TargetDate, '%Y/%m/%d'), DATE_FORMAT(NOW(), '%Y/%m/%d')) < 0, 'TO',   " +
                                                " IF(IFNULL(TargetDate, 0) > 0, 'PO', 'NT'))  ELSE d.status     END AS Status " +
                                                "  from  task_details d  inner join task_master m on m.sno=d.MasterSno where m.TaskNo = " + strtask + " and d.TUserSno = " + strUser + " ";
-                            DataSet Ds3 = new DataSet();
-                            Ds3 = DB_Access.ExecuteDataSet(Qry, GrpCode);
+                            DataSet Ds3 = DB_Access.ExecuteDataSet(Qry, GrpCode);
                             if (Ds3.Tables[0].Rows.Count > 0)
                             {
                                 string strTaskStatus = "";
                                 string Imagename = DateTime.Now.ToString("ddMMyyyyHHmmss");
 
-                                strTaskStatus = "Assign: " + Ds3.Tables[0].Rows[0]["StrAssigned"].ToString().Trim() + " --> " + Ds3.Tables[0].Rows[0]["StrAssignedto"].ToString() + "\n";
+                                strTaskStatus = "Assign: " + Ds3.Tables[0].Rows[0]["StrAssigned"].ToString().Trim() + " --> " + Ds3.Tables[0].Rows[0]["StrAssignedto"] + "\n";
                                 strTaskStatus += string.Format(
                                     "Status: {0} - Dt: {1:dd/MM/yy}\n",
                                     Ds3.Tables[0].Rows[0]["Status"].ToString().Trim(),
                                     strDate
                                 );
-                                strTaskStatus = strTaskStatus + "Remark : " + Ds3.Tables[0].Rows[0]["Tasksub"].ToString();
+                                strTaskStatus = strTaskStatus + "Remark : " + Ds3.Tables[0].Rows[0]["Tasksub"];
 
-                                CreatePushNotificationImage(Imagename, strtask + " - " + Ds3.Tables[0].Rows[0]["Tasksub"].ToString(), Ds3.Tables[0].Rows[0]["StrAssigned"].ToString().Trim(),
+                                CreatePushNotificationImage(Imagename, strtask + " - " + Ds3.Tables[0].Rows[0]["Tasksub"], Ds3.Tables[0].Rows[0]["StrAssigned"].ToString().Trim(),
                                             Ds3.Tables[0].Rows[0]["StrAssignedto"].ToString(), Ds3.Tables[0].Rows[0]["Status"].ToString().Trim(), strDate, Ds3.Tables[0].Rows[0]["Tasksub"].ToString());
                                 string strwhatsappAckImage = "http://" + serverIP + "/Whatsappimage/" + DateTime.Now.ToString("ddMMyy") + "/" + Imagename + "Task.png";
 
@@ -521,7 +517,7 @@ namespace TaskSvr
                                 #endregion
 
                                 string HttpResult = NotificationcallSendEmptyimage(Ds3.Tables[0].Rows[0]["TUserSno"].ToString(), Ds3.Tables[0].Rows[0]["Tasksub"].ToString(), strTaskStatus, "", strwhatsappAckImage, newstrpdfPath, strtask, "27", Ds3.Tables[0].Rows[0]["TUserSno"].ToString(), GrpCode);
-                                NotificationLog(Ds3.Tables[0].Rows[0]["TUserSno"].ToString(), strtask, "", Ds3.Tables[0].Rows[0]["Tasksub"].ToString(), Ds3.Tables[0].Rows[0]["Task"].ToString() + Ds3.Tables[0].Rows[0]["StrAssigned"].ToString().Trim(),
+                                NotificationLog(Ds3.Tables[0].Rows[0]["TUserSno"].ToString(), strtask, "", Ds3.Tables[0].Rows[0]["Tasksub"].ToString(), Ds3.Tables[0].Rows[0]["Task"] + Ds3.Tables[0].Rows[0]["StrAssigned"].ToString().Trim(),
                                         Ds3.Tables[0].Rows[0]["TUserSno"].ToString(), "", strwhatsappAckImage, HttpResult, GrpCode);
                             }
                         }
@@ -535,7 +531,7 @@ namespace TaskSvr
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.Message.ToString());
+                throw new FaultException(ex.Message);
             }
         }
 

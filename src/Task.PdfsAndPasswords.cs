@@ -23,10 +23,7 @@ namespace TaskSvr
     {
         public void GenerateExcel_PosReq(string mailID, DataSet dsresult, string strsheetname, string Subject, string Filenamesn ,string Mailflg,string GrpCode)
         {
-            DataSet detailsds = new DataSet();
-            DataSet ds = new DataSet();
-            ds = dsresult;
-            string filePath = string.Empty;
+            DataSet ds = dsresult;
             using (XLWorkbook wb = new XLWorkbook())
             {
                 string[] mystring = strsheetname.Split(',');
@@ -155,8 +152,7 @@ namespace TaskSvr
                             int rowfilled = 3 + c;
                             for (int j = 0; j <= ds.Tables[i].Columns.Count - 1; j++)
                             {
-                                string cellindex1 = (columnheader[j].ToString() + rowfilled.ToString()); // cell definer 
-                                var ss = ds.Tables[i].Rows[c][j].ToString();
+                                string cellindex1 = (columnheader[j] + rowfilled.ToString()); // cell definer 
 
                                 if (j == 6 || j == 7 || j == 8)
                                 {
@@ -239,11 +235,10 @@ namespace TaskSvr
 
                 wb.SaveAs(Filenamesn);
                 wb.Dispose();
-                string status = string.Empty;
-                status = GenerateAutoMail(mailID, Subject, Filenamesn, GrpCode);
+                string status = GenerateAutoMail(mailID, Subject, Filenamesn, GrpCode);
                 if (status != "Sucess")
                 {
-                    write_info_logfile(status.ToString());
+                    write_info_logfile(status);
                 }
             }
         }        
@@ -253,15 +248,13 @@ namespace TaskSvr
             try
             {
                 string Query = StrQuery.ToString();
-                DataTable dt = new DataTable();
-
-                dt = DB_Access.ExecuteDataTable(Query, GrpCode);
+                DataTable dt = DB_Access.ExecuteDataTable(Query, GrpCode);
 
                 return Cr.DtCompress(dt);
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.Message.ToString());
+                throw new FaultException(ex.Message);
             }
         }
         public static String UnScramble(String Text)
@@ -473,19 +466,18 @@ namespace TaskSvr
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.Message.ToString());
+                throw new FaultException(ex.Message);
             }
         }
         public string Create_Pdf_new(string StrTaskNo, string GrpCode)
         {
             try
             { 
-            if(StrTaskNo.ToString().Trim() !="")
+            if(StrTaskNo.Trim() !="")
                 {
                     string Query = "call GetHistoryTaskDetails_new('" + MySqlHelper.EscapeString(StrTaskNo) + "') ";
 
-                    DataSet ds = new DataSet();
-                    ds = DB_Access.ExecuteDataSet(Query, GrpCode);
+                    DataSet ds = DB_Access.ExecuteDataSet(Query, GrpCode);
 
                     string strDateTimeString;
                     string strImages;
@@ -522,7 +514,7 @@ namespace TaskSvr
             }
             catch(Exception ex)
             {
-                write_info_logfile("Create_Pdf_new Error: " + ex.Message.ToString());
+                write_info_logfile("Create_Pdf_new Error: " + ex.Message);
                 return "";
             }
         }
@@ -530,12 +522,11 @@ namespace TaskSvr
         {
             try
             {
-                if (StrUsno.ToString().Trim() != "" && long.TryParse(StrUsno, out _))
+                if (StrUsno.Trim() != "" && long.TryParse(StrUsno, out _))
                 {
                     string Query = "call GetNotificationList('" + MySqlHelper.EscapeString(StrUsno) + "') ";
 
-                    DataSet ds = new DataSet();
-                    ds = DB_Access.ExecuteDataSet(Query, GrpCode);
+                    DataSet ds = DB_Access.ExecuteDataSet(Query, GrpCode);
 
                     string strDateTimeString;
                     string strImages;
@@ -547,7 +538,7 @@ namespace TaskSvr
                     strDateTimeString = DateTime.Now.ToString("MMddHHmmssfff");
                     strImages = Filenameo;
                     strSubFolderName = DateTime.Now.ToString("ddMMyy");
-                    drivepath = @"D:\Images\" + DateTime.Now.ToString("dd-MM-yyyy") + "\\" + StrUsno.ToString();
+                    drivepath = @"D:\Images\" + DateTime.Now.ToString("dd-MM-yyyy") + "\\" + StrUsno;
 
                     var sbID = new StringBuilder();
 
@@ -566,7 +557,7 @@ namespace TaskSvr
             }
             catch (Exception ex)
             {
-                write_info_logfile("Create_Pdf_Msg Error: " + ex.Message.ToString());
+                write_info_logfile("Create_Pdf_Msg Error: " + ex.Message);
                 return "";
             }
         }
@@ -581,7 +572,7 @@ namespace TaskSvr
                 string Fincheck = "";
                 for (i = 0; i <= mystring.Length - 1; i++)
                 {
-                    if (Fincheck == "" || Fincheck != mystring[i].ToString().ToString())
+                    if (Fincheck == "" || Fincheck != mystring[i])
                     {
                         Fincheck = mystring[i];
 
@@ -598,7 +589,7 @@ namespace TaskSvr
                             string[] Nids = strNID.Split(',');
                             for (j = 0; j <= Nids.Length - 1; j++)
                             {
-                                if (Nids[j].ToString().Length > 5)
+                                if (Nids[j].Length > 5)
                                 {
                                     status = PushNotificationios(Nids[j], Tittle, Messages + " " + AssinedBy, ImgUrl, strios, PDFUrl, Strtaskno, Strtaskversion).Result;
                                     NotificationLog(mystring[i], Strtaskno, "", Tittle, Messages, TUserSno, Strtaskno, ImgUrl, status, GrpCode);
@@ -610,7 +601,7 @@ namespace TaskSvr
 
 
                     }
-                    Fincheck = mystring[i].ToString();
+                    Fincheck = mystring[i];
 
                 }
 

@@ -60,11 +60,9 @@ namespace TaskSvr
                     strQry.AppendLine("SELECT DISTINCT TaskNo,Users,UsersName,TaskSub,TaskSubFul,TaskName,'HO' Status,USno,TargetDate,LastUpdatedRemarks,Tsno,FromUSno,UserSnoLst,LEFT(FromUser, 3) FromUser,LU_DateAndTime,LU_DateAndTime_Full FROM T14 WHERE  Status = 'HO'  group by TaskNo; ");
                 }
 
-                DataTable dt = new DataTable();
+                write_info_logfileView("TodayallTaskToday - " + UserSno + " - " + strQry);
 
-                write_info_logfileView("TodayallTaskToday - " + UserSno + " - " + strQry.ToString());
-
-                dt = (DataTable)DB_Access.ExecuteDataTable((string)strQry.ToString(), GrpCode);
+                DataTable dt = DB_Access.ExecuteDataTable(strQry.ToString(), GrpCode);
 
                 var data = new List<ViewTaskTodayJsonModel>(dt.Rows.Count);
                 foreach (DataRow dr in dt.Rows)
@@ -96,7 +94,7 @@ namespace TaskSvr
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.Message.ToString());
+                throw new FaultException(ex.Message);
             }
 
 
@@ -159,14 +157,13 @@ namespace TaskSvr
                 strQry.AppendLine("COUNT(DISTINCT CASE WHEN LastUpdatedDate=CURDATE() AND Status='HO' THEN TaskNo END) Hold,");
                 strQry.AppendLine("COUNT(DISTINCT CASE WHEN NOT((TargetDate=CURDATE() AND Status IN('PE','PR')) OR (TargetDate<CURDATE() AND Status='TO') OR (LastUpdatedDate=CURDATE() AND Status='PR') OR (LastUpdatedDate=CURDATE() AND Status='CO') OR (LastUpdatedDate=CURDATE() AND Status='LI') OR Status='HO') THEN TaskNo END) OtherTasks FROM T1;");
 
-                DataTable dt = new DataTable();
-                dt = (DataTable)DB_Access.ExecuteDataTable((string)strQry.ToString(), GrpCode);
+                DataTable dt = DB_Access.ExecuteDataTable(strQry.ToString(), GrpCode);
 
                 return Cr.DtCompress(dt);
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.Message.ToString());
+                throw new FaultException(ex.Message);
             }
         }
 
@@ -200,14 +197,13 @@ namespace TaskSvr
                 strQry.AppendLine("(SELECT COUNT(DISTINCT TaskNo) FROM T13 WHERE Status='HO') AS Hold; DROP TEMPORARY TABLE T13; ");
 
 
-                DataTable dt = new DataTable();
-                dt = (DataTable)DB_Access.ExecuteDataTable((string)strQry.ToString(), GrpCode);
+                DataTable dt = DB_Access.ExecuteDataTable(strQry.ToString(), GrpCode);
 
                 return Cr.DtCompress(dt);
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.Message.ToString());
+                throw new FaultException(ex.Message);
             }
 
 
@@ -245,8 +241,7 @@ namespace TaskSvr
                                 " d.UserSno= " + ToSqlIdList(Usersno) + " ) ";
 
                 write_info_logfile_Update("Step1: Update Notification QRY " + StrQry);
-                DataSet Ds1 = new DataSet();
-                Ds1 = DB_Access.ExecuteDataSet(StrQry, GrpCode);
+                DataSet Ds1 = DB_Access.ExecuteDataSet(StrQry, GrpCode);
                 if (Ds1.Tables[0].Rows.Count > 0)
                 {
                     string Status = Ds1.Tables[0].Rows[i]["Status"].ToString().Trim();
@@ -256,7 +251,7 @@ namespace TaskSvr
                     string StrTitle = "";
                     string StrMessage = "";
                     string ID = System.DateTime.Now.ToString("ddMMyyyyHHmmss");
-                    if (GrpCode.ToString().ToLower() == "kk")
+                    if (GrpCode.ToLower() == "kk")
                     {
                         {
                             write_info_logfile_Update("Step2.1: UpdateNotification " + StrMessage + " @status : " + Status.ToUpper());
@@ -278,17 +273,17 @@ namespace TaskSvr
                             }
 
                             StrMessage = StrMessage + String.Format("Dt: {0:dd/MM/yy},Task: {1}\n", NotifyTaskDate, Ds1.Tables[0].Rows[i]["Task"].ToString());
-                            StrMessage = StrMessage + "Remark : " + Ds1.Tables[0].Rows[i]["Tasksub"].ToString();
+                            StrMessage = StrMessage + "Remark : " + Ds1.Tables[0].Rows[i]["Tasksub"];
 
 
-                            string Apkver = Convert.ToString(DB_Access.ExecuteScalar("Select ApkVer from Users where sno=" + Ds1.Tables[0].Rows[i]["TUserSno"].ToString(), GrpCode));
+                            string Apkver = Convert.ToString(DB_Access.ExecuteScalar("Select ApkVer from Users where sno=" + Ds1.Tables[0].Rows[i]["TUserSno"], GrpCode));
                             NotificationcallSendEmptyimage(Ds1.Tables[0].Rows[i]["TUserSno"].ToString(), StrTitle, StrMessage, "", "", "", Tasksno, Apkver, Usersno, GrpCode);
                         }
 
                     }
                     else
                     {
-                        StrMessage = "Assign: " + Ds1.Tables[0].Rows[i]["StrAssigned"].ToString().Trim() + " --> " + Ds1.Tables[0].Rows[i]["StrAssignedto"].ToString() + "\n";
+                        StrMessage = "Assign: " + Ds1.Tables[0].Rows[i]["StrAssigned"].ToString().Trim() + " --> " + Ds1.Tables[0].Rows[i]["StrAssignedto"] + "\n";
                         if (DelFlg == "DE")
                         {
                             StrMessage = StrMessage + String.Format("Status: DE - Dt: {0:dd/MM/yy}\n", NotifyTaskDate);
@@ -298,21 +293,21 @@ namespace TaskSvr
                         {
                             StrMessage = StrMessage + String.Format("Status: {0} - Dt: {1:dd/MM/yy}\n", Ds1.Tables[0].Rows[i]["Status"].ToString().Trim(), NotifyTaskDate);
                         }
-                        StrMessage = StrMessage + "Remark : " + Ds1.Tables[0].Rows[i]["Tasksub"].ToString();
+                        StrMessage = StrMessage + "Remark : " + Ds1.Tables[0].Rows[i]["Tasksub"];
 
 
                         StrTitle = "Assign: " + Ds1.Tables[0].Rows[i]["StrAssigned"].ToString().Trim()
-                        + " --> " + Ds1.Tables[0].Rows[i]["StrAssignedto"].ToString() + " Task: " + Ds1.Tables[0].Rows[i]["Task"].ToString();
+                        + " --> " + Ds1.Tables[0].Rows[i]["StrAssignedto"] + " Task: " + Ds1.Tables[0].Rows[i]["Task"];
                         write_info_logfile_Update("Step3: NofifyMessge " + StrMessage);
                         if (DelFlg == "DE")
                         {
-                            CreatePushNotificationImage(ID, Tasksno + " - " + Ds1.Tables[0].Rows[i]["MainTasksub"].ToString(),
+                            CreatePushNotificationImage(ID, Tasksno + " - " + Ds1.Tables[0].Rows[i]["MainTasksub"],
                             Ds1.Tables[0].Rows[i]["StrAssigned"].ToString().Trim(), Ds1.Tables[0].Rows[i]["StrAssignedto"].ToString(), "DE",
                             NotifyTaskDate, Ds1.Tables[0].Rows[i]["Tasksub"].ToString());
                         }
                         else
                         {
-                            CreatePushNotificationImage(ID, Tasksno + " - " + Ds1.Tables[0].Rows[i]["MainTasksub"].ToString(),
+                            CreatePushNotificationImage(ID, Tasksno + " - " + Ds1.Tables[0].Rows[i]["MainTasksub"],
                             Ds1.Tables[0].Rows[i]["StrAssigned"].ToString().Trim(), Ds1.Tables[0].Rows[i]["StrAssignedto"].ToString(), Ds1.Tables[0].Rows[i]["Status"].ToString(),
                             NotifyTaskDate, Ds1.Tables[0].Rows[i]["Tasksub"].ToString());
                         }
@@ -324,8 +319,8 @@ namespace TaskSvr
 
 
 
-                        string Apkver = Convert.ToString(DB_Access.ExecuteScalar("Select ApkVer from Users where sno=" + Ds1.Tables[0].Rows[i]["TUserSno"].ToString(), GrpCode));
-                        MessageID1 = NotificationcallSendEmptyimage(Ds1.Tables[0].Rows[i]["TUserSno"].ToString(), Tasksno + " - " + Ds1.Tables[0].Rows[i]["MainTasksub"].ToString(),
+                        string Apkver = Convert.ToString(DB_Access.ExecuteScalar("Select ApkVer from Users where sno=" + Ds1.Tables[0].Rows[i]["TUserSno"], GrpCode));
+                        MessageID1 = NotificationcallSendEmptyimage(Ds1.Tables[0].Rows[i]["TUserSno"].ToString(), Tasksno + " - " + Ds1.Tables[0].Rows[i]["MainTasksub"],
                                             StrMessage, "", ImageName, Attachment, Tasksno, Apkver, Usersno, GrpCode);
                         write_info_logfile_Update("Step4: MessageID1 " + MessageID1);
                         if (Ds1.Tables[0].Rows[i]["TUserSno"].ToString() != Ds1.Tables[0].Rows[i]["userSno"].ToString())
@@ -334,7 +329,7 @@ namespace TaskSvr
                             StrMessage = "";
                             ID = System.DateTime.Now.ToString("ddMMyyyyHHmmss");
                             StrMessage = "Assign: " + Ds1.Tables[0].Rows[i]["StrAssigned"].ToString().Trim()
-                            + " --> " + Ds1.Tables[0].Rows[i]["StrAssignedto"].ToString() + "\n";
+                            + " --> " + Ds1.Tables[0].Rows[i]["StrAssignedto"] + "\n";
                             if (DelFlg == "DE")
                             {
                                 StrMessage = StrMessage + String.Format("Status: DE - Dt: {0:dd/MM/yy}\n", NotifyTaskDate);
@@ -343,20 +338,20 @@ namespace TaskSvr
                             {
                                 StrMessage = StrMessage + String.Format("Status: {0} - Dt: {1:dd/MM/yy}\n", Ds1.Tables[0].Rows[i]["Status"].ToString().Trim(), NotifyTaskDate);
                             }
-                            StrMessage = StrMessage + "Remark : " + Ds1.Tables[0].Rows[i]["Tasksub"].ToString();
+                            StrMessage = StrMessage + "Remark : " + Ds1.Tables[0].Rows[i]["Tasksub"];
 
                             StrTitle = "Assign: " + Ds1.Tables[0].Rows[i]["StrAssigned"].ToString().Trim()
-                            + " --> " + Ds1.Tables[0].Rows[i]["StrAssignedto"].ToString() + " Task: " + Ds1.Tables[0].Rows[i]["Task"].ToString();
+                            + " --> " + Ds1.Tables[0].Rows[i]["StrAssignedto"] + " Task: " + Ds1.Tables[0].Rows[i]["Task"];
 
                             if (DelFlg == "DE")
                             {
-                                CreatePushNotificationImage(ID, Tasksno + " - " + Ds1.Tables[0].Rows[i]["MainTasksub"].ToString(),
+                                CreatePushNotificationImage(ID, Tasksno + " - " + Ds1.Tables[0].Rows[i]["MainTasksub"],
                                Ds1.Tables[0].Rows[i]["StrAssigned"].ToString().Trim(), Ds1.Tables[0].Rows[i]["StrAssignedto"].ToString(), "DE",
                                NotifyTaskDate, Ds1.Tables[0].Rows[i]["Tasksub"].ToString());
                             }
                             else
                             {
-                                CreatePushNotificationImage(ID, Tasksno + " - " + Ds1.Tables[0].Rows[i]["MainTasksub"].ToString(),
+                                CreatePushNotificationImage(ID, Tasksno + " - " + Ds1.Tables[0].Rows[i]["MainTasksub"],
                                 Ds1.Tables[0].Rows[i]["StrAssigned"].ToString().Trim(), Ds1.Tables[0].Rows[i]["StrAssignedto"].ToString(), Ds1.Tables[0].Rows[i]["Status"].ToString(),
                                 NotifyTaskDate, Ds1.Tables[0].Rows[i]["Tasksub"].ToString());
                             }
@@ -368,8 +363,8 @@ namespace TaskSvr
 
 
 
-                            string Apkver1 = Convert.ToString(DB_Access.ExecuteScalar("Select ApkVer from Users where sno=" + Ds1.Tables[0].Rows[i]["userSno"].ToString(), GrpCode));
-                            MessageID = NotificationcallSendEmptyimage(Ds1.Tables[0].Rows[i]["userSno"].ToString(), Tasksno + " - " + Ds1.Tables[0].Rows[i]["MainTasksub"].ToString(),
+                            string Apkver1 = Convert.ToString(DB_Access.ExecuteScalar("Select ApkVer from Users where sno=" + Ds1.Tables[0].Rows[i]["userSno"], GrpCode));
+                            MessageID = NotificationcallSendEmptyimage(Ds1.Tables[0].Rows[i]["userSno"].ToString(), Tasksno + " - " + Ds1.Tables[0].Rows[i]["MainTasksub"],
                                           StrMessage, "", ImageName, Attachment, Tasksno, Apkver1, Ds1.Tables[0].Rows[i]["TUserSno"].ToString(), GrpCode);
                             write_info_logfile_Update("Step5: MessageID " + MessageID);
                         }
@@ -381,7 +376,7 @@ namespace TaskSvr
             }
             catch (Exception ex)
             {
-                write_info_logfile_Update("UpdateNotification Error " + ex.Message.ToString());
+                write_info_logfile_Update("UpdateNotification Error " + ex.Message);
             }
 
         }

@@ -110,8 +110,8 @@ namespace TaskSvr
             }
             catch (Exception ex)
             {
-                Dt.Rows.Add(ex.Message.ToString());
-                throw new FaultException(ex.Message.ToString());
+                Dt.Rows.Add(ex.Message);
+                throw new FaultException(ex.Message);
             }
         }
         public byte[] Getshift(string GrpCode)
@@ -120,14 +120,13 @@ namespace TaskSvr
             {
                 string StrSql = "";
                 StrSql = "select sno, CONCAT(names,' (', frmtime,' - ',totime ,')') Names from optype;";
-                DataTable Dt = new DataTable();
-                Dt = DB_Access.ExecuteDataTable(StrSql, GrpCode);
+                DataTable Dt = DB_Access.ExecuteDataTable(StrSql, GrpCode);
 
                 return Cr.DtCompress(Dt);
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.Message.ToString());
+                throw new FaultException(ex.Message);
             }
         }
         public byte[] InsertTaskbasic(string MUSno, string MAssignDate, string DTargetDate, string MTaskDate, string MTaskSub, string DTUsersno, string TaskVersion, string GrpCode)
@@ -269,7 +268,7 @@ namespace TaskSvr
                     }
                     catch (Exception ex)
                     {
-                        write_info_logfile("Error UserProfile 1: " + ex.Message.ToString());
+                        write_info_logfile("Error UserProfile 1: " + ex.Message);
                         mytrans1.Rollback();
                         dt.Rows.Add("-1");
                     }
@@ -283,8 +282,8 @@ namespace TaskSvr
             catch (Exception ex)
             {
                 dt.Rows.Add("-1");
-                write_info_logfile("Error UserProfile 2: " + ex.Message.ToString());
-                throw new FaultException(ex.Message.ToString());
+                write_info_logfile("Error UserProfile 2: " + ex.Message);
+                throw new FaultException(ex.Message);
             }
         }
         public void SaveByteArrayAsImage(byte[] byteArrayIn, string filePath)
@@ -374,14 +373,12 @@ namespace TaskSvr
                 StrSql.Append("  SUM(IF(DATE_FORMAT(t1.LastUpdatedDate, '%Y/%m/%d') = DATE_FORMAT(NOW(), '%Y/%m/%d') AND t1.Status IN('HO'), 1, 0)) Hold ");
                 StrSql.Append(" FROM t1; ");
 
-                DataTable Dt = new DataTable();
-
-                Dt = DB_Access.ExecuteDataTable(StrSql.ToString(), GrpCode);
+                DataTable Dt = DB_Access.ExecuteDataTable(StrSql.ToString(), GrpCode);
                 return Cr.DtCompress(Dt);
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.Message.ToString());
+                throw new FaultException(ex.Message);
             }
         }
         public byte[] MoveToDataHistoryTable(string StrUsersno, string UptoDate, string GrpCode)
@@ -406,7 +403,7 @@ namespace TaskSvr
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.Message.ToString());
+                throw new FaultException(ex.Message);
             }
         }
         public byte[] Report(string FrDate, string ToDate, string GrpCode)
@@ -442,7 +439,7 @@ namespace TaskSvr
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.Message.ToString());
+                throw new FaultException(ex.Message);
             }
         }
 

@@ -52,7 +52,7 @@ namespace TaskSvr
                 sb.AppendLine("SELECT DISTINCT TaskNo,Users,UsersName,TaskSub,TaskSubFul,TaskName,'LI' Status,USno,TargetDate,LastUpdatedRemarks,Tsno,FromUSno,UserSnoLst,LEFT(FromUser, 3) FromUser FROM T12 WHERE LastUpdatedDateNew = CURDATE() AND Status = 'LI'  group by TaskNo  union all ");
                 sb.AppendLine("SELECT DISTINCT TaskNo,Users,UsersName,TaskSub,TaskSubFul,TaskName,'HO' Status,USno,TargetDate,LastUpdatedRemarks,Tsno,FromUSno,UserSnoLst,LEFT(FromUser, 3) FromUser FROM T12 WHERE LastUpdatedDateNew = CURDATE() AND Status = 'HO'  group by TaskNo; DROP TEMPORARY TABLE T12;");
 
-                write_info_logfileView("TodayallTaskToday - " + UserSno.ToString() + " - " + sb.ToString());
+                write_info_logfileView("TodayallTaskToday - " + UserSno.ToString() + " - " + sb);
                 DataTable _dt = Task1.App_Codes.DB_Access.ExecuteDataTable(sb.ToString(), GrpCode);
 
                 List<ViewTaskTodayJsonModel> tasks = new List<ViewTaskTodayJsonModel>(_dt.Rows.Count);
@@ -84,7 +84,7 @@ namespace TaskSvr
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.Message.ToString());
+                throw new FaultException(ex.Message);
             }
             
         }
@@ -134,14 +134,13 @@ namespace TaskSvr
                 {
                     sb.AppendLine("SELECT DISTINCT TaskNo,Users,UsersName,TaskSub,TaskName,'HO' Status,USno,TargetDate,LastUpdatedRemarks,Tsno,FromUSno,UserSnoLst,LEFT(FromUser, 3) FromUser FROM T1 WHERE LastUpdatedDateNew = CURDATE() AND Status = 'HO'  group by TaskNo;");
                 }
-                DataTable dt = new DataTable();
-                dt = Task1.App_Codes.DB_Access.ExecuteDataTable(sb.ToString(),GrpCode);
+                DataTable dt = Task1.App_Codes.DB_Access.ExecuteDataTable(sb.ToString(),GrpCode);
 
                 return Cr.DtCompress(dt);
             }
             catch (Exception ex)
             {
-                throw new FaultException(ex.Message.ToString());
+                throw new FaultException(ex.Message);
             }
             
         }
@@ -197,8 +196,8 @@ namespace TaskSvr
 
                 }catch(Exception ex)
                 {
-                    write_info_logfileView("ViewTaskToday - " + ex.Message.ToString());
-                    throw new FaultException(ex.Message.ToString());
+                    write_info_logfileView("ViewTaskToday - " + ex.Message);
+                    throw new FaultException(ex.Message);
                 }
 
                 write_info_logfileView("ViewTaskToday - " + dt.Rows.Count.ToString());
@@ -233,8 +232,8 @@ namespace TaskSvr
             }
             catch (Exception ex)
             {
-                write_info_logfileView("ViewTaskToday - " + ex.Message.ToString());
-                throw new FaultException(ex.Message.ToString());
+                write_info_logfileView("ViewTaskToday - " + ex.Message);
+                throw new FaultException(ex.Message);
             }
 
         }
